@@ -1,0 +1,152 @@
+namespace Cysaren.ExchangeServerToolbox.Agent
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Globalization;
+    using System.IO;
+    using System.Reflection;
+    using System.Text;
+    using System.Windows.Forms;
+    using Cysaren.ESTInterfaces;
+    using Cysaren.ExchangePowershellCommands;
+    using Resx = Cysaren.ExchangeServerToolbox.Agent.Properties.Resources;
+    using Cysaren.Utils;
+
+    public static class AgentProgram
+    {
+        [STAThread]
+        public static Int32 Main()
+        {
+            ESTCommonUtils.InitializeCysarenUtilsCore();
+            string tmp;
+
+            try
+            {
+                ////
+                //// **** Usage:
+                ////
+                ////  ESTAgent /install/uninstall/enable/disable/list/silent 
+                ////
+                ////
+                //// **** Examples:
+                ////
+                ////  ESTAgent /install     => installs EST Agents
+                ////  ESTAgent /uninstall   => uninstalls EST Agents
+                ////  ESTAgent /install /silent  => installs EST Agents in silent mode
+                ////  ESTAgent /uninstall /silent=>uninstalls EST Agents in silent mode
+
+                tmp = String.Empty;
+                // Without /silent a console is attached so the Done text and usage help have
+                // somewhere to print.
+                if (!CommandLineParser.ContainsParam("/silent"))
+                {
+                    Installation.CreateConsoleForWindowsApplication();
+                }
+                ////
+                //// Install EST
+                ////
+                if (CommandLineParser.IsInstallParam)
+                {
+                    tmp = ExchangePowerShellCommands.InstallExchange2007Agents();
+                    // The install is run a second time when the agents are not both installed and
+                    // enabled, and tmp then holds the second attempt's result.
+                    if (!ExchangePowerShellCommands.AreExchange2007AgentsInstalled() ||
+                        !ExchangePowerShellCommands.AreExchange2007AgentsEnabled())
+                    {
+                        tmp = ExchangePowerShellCommands.InstallExchange2007Agents();
+                    }
+
+                    // An empty result means success; any text is an error message shown in a
+                    // dialog.
+                    if (String.IsNullOrEmpty(tmp))
+                    {
+                        return 0;
+                    }
+
+                    // After a failed install there is no return, so later options are still
+                    // checked and usage help is printed at the end.
+                    MessageBox.Show(String.Format(CultureInfo.CurrentCulture, Resx.InstallAgentsFailed, tmp), Resx.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+
+                ////
+                //// Uninstall EST
+                ////
+                if (CommandLineParser.IsUninstallParam)
+                {
+                    return Convert.ToInt16(ExchangePowerShellCommands.UnInstallExchange2007Agents());
+                }
+
+                ////
+                //// Enable EST Agents
+                ////
+                if (CommandLineParser.ContainsParam("/enable"))
+                {
+                    // The returned text is stored but never checked, so /enable always returns 0.
+                    tmp = ExchangePowerShellCommands.EnableExchange2007Agents();
+                    // The transport service is restarted after enabling or disabling; stop comes
+                    // before start.
+                    AngentsShared.StopMSExchangeTransportService();
+                    AngentsShared.StartMSExchangeTransportService();
+                    return 0;
+                }
+
+                ////
+                //// Disable EST Agents
+                ////
+                if (CommandLineParser.ContainsParam("/disable"))
+                {
+                    ExchangePowerShellCommands.DisableExchange2007Agents();
+                    AngentsShared.StopMSExchangeTransportService();
+                    AngentsShared.StartMSExchangeTransportService();
+                    return 0;
+                }
+
+                ////
+                //// List EST Agents
+                ////
+                if (CommandLineParser.ContainsParam("/list"))
+                {
+                    ExchangePowerShellCommands.ListExchange2007Agents();
+                    return 0;
+                }
+            }
+            finally
+            {
+                // Done is printed on every exit path, including early returns and exceptions.
+                Console.Write(Resx.Done);
+            }
+
+            // Reached when no option matched or after a failed install.
+            PrintUsage();
+            return 0;
+        }
+
+        private static void PrintUsage()
+        {
+            string location = Assembly.GetExecutingAssembly().Location;
+            var sb = new StringBuilder();
+            sb.AppendLine(" Usage:");
+            sb.AppendLine(" The following options are available:");
+            // Only the file name of the running assembly is shown, not its full path.
+            sb.AppendLine(string.Format(CultureInfo.InvariantCulture, " \"{0}\" [option]", Path.GetFileName(location)));
+            sb.AppendLine(string.Empty);
+            sb.AppendLine("  options:");
+            sb.AppendLine(string.Empty);
+            sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "   {0}\t\t{1}", "/install", "install/register the Exchange agents"));
+            sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "   {0}\t\t{1}", "/uninstall", "uninstall/deregister the Exchange agents"));
+            sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "   {0}\t\t{1}", "/enable", "enable the Exchange agents"));
+            sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "   {0}\t\t{1}", "/disable", "disable the Exchange agents"));
+            sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "   {0}\t\t{1}", "/list", "lists all installed Exchange agents"));
+
+            sb.AppendLine(string.Empty);
+            sb.AppendLine(string.Empty);
+            sb.AppendLine("Example:");
+            sb.AppendLine(string.Empty);
+            sb.AppendLine(string.Format(CultureInfo.InvariantCulture, " \"{0}\" {1}", Path.GetFileName(location), "/disable"));
+
+            Console.Write(sb.ToString());
+            // Waits on the console after the help text so the window does not close at once.
+            Installation.ConsoleAskForOption();
+        }
+    }
+}

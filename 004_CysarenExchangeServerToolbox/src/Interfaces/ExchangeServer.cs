@@ -1,0 +1,81 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+using System.ServiceProcess;
+using System.Windows.Forms;
+
+namespace Cysaren.ExchangeServerToolbox.Interfaces
+{
+	/// <summary>
+	/// version of Exchange server
+	/// </summary>
+	public static class ExchangeServer
+	{
+		private static ExchangeServerVersion m_Version;
+
+		/// <summary>
+		/// Installed version of Exchange server, detected on first access
+		/// </summary>
+		public static ExchangeServerVersion Version
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				// 0 means not yet detected. A result of NotDetected is recomputed on every access
+				// unless it also equals 0.
+				if (m_Version == 0)
+				{
+					m_Version = DetectVersion();
+				}
+				return m_Version;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static ExchangeServerVersion DetectVersion()
+		{
+			ExchangeServerVersion returnValue = ExchangeServerVersion.NotDetected;
+			if (m_Version != 0)
+			{
+				return m_Version;
+			}
+			try
+			{
+				// Only the existence of the service is tested. Reading Status throws when the
+				// service is absent.
+				ServiceControllerStatus status = new ServiceController("MSExchangeIS").Status;
+				returnValue = ExchangeServerVersion.Exchange2003;
+			}
+			catch (Exception)
+			{
+			}
+			try
+			{
+				ServiceControllerStatus status = new ServiceController("MSExchangeTransport").Status;
+				// Checked second, so this result wins when both services exist.
+				returnValue = ExchangeServerVersion.Exchange2007_2010;
+			}
+			catch (Exception)
+			{
+			}
+			return returnValue;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		[SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "0")]
+		public static ExchangeMessageClass ParseExchangeMessageClass(string alignedMessageClass)
+		{
+			ExchangeMessageClass returnValue = ExchangeMessageClass.IPM_Note;
+			try
+			{
+				// For example, "IPM.Note" becomes IPM_Note. Names with no matching enum member
+				// fall back to IPM_Note.
+				returnValue = (ExchangeMessageClass)Enum.Parse(typeof(ExchangeMessageClass), alignedMessageClass.Replace('.', '_'));
+			}
+			catch (ArgumentException)
+			{
+			}
+			return returnValue;
+		}
+	}
+}

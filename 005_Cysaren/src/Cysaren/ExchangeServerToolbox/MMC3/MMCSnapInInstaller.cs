@@ -1,0 +1,24 @@
+using System.ComponentModel;
+using System.Configuration.Install;
+using Microsoft.ManagementConsole;
+using Microsoft.Win32;
+
+namespace Cysaren.ExchangeServerToolbox.MMC3
+{
+	[RunInstaller(true)]
+	public class MMCSnapInInstaller : SnapInInstaller
+	{
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public MMCSnapInInstaller()
+		{
+			AfterInstall += delegate
+			{
+				RegistryKey regKey = Registry.LocalMachine;
+				// OpenSubKey returns null when the snap-in key is missing, and Close would then
+				// throw.
+				regKey = regKey.OpenSubKey(@"SOFTWARE\Microsoft\MMC\SnapIns\FX:{6A105D57-8A31-41da-8D74-762B146A8C25}", true);
+				regKey.Close();
+			};
+		}
+	}
+}

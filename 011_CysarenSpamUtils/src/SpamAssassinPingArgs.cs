@@ -1,0 +1,9 @@
+namespace Cysaren.SpamUtils
+{
+	/// <summary>
+	/// Ping needs no arguments, so this type has no fields.
+	/// </summary>
+	public class SpamAssassinPingArgs
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Cysaren.SpamUtils
+{
+	/// <summary>
+	/// Takes the same inputs as a plain check.
+	/// </summary>
+	public class SpamAssassinReportIfSpamArgs : SpamAssassinCheckArgs
+	{
+	}
+}

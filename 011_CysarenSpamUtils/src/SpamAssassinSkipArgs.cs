@@ -1,0 +1,9 @@
+namespace Cysaren.SpamUtils
+{
+	/// <summary>
+	/// Skip needs no arguments, so this type has no fields.
+	/// </summary>
+	public class SpamAssassinSkipArgs
+	{
+	}
+}
