@@ -158,13 +158,13 @@ public static class SpamD
                           ? String.Format(cSpamDRegistrySettingsPath, cWow6432NodeRegitryPart)
                           : String.Format(cSpamDRegistrySettingsPath, String.Empty);
 
-        // Opened read-only. Every getter reads through this key and every setter writes through
-        // spamDSettingsKey below. Both point at the same path, so a value that is set can be read
-        // back at once.
-        spamdRegkey = Registry.LocalMachine.OpenSubKey(regPath);
         // CreateSubKey opens the key writable and creates it if it is missing. This is why
         // Parameters can be set even before the service has ever written its settings.
         spamDSettingsKey = Registry.LocalMachine.CreateSubKey(regPath);
+        // Opened read-only. Every getter reads through this key and every setter writes through
+        // spamDSettingsKey above. Both point at the same path, so a value that is set can be read
+        // back at once.
+        spamdRegkey = Registry.LocalMachine.OpenSubKey(regPath);
     }
 
     /// <summary>

@@ -1,0 +1,10 @@
+namespace Cysaren.SpamUtils
+{
+	/// <summary>
+	/// The score spamd gave the mail.
+	/// </summary>
+	public class SpamAssassinCheckResult
+	{
+		public double Score;
+	}
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+
+namespace Cysaren.Tests
+{
+    /// <summary>
+    /// Starts the product's programs from bin/ under Mono, as their README commands do.
+    /// </summary>
+    static class Programs
+    {
+        public static string BinFolder
+        {
+            get { return Path.GetDirectoryName(new Uri(typeof(Programs).Assembly.CodeBase).LocalPath); }
+        }
+
+        public static Process Start(string pExe, string pArguments = "")
+        {
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(BinFolder, pExe) + "\" " + pArguments);
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            info.RedirectStandardError = true;
+            info.WorkingDirectory = BinFolder;
+            return Process.Start(info);
+        }
+
+        /// <summary>
+        /// Calls pAction until it stops throwing, for up to 30 s.
+        /// </summary>
+        public static T Retry<T>(Func<T> pAction)
+        {
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (true)
+            {
+                try
+                {
+                    return pAction();
+                }
+                catch (Exception)
+                {
+                    if (DateTime.Now > end)
+                        throw;
+                }
+                Thread.Sleep(500);
+            }
+        }
+    }
+}

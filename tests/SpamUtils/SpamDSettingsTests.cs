@@ -1,0 +1,28 @@
+using Cysaren.SpamUtils;
+using Xunit;
+
+namespace Cysaren.Tests.SpamUtils
+{
+    public class SpamDSettingsTests
+    {
+        [Fact]
+        public void ParametersCarryMaxChildrenAndSpare()
+        {
+            string old = SpamD.Parameters;
+            try
+            {
+                SpamD.Parameters = SpamD.cSpamDParametersKeyDefaultValue;
+                Assert.Equal(12, SpamD.MaxChildenValue);
+                Assert.Equal(3, SpamD.MaxSpareValue);
+                SpamD.MaxChildenValue = 25;
+                SpamD.MaxSpareValue = 5;
+                Assert.Equal("--allow-tell --syslog=\"spamdLog.txt\" --max-spare=5 --max-children=25", SpamD.Parameters);
+                Assert.Equal(SpamD.DefaultPort, SpamD.ListeningPort);
+            }
+            finally
+            {
+                SpamD.Parameters = old;
+            }
+        }
+    }
+}
