@@ -283,7 +283,7 @@ namespace Cysaren.ExchangeServerToolbox
                 using (new Cysaren.Forms.CursorSwitch())
                 {
                     // The sender address is built from the recipient's domain part.
-                    CysarenSMTPClient.SendMail(msg, "postmaster@" + recipient.Substring(recipient.IndexOf('@')), recipient);
+                    CysarenSMTPClient.SendMail(msg, "postmaster" + recipient.Substring(recipient.IndexOf('@')), recipient);
                 }
             }
             catch (Exception ex)
@@ -349,7 +349,7 @@ namespace Cysaren.ExchangeServerToolbox
             {
                 using (new Cysaren.Forms.CursorSwitch())
                 {
-                    CysarenSMTPClient.SendMail(outerMsg, "postmaster@" + recipient.Substring(recipient.IndexOf('@')), recipient);
+                    CysarenSMTPClient.SendMail(outerMsg, "postmaster" + recipient.Substring(recipient.IndexOf('@')), recipient);
                 }
             }
             catch (Exception ex)

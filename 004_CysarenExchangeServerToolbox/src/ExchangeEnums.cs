@@ -47,7 +47,10 @@ namespace Cysaren.ExchangeServerToolbox
         IPM_TaskRequest_Accept = 12,
 
         ///<summary>Task request decline message.</summary>
-        IPM_TaskRequest_Decline = 13
+        IPM_TaskRequest_Decline = 13,
+
+        ///<summary>Message class not given.</summary>
+        UNSPECIFIED = -1
     }
 
     /// <summary>
@@ -66,7 +69,22 @@ namespace Cysaren.ExchangeServerToolbox
         AbortDelivery = 0x00000002,	
 
         /// <summary>Currently processing the message.</summary>
-        Success = 0x00000000		
+        Success = 0x00000000,
+
+        /// <summary>Rejected at SMTP level with 554 5.7.1 (access denied).</summary>
+        SMTPReject_554_5_7_1_ACCESS_DENIED = 0x0000012C,	//300
+
+        /// <summary>Rejected at SMTP level with 554 5.0.0 (the sender's OU is banned).</summary>
+        SMTPReject_554_5_0_0_Sender_OU_Banned = 0x0000012D,	//301
+
+        /// <summary>Accepted at SMTP level and dropped.</summary>
+        SMTP_ACCEPT_DROP = 0x00000190,	//400
+
+        /// <summary>Set by a custom rule; not handed to Exchange.</summary>
+        Custom = 0x00000384,	//900
+
+        /// <summary>No status known yet.</summary>
+        Unknown = 0x000003E7	//999
     }
 
     /// <summary>

@@ -116,9 +116,8 @@ namespace Cysaren.ExchangeServerToolbox.Interfaces
         {
             MimeMailMessage lMessage = new MimeMailMessage();
             lMessage.Encoding = pEncoding;
-            // Multipart/mixed is passed as the default content type for content that carries no
-            // Content-Type header.
-            lMessage.Parse(new SmartStream(new MemoryStream(pNewContent), true), lMessage.Encoding, new MIME_h_ContentType(MIME_MediaTypes.Multipart.mixed));
+            // Content that carries no Content-Type header is text/plain (RFC 2045).
+            lMessage.Parse(new SmartStream(new MemoryStream(pNewContent), true), lMessage.Encoding, new MIME_h_ContentType(MIME_MediaTypes.Text.plain));
             // The reference is set only after Parse returns, so it is unset while parsing and
             // never set if Parse throws.
             lMessage.mMailMessageRef = pExchangeMessageRef;
@@ -130,9 +129,8 @@ namespace Cysaren.ExchangeServerToolbox.Interfaces
         {
             MimeMailMessage lMessage = new MimeMailMessage();
             lMessage.Encoding = pEncoding;
-            // Unlike ParseFromByte, content without a Content-Type header defaults to
-            // application/octet-stream here.
-            lMessage.Parse(new SmartStream(pNewContent, true), lMessage.Encoding, new MIME_h_ContentType(MIME_MediaTypes.Application.octet_stream));
+            // As in ParseFromByte, content without a Content-Type header is text/plain.
+            lMessage.Parse(new SmartStream(pNewContent, true), lMessage.Encoding, new MIME_h_ContentType(MIME_MediaTypes.Text.plain));
             lMessage.mMailMessageRef = pExchangeMessageRef;
             return lMessage;
         }

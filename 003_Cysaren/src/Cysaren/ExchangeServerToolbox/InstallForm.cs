@@ -224,7 +224,7 @@ namespace Cysaren.ExchangeServerToolbox
 		{
 			// Only Exchange 2007 has settings to apply. Errors are logged only in debug mode and
 			// never stop the wizard.
-			if (ExchangeServer.Version == ExchangeServerVersion.Exchange2007)
+			if (ExchangeServer.Version == ExchangeServerVersion.Exchange2007_2010)
 			{
 				// Try to set the new settings in Exchange
 				try
@@ -286,7 +286,7 @@ namespace Cysaren.ExchangeServerToolbox
 			if (!m_PossibleToContinue.HasValue)
 			{
 				// Only exchange 2007 has this possibility
-				if (ExchangeServer.Version == ExchangeServerVersion.Exchange2007)
+				if (ExchangeServer.Version == ExchangeServerVersion.Exchange2007_2010)
 				{
 					try
 					{
@@ -632,10 +632,10 @@ namespace Cysaren.ExchangeServerToolbox
 				case ExchangeServerVersion.Exchange2003:
 					InstallActions.InstallExchange2003();
 					break;
-				case ExchangeServerVersion.Exchange2007:
+				case ExchangeServerVersion.Exchange2007_2010:
 					InstallActions.InstallExchange2007();
 					break;
-				case ExchangeServerVersion.NoExchange:
+				case ExchangeServerVersion.NotDetected:
 				default:
 					// This should never happen.
 					InstallActions.SetStatus(InstallResources.noExchangeInstall);
@@ -708,7 +708,7 @@ namespace Cysaren.ExchangeServerToolbox
 			{
 				// With no Exchange the services are removed and the application exits here. The
 				// UninstallServices call at the end is skipped for this case.
-				case ExchangeServerVersion.NoExchange:
+				case ExchangeServerVersion.NotDetected:
 					InstallActions.UninstallServices();
 					InstallActions.SetStatus(InstallResources.noExchangeInstall);
 					Thread.Sleep(cSleepTime);
@@ -719,7 +719,7 @@ namespace Cysaren.ExchangeServerToolbox
 				case ExchangeServerVersion.Exchange2003:
 					InstallActions.UninstallExchange2003();
 					break;
-				case ExchangeServerVersion.Exchange2007:
+				case ExchangeServerVersion.Exchange2007_2010:
 					// Deregister the transport agents
 					InstallActions.UninstallAgents();
 					break;

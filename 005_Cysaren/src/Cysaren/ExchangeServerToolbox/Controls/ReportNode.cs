@@ -321,10 +321,10 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                 string strDirection;
                 switch (dir)
                 {
-                    case MailDirection.Inbound:
+                    case MailDirection.Incoming:
                         strDirection = Properties.Resources.Shortcut_Mail_In;
                         break;
-                    case MailDirection.Outbound:
+                    case MailDirection.Outgoing:
                         strDirection = Properties.Resources.Shortcut_Mail_Out;
                         break;
                     case MailDirection.Internal:

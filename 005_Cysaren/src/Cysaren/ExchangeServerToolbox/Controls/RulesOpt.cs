@@ -32,7 +32,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                 // The internal rules group is hidden only when the server version is Unknown. Its
                 // counts are still refreshed by the handlers below, so the labels stay current if
                 // the group is shown again.
-                if (ExchangeServer.Version == ExchangeServerVersion.Unknown)
+                if (ExchangeServer.Version == ExchangeServerVersion.NotDetected)
                     InternRulesSingleLineGroupBox.Visible = false;
                 // Subscriptions are made after the first refresh, so the labels are filled once
                 // even if no event fires. Nothing in this file removes them, and each handler

@@ -268,7 +268,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                         {
                             // On this Exchange version the .msg file is converted to RFC 822 text
                             // locally instead of through the Redemption helper.
-                            if (ExchangeServer.Version == ESTExchangeVersion.Version4QFE)
+                            if (ExchangeServer.Version == ExchangeServerVersion.Exchange2007_2010)
                             {
                                 using (FileStream fileStream = new FileStream(filename, FileMode.Open))
                                 {

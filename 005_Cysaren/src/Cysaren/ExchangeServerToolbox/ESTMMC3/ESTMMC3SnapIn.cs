@@ -279,7 +279,7 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                 RulesClass.Children.Add(RulesOutgoing);
                 // The internal rules node is left out only on Exchange 2007; every other version,
                 // including unknown ones, gets it.
-                if (ExchangeServer.Version != ExchangeServerVersion.Exchange2007)
+                if (ExchangeServer.Version != ExchangeServerVersion.Exchange2007_2010)
 				{
 						RulesClass.Children.Add(RulesInternal);
 				}

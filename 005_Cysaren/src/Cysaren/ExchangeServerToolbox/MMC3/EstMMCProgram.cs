@@ -94,7 +94,7 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
             {
                 // On a 32-bit server only the 32-bit console needs the snap-in; otherwise both
                 // registrations are removed, one per bitness.
-                if (ExchangeServer.Version == ExchangeServerVersion.ExchangeServerVersion32)
+                if (ExchangeServer.Version == ExchangeServerVersion.Exchange2003)
                 {
                     UninstallFor32Bit();
                 }
@@ -188,7 +188,7 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
             try
             {
 
-                if (ExchangeServer.Version == ExchangeServerVersion.ExchangeServerVersion32)
+                if (ExchangeServer.Version == ExchangeServerVersion.Exchange2003)
                 {
                     InstallFor32Bit();
                 }

@@ -78,17 +78,17 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
                         {
                             switch (lLogEntry.Data.MailDirection)
                             {
-                                case Cysaren.ExchangeServerToolbox.Interfaces.MailDirection.In:
+                                case Cysaren.ExchangeServerToolbox.Interfaces.MailDirection.Incoming:
                                     iCon = (int)IconImageListContainer.Icons.MailIn;
                                     pCellData.ToolTip = Resources.MailBackupIn;
                                     break;
 
-                                case Cysaren.ExchangeServerToolbox.Interfaces.MailDirection.Out:
+                                case Cysaren.ExchangeServerToolbox.Interfaces.MailDirection.Outgoing:
                                     iCon = (int)IconImageListContainer.Icons.MailOut;
                                     pCellData.ToolTip = Resources.MailBackupOut;
                                     break;
 
-                                case Cysaren.ExchangeServerToolbox.Interfaces.MailDirection.Intern:
+                                case Cysaren.ExchangeServerToolbox.Interfaces.MailDirection.Internal:
                                     iCon = (int)IconImageListContainer.Icons.MailIntern;
                                     pCellData.ToolTip = Resources.MailBackupInternal;
                                     break;
