@@ -97,7 +97,6 @@ namespace LumiSoft.Net.Mail
         public DateTime Date
         {
             get { return m_Message.Headers.Contains(HeaderId.Date) ? m_Message.Date.LocalDateTime : DateTime.MinValue; }
-            set { m_Message.Date = value; }
         }
 
         public override MIME_b Body

@@ -50,11 +50,6 @@ namespace LumiSoft.Net.Mail
             get { return new Mail_t_Mailbox((MailboxAddress)List[index]); }
         }
 
-        public int Count
-        {
-            get { return List.Count; }
-        }
-
         public override string ToString()
         {
             return List.ToString();
