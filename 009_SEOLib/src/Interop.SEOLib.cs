@@ -93,6 +93,8 @@ namespace SEOLib
     [Guid("5F6012B0-A651-11D0-A9EA-00AA00685C74"), ComImport, TypeLibType((short)0x1040)]
     public interface IEventManager
     {
+        [DispId(0x60010000)]
+        IEventSourceTypes SourceTypes { [return: MarshalAs(UnmanagedType.Interface)][DispId(0x60010000), MethodImpl(MethodImplOptions.InternalCall)] get; }
         /// <summary>
         /// Returns the sink as a raw IUnknown; the caller queries for the interface it expects.
         /// </summary>
@@ -299,5 +301,127 @@ namespace SEOLib
         int Count { [DispId(0x60010003), MethodImpl(MethodImplOptions.InternalCall)] get; }
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")][TypeLibFunc((short)0x40), DispId(-4), MethodImpl(MethodImplOptions.InternalCall)]
         IEnumerator GetEnumerator();
+    }
+
+    [Guid("0000010C-0000-0000-C000-000000000046"), ComImport, InterfaceType((short)1)]
+    public interface IPersist
+    {
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetClassID(out Guid pClassID);
+    }
+
+    /// <summary>
+    /// The COM class factory, public here; its members are not called.
+    /// </summary>
+    [Guid("00000001-0000-0000-C000-000000000046"), ComImport, InterfaceType((short)1)]
+    public interface IClassFactory
+    {
+    }
+
+    // The declarations below are written from their calls: their COM identities are not known
+    // here, and without COM on Mono nothing marshals them, so they carry none. The coclasses that
+    // callers create (CEventManager, CEventUtil) hand on to the seo.dll stand-in (stubs/SEO).
+
+    /// <summary>
+    /// Options of a sink's delivery; its members are not called.
+    /// </summary>
+    public interface IEventDeliveryOptions
+    {
+    }
+
+    /// <summary>
+    /// The event types of a source type; its members are not called.
+    /// </summary>
+    public interface IEventTypes
+    {
+    }
+
+    /// <summary>
+    /// A binding of a sink (SinkClass is its ProgID) to an event of a source; SourceProperties
+    /// holds the source's filter, e.g. Rule "RCPT TO=*". Changes are kept by Save.
+    /// </summary>
+    public interface IEventBinding
+    {
+        string ID { get; }
+        string DisplayName { get; set; }
+        string SinkClass { get; set; }
+        IEventPropertyBag SourceProperties { get; }
+        bool Enabled { get; set; }
+        void Save();
+    }
+
+    /// <summary>
+    /// The bindings of one event type; Item and Remove take a binding's ID, Add("") makes a binding
+    /// with a new ID.
+    /// </summary>
+    [DefaultMember("Item")]
+    public interface IEventBindings : IEnumerable
+    {
+        IEventBinding Item(ref object pvarDesired);
+        IEventBinding Add(string strBinding);
+        void Remove(ref object pvarDesired);
+        int Count { get; }
+        new IEnumerator GetEnumerator();
+    }
+
+    public interface IEventBindingManager
+    {
+        /// <summary>
+        /// The bindings of the event type with the GUID pszEventType.
+        /// </summary>
+        IEventBindings Bindings(string pszEventType);
+    }
+
+    public interface CEventBindingManager : IEventBindingManager
+    {
+    }
+
+    public interface CEventRouter : IEventRouter
+    {
+    }
+
+    public interface IEventUtil
+    {
+        /// <summary>
+        /// The GUID of instance lValue of a source whose base GUID is strGuid.
+        /// </summary>
+        string GetIndexedGUID(string strGuid, int lValue);
+    }
+
+    /// <summary>
+    /// The event manager: source types, their sources and bindings.
+    /// </summary>
+    public class CEventManager : IEventManager
+    {
+        private readonly IEventManager m_Server = (IEventManager)CreateServer("SEO.EventManager");
+
+        public IEventSourceTypes SourceTypes
+        {
+            get { return m_Server.SourceTypes; }
+        }
+
+        public object CreateSink(IEventBinding pBinding, IEventDeliveryOptions pDeliveryOptions)
+        {
+            return m_Server.CreateSink(pBinding, pDeliveryOptions);
+        }
+
+        /// <summary>
+        /// Creates the class of seo.dll's stand-in (SEO.dll beside this assembly) by its name, as
+        /// COM would create it by its CLSID.
+        /// </summary>
+        internal static object CreateServer(string pTypeName)
+        {
+            return Activator.CreateInstance(Type.GetType(pTypeName + ", SEO", true));
+        }
+    }
+
+    public class CEventUtil : IEventUtil
+    {
+        private readonly IEventUtil m_Server = (IEventUtil)CEventManager.CreateServer("SEO.EventUtil");
+
+        public string GetIndexedGUID(string strGuid, int lValue)
+        {
+            return m_Server.GetIndexedGUID(strGuid, lValue);
+        }
     }
 }
