@@ -2,7 +2,17 @@
 // types, sources and bindings, kept in MetaBase.xml beside this assembly in place of the IIS
 // metabase, and the creation of a binding's sink by its ProgID, in place of COM. The SEOLib
 // coclasses (009) create these classes by name. Written from the calls of the registering code
-// (the smtpreg.vbs way) and of stubs/SmtpService.
+// (the smtpreg.vbs way) and of stubs/SmtpService. Registering code walks it so:
+//   IEventSourceTypes types = new CEventManager().SourceTypes;
+//   object typeId = "{FB65C4DC-E468-11D1-AA67-00C04FA345F6}";   // the SMTP service
+//   object sourceId = new CEventUtil().GetIndexedGUID("{1B3C0666-E470-11D1-AA67-00C04FA345F6}", 1);
+//   IEventSource source = types.Item(ref typeId).Sources.Item(ref sourceId);   // virtual server 1
+//   IEventBindings bindings = source.GetBindingManager().Bindings("{FF3CAA23-00B9-11D2-9DFB-00C04FA322BA}");  // OnArrival
+//   IEventBinding binding = bindings.Add("");   // a new ID; Item(ref id) / Remove(ref id) by ID
+//   binding.DisplayName = name; binding.SinkClass = progId; object rule = "RCPT TO=*";
+//   binding.SourceProperties.Add("Rule", ref rule); binding.Enabled = true; binding.Save();
+// foreach over types, their Sources and a source's bindings lists them. smtpsvc.exe /install (or
+// its start) makes the SMTP source type and source.
 using System;
 using System.Linq;
 using System.Reflection;
