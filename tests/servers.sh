@@ -7,3 +7,26 @@ if ! (echo > /dev/tcp/127.0.0.1/783) 2>/dev/null && ! bash -c 'echo > /dev/tcp/1
     -r /tmp/spamd.pid -s /tmp/spamd.log
   for i in $(seq 30); do bash -c 'echo > /dev/tcp/127.0.0.1/783' 2>/dev/null && break; sleep 1; done
 fi
+# slapd: the domain's directory (Active Directory's stand-in) on 127.0.0.1:10389, DC=corp,DC=local,
+# its config and database under /tmp/est-slapd, filled from tests/ActiveDirectory/directory.ldif.
+if ! bash -c 'echo > /dev/tcp/127.0.0.1/10389' 2>/dev/null; then
+  ad=$(cd "$(dirname "$0")/ActiveDirectory" && pwd)
+  rm -rf /tmp/est-slapd && mkdir -p /tmp/est-slapd/db
+  cat > /tmp/est-slapd/slapd.conf <<CONF
+include /etc/ldap/schema/core.schema
+include /etc/ldap/schema/cosine.schema
+include /etc/ldap/schema/inetorgperson.schema
+include $ad/ad.schema
+modulepath /usr/lib/ldap
+moduleload back_mdb
+pidfile /tmp/est-slapd/slapd.pid
+database mdb
+suffix "DC=corp,DC=local"
+rootdn "CN=admin,DC=corp,DC=local"
+rootpw secret
+directory /tmp/est-slapd/db
+CONF
+  slapadd -q -f /tmp/est-slapd/slapd.conf -l "$ad/directory.ldif"
+  slapd -f /tmp/est-slapd/slapd.conf -h ldap://127.0.0.1:10389/
+  for i in $(seq 30); do bash -c 'echo > /dev/tcp/127.0.0.1/10389' 2>/dev/null && break; sleep 1; done
+fi
