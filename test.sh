@@ -1,5 +1,6 @@
 #!/bin/bash
-# Builds everything, starts the servers the tests use, runs all tests and prints "N passed, N failed".
+# Builds everything, starts the servers the tests use, runs all tests (under Xvfb, for the tests
+# that create controls) and prints "N passed, N failed".
 set -e
 cd "$(dirname "$0")"
 dotnet build ExchangeServerToolbox.slnx -nologo -v q
