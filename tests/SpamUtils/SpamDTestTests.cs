@@ -54,6 +54,7 @@ namespace Cysaren.Tests.SpamUtils
             {
                 using (TcpClient client = server.AcceptTcpClient())
                 {
+                    client.GetStream().CopyTo(System.IO.Stream.Null);
                     byte[] reply = System.Text.Encoding.ASCII.GetBytes("SPAMD/1.5 69 Service Unavailable: TELL commands are not enabled\r\n");
                     client.GetStream().Write(reply, 0, reply.Length);
                 }

@@ -30,7 +30,7 @@ namespace Cysaren.Tests.WcfSpamd
 
                 client.ShutdownApplication();
                 Assert.True(program.WaitForExit(30000));
-                Assert.Equal(0, program.ExitCode);
+                Assert.True(program.ExitCode == 0, program.StandardError.ReadToEnd() + program.StandardOutput.ReadToEnd());
             }
             finally
             {
