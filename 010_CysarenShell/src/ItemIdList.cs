@@ -52,7 +52,7 @@ namespace Cysaren.Shell
 			}
 			else
 			{
-				Marshal.ThrowExceptionForHR(FileSystemNative.NativeMethods.SHGetSpecialFolderLocation(IntPtr.Zero, (ShellConstants.CSIDL)aSpecialFolder, out result));
+				Marshal.ThrowExceptionForHR(FileSystemNative.NativeMethods.SHGetSpecialFolderLocation(IntPtr.Zero, aSpecialFolder, out result));
 			}
 			SetHandle(result);
 			mSpecialFolder = aSpecialFolder;
@@ -349,7 +349,7 @@ namespace Cysaren.Shell
 			{
 				return;
 			}
-			var values = Enum.GetValues(typeof(ShellConstants.CSIDL));
+			var values = Enum.GetValues(typeof(ShellFolder));
 			allItemIdLists = new List<ItemIdList>();
 			foreach (ShellFolder valueLocal in values)
 			{

@@ -755,11 +755,11 @@ namespace Cysaren.Shell
 				{
 					case ComboBoxStyle.DropDownList:
 						_DropDownStyle = ComboBoxStyle.DropDownList;
-						ShellAutoCompletionMode = CustomEditComboBox.ShellAutoComplete.Disabled;
+						ShellAutoCompletionMode = PathEdit.ShellAutoComplete.Disabled;
 						break;
 					default:
 						_DropDownStyle = ComboBoxStyle.DropDown;
-						ShellAutoCompletionMode = CustomEditComboBox.ShellAutoComplete.FileSystem | CustomEditComboBox.ShellAutoComplete.Url;
+						ShellAutoCompletionMode = PathEdit.ShellAutoComplete.FileSystem | PathEdit.ShellAutoComplete.Url;
 						break;
 				}
 			}
