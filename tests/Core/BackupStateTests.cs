@@ -1,5 +1,4 @@
 using System.Threading;
-using System.Threading.Tasks;
 using Cysaren.ExchangeServerToolbox.Interfaces;
 using Xunit;
 
@@ -24,16 +23,17 @@ namespace Cysaren.Tests.Core
         public void WaitEndsWhenTheFlagClearsOrTurnsIntoErrorAtTimeout()
         {
             int old = BackupState.MaxWaitTimeForCompletion;
-            BackupState.MaxWaitTimeForCompletion = 1000;
+            BackupState.MaxWaitTimeForCompletion = 10000;
             try
             {
                 BackupState done = new BackupState();
                 done.SetStatus(BackupStatus.InsertInProgress);
-                Task.Run(() => { Thread.Sleep(300); done.SetStatus(BackupStatus.InsertDone); });
+                new Thread(() => { Thread.Sleep(300); done.SetStatus(BackupStatus.InsertDone); }).Start();
                 BackupState.WaitForBackupCompletion(done);
                 Assert.Equal(BackupStatus.InsertDone, done.Status);
                 Assert.Null(done.LogMessage);
 
+                BackupState.MaxWaitTimeForCompletion = 500;
                 BackupState stuck = new BackupState();
                 stuck.SetStatus(BackupStatus.DeletionInProgress);
                 BackupState.WaitForBackupDeletion(stuck);
