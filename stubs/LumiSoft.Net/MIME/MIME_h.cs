@@ -67,10 +67,5 @@ namespace LumiSoft.Net.MIME
             public const string mixed = "multipart/mixed";
             public const string alternative = "multipart/alternative";
         }
-
-        public static class Application
-        {
-            public const string octet_stream = "application/octet-stream";
-        }
     }
 }
