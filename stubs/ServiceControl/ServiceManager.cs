@@ -2,12 +2,13 @@
 // NotImplementedException). As on Windows, a service is registered in the registry under
 // HKLM\SYSTEM\CurrentControlSet\Services\<Name> (ImagePath, DisplayName, Start, ObjectName, Type,
 // DependOnService). A started service is a process in a session of its own: a .NET ServiceBase
-// program (an ImagePath naming an .exe) under mono-service, any other command line as it is. Its
+// program under mono-service, another .exe under mono, any other command line as it is. Its
 // pid and state (and the script that started it) are kept in /tmp/ServiceControl, so that every process sees the same state.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceProcess;
 using System.Threading;
@@ -95,10 +96,19 @@ namespace ServiceControl
         }
 
         /// <summary>
-        /// Starts the service's process; InvalidOperationException when it is disabled, runs already or ends at once.
+        /// Starts the stopped services it depends on, then the service's process;
+        /// InvalidOperationException when it is disabled, runs already or ends at once.
         /// </summary>
         public static void Start(string pName)
         {
+            using (RegistryKey key = OpenKey(pName))
+            {
+                foreach (string dependency in (string[])key.GetValue("DependOnService", new string[0]))
+                {
+                    if (GetStatus(dependency) == ServiceControllerStatus.Stopped)
+                        Start(dependency);
+                }
+            }
             int lockFd = Lock(pName);
             try
             {
@@ -183,13 +193,17 @@ namespace ServiceControl
         }
 
         /// <summary>
-        /// The command that runs the ImagePath: an .exe under mono-service (its folder as working folder), else the ImagePath itself.
+        /// The command that runs the ImagePath: an .exe that uses System.ServiceProcess (a ServiceBase
+        /// program) under mono-service with its folder as working folder, another .exe under mono,
+        /// anything else as it is.
         /// </summary>
         private static string CommandLine(string pName, string pImagePath)
         {
             string exe = pImagePath.StartsWith("\"") ? pImagePath.Substring(1, pImagePath.IndexOf('"', 1) - 1) : pImagePath.Split(' ')[0];
             if (!exe.EndsWith(".exe", StringComparison.OrdinalIgnoreCase))
                 return pImagePath;
+            if (!Array.Exists(Assembly.ReflectionOnlyLoadFrom(exe).GetReferencedAssemblies(), a => a.Name == "System.ServiceProcess"))
+                return "mono " + pImagePath;
             return "mono-service --no-daemon -l:" + StatePath(pName, ".lock") + " -d:" + Path.GetDirectoryName(exe) + " " + pImagePath;
         }
 
