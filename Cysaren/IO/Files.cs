@@ -1,4 +1,6 @@
+using System;
 using System.Diagnostics;
+using System.IO;
 
 namespace Cysaren.IO
 {
@@ -18,6 +20,14 @@ namespace Cysaren.IO
         /// </summary>
         public static void Exec(string pFile, string pArguments, int pWaitMilliseconds)
         {
+            // A verb and a document, as in Exec("open", file), run the verb of the document's
+            // association.
+            if (!File.Exists(pFile) && File.Exists(pArguments))
+            {
+                if ((long)WindowsShell.Shell.ShellExecute(IntPtr.Zero, pFile, pArguments, null, null, 1) <= 32)
+                    throw new FileNotFoundException("No program is associated with " + pArguments + " for " + pFile + ".", pArguments);
+                return;
+            }
             ProcessStartInfo info = new ProcessStartInfo(pFile, pArguments);
             info.UseShellExecute = true;
             using (Process process = Process.Start(info))

@@ -9,5 +9,13 @@ namespace Cysaren.ServiceModel
         /// Where the running product's WCF services live.
         /// </summary>
         public static WCFServiceHosts ServiceHost { get; set; }
+
+        /// <summary>
+        /// A new channel to the helper program (ServiceHost.RemoteEndPointExe) serving IApplicationControl.
+        /// </summary>
+        public static IApplicationControl InstanceWCF
+        {
+            get { return ServiceHost.CreateChannel<IApplicationControl>(); }
+        }
     }
 }

@@ -67,5 +67,15 @@ namespace Cysaren.ExchangeServerToolbox.Interfaces.Properties
         {
             get { return ResourceManager.GetString("WaitingTimeForMessageToGetBackupStatus0Exceeded", Culture); }
         }
+
+        internal static string UpdateCheckFailed
+        {
+            get { return ResourceManager.GetString("UpdateCheckFailed", Culture); }
+        }
+
+        internal static string UpdateCheckResult
+        {
+            get { return ResourceManager.GetString("UpdateCheckResult", Culture); }
+        }
     }
 }

@@ -81,6 +81,37 @@ namespace Cysaren.ExchangeServerToolbox
 
         #endregion
 
+        /// <summary>
+        /// The same images by what they show, as the actions and the log list name them.
+        /// </summary>
+        public enum Icons
+        {
+            Status = cStartIndex,
+            StatusAnnotations_Unavailable_16xMD_color = cStopIndex,
+            StatusAnnotations_Syncing_16xMD_color = cRestartIndex,
+            StatusAnnotations_Save_16xMD_color = cSaveIndex,
+            StatusAnnotations_Undo_16xLG_color = cUndoIndex,
+            ShoppingCart = cBuyNow,
+            User = cInfo,
+            FlagRed1 = cError,
+            FlagOrange = cWarning,
+            MailIcon = cMailOk,
+            MailIn = cMailBackupIn,
+            MailOut = cMailBackupOut,
+            MailIntern = cMailBackupIntern,
+            MailBackupFailed = cMailBackupCancel,
+            MailSpam = cMailSpam,
+            MailVirus = cMailVirus,
+            MailDeliveryAborted = cMailDeliveryAbort,
+            MailNoDelivery = cMailRefused,
+            MailAutoreply = cMailAutoreply,
+            MailAutoreplyWarning = cMailDeliveryAbort_Autoreply,
+            MailSpamWarning = cMailDeliveryAbort_Spam,
+            MailVirusWarning = cMailDeliveryAbort_Virus,
+            MailSpamCritical = cMailRefused_Spam,
+            MailVirusCritical = cMailRefused_Virus
+        }
+
         #endregion
 
         #region Instance
@@ -210,5 +241,15 @@ namespace Cysaren.ExchangeServerToolbox
         private ImageList m_IconImageList;
 
         #endregion
+    }
+
+    /// <summary>
+    /// The images of the Root page's switches in IconImageListContainer.ImageList.
+    /// </summary>
+    public enum ESTIcon
+    {
+        DoBackupMail = IconImageListContainer.cBackupIndex,
+        UseJunkEMailFilter = IconImageListContainer.cSpamOptIndex,
+        UseVirusScanner = IconImageListContainer.cAntivirusIndex
     }
 }

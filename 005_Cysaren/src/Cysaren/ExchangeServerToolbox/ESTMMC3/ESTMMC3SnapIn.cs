@@ -9,7 +9,6 @@ using System.IO;
 using System.Security.AccessControl;
 using System.Security.Permissions;
 using System.Security.Policy;
-using ESTKeyValue;
 using System.Threading;
 using System.Runtime.CompilerServices;
 using System.Configuration.Install;
@@ -18,7 +17,6 @@ using Cysaren.ExchangeServerToolbox.MMC3;
 using EurekaLogSystem;
 using Cysaren.ComponentModel;
 using Cysaren.IO;
-using Cysaren.Security;
 using Cysaren.ServiceModel;
 using System.ServiceProcess;
 
@@ -64,9 +62,9 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                 LogObjectBaseWindowsEventLog<ESTMailMessage>.AlternativeWindowEventLogName = "ExchSvrToolbox";
 
                 ESTCommonUtils.HostInstance.ProductName = "ExchangeServerToolbox";
-                // The host instance is handed to Armadillo only after its product name is set; the
+                // The host instance is handed to ApplicationControl only after its product name is set; the
                 // helper executable path is filled in on the same object right after.
-                Armadillo.ServiceHost = ESTCommonUtils.HostInstance;
+                ApplicationControl.ServiceHost = ESTCommonUtils.HostInstance;
                 // Full path built from the assembly folder, so the helper is expected to sit next
                 // to this assembly.
                 ESTCommonUtils.HostInstance.RemoteEndPointExe = System.IO.Path.Combine(ESTCommonUtils.AssemblyFolder, "EST32BITHost.exe");
@@ -123,9 +121,9 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
             {
                 // Copies the shared image list in its own order; this order defines what each
                 // ImageIndex below refers to.
-                for (int iweb1 = 0; iweb1 < ExchangeServerToolbox.Controls.IconImageListContainer.ImageList.Images.Count; iweb1++)
+                for (int iweb1 = 0; iweb1 < IconImageListContainer.ImageList.Images.Count; iweb1++)
                 {
-                    this.SmallImages.Add(ExchangeServerToolbox.Controls.IconImageListContainer.ImageList.Images[iweb1]);
+                    this.SmallImages.Add(IconImageListContainer.ImageList.Images[iweb1]);
                 }
 
                 this.RootNode = new RootScopeNode();
@@ -390,7 +388,7 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
         [MethodImpl(MethodImplOptions.NoInlining)]
         static void TestService()
         {
-            ((ITestChannel)Armadillo.Instance).TestChannel();
+            ((ITestChannel)ApplicationControl.InstanceWCF).TestChannel();
         }
     }
 }

@@ -12,6 +12,23 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
     public class ESTViewFormHost : FormView
     {
         private ESTUserControlBase _control;
+        private static ESTViewFormHost m_Shown;
+
+        /// <summary>
+        /// The scope node of the view shown last.
+        /// </summary>
+        public static new ScopeNode ScopeNode
+        {
+            get { return ((View)m_Shown).ScopeNode; }
+        }
+
+        /// <summary>
+        /// Selects pScopeNode in the console, which shows its view.
+        /// </summary>
+        public static new void SelectScopeNode(ScopeNode pScopeNode)
+        {
+            ((View)m_Shown).SelectScopeNode(pScopeNode);
+        }
 
         public ESTViewFormHost()
         {
@@ -22,6 +39,8 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
             base.OnInitialize(status);
             // The hosted control must derive from ESTUserControlBase, or this cast throws.
             _control = (ESTUserControlBase)this.Control;
+            m_Shown = this;
+            _control.VisibleChanged += delegate { if (_control.Visible) m_Shown = this; };
             this.Refresh();
         }
 

@@ -14,6 +14,12 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
     {
         private const string cExchangeServerToolboxMSC = "ExchangeServerToolbox.msc";
 
+        [STAThread]
+        private static void Main(string[] args)
+        {
+            MainInternal(args);
+        }
+
         /// <summary>
         /// Exactly one branch runs: install, uninstall, or, with no arguments at all, opening the
         /// saved console file.
@@ -175,10 +181,18 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
         private static void UninstSnapIn()
         {//remove MMC
             //UnRegister with regasm
-            ManagedInstallerClass.InstallHelper(new string[] { "/u", Assembly.GetExecutingAssembly().Location });
+            try
+            {
+                ManagedInstallerClass.InstallHelper(new string[] { "/u", Assembly.GetExecutingAssembly().Location });
 
-            RegistrationServices regAsm = new RegistrationServices();
-            regAsm.UnregisterAssembly(Assembly.GetExecutingAssembly());
+                RegistrationServices regAsm = new RegistrationServices();
+                regAsm.UnregisterAssembly(Assembly.GetExecutingAssembly());
+            }
+            catch (NotImplementedException)
+            {
+                // Mono has neither the installer tool nor COM registration: the installer runs itself.
+                new MMCSnapInInstaller().Uninstall(null);
+            }
         }
 
 
@@ -260,15 +274,23 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
 
         private static void AddSnapIn()
         {
-            //Register with regasm
-            RegistrationServices regAsm = new RegistrationServices();
-            // SetCodeBase records the assembly path, so the console can load it from its install
-            // folder.
-            regAsm.RegisterAssembly(Assembly.GetExecutingAssembly(), AssemblyRegistrationFlags.SetCodeBase);
+            try
+            {
+                //Register with regasm
+                RegistrationServices regAsm = new RegistrationServices();
+                // SetCodeBase records the assembly path, so the console can load it from its install
+                // folder.
+                regAsm.RegisterAssembly(Assembly.GetExecutingAssembly(), AssemblyRegistrationFlags.SetCodeBase);
 
-            // Runs after COM registration so the installer components can rely on the assembly
-            // already being registered.
-            ManagedInstallerClass.InstallHelper(new string[] { Assembly.GetExecutingAssembly().Location });
+                // Runs after COM registration so the installer components can rely on the assembly
+                // already being registered.
+                ManagedInstallerClass.InstallHelper(new string[] { Assembly.GetExecutingAssembly().Location });
+            }
+            catch (NotImplementedException)
+            {
+                // Mono has neither COM registration nor the installer tool: the installer runs itself.
+                new MMCSnapInInstaller().Install(new System.Collections.Hashtable());
+            }
         }
     }
 }

@@ -51,6 +51,15 @@ namespace Cysaren.ExchangeServerToolbox.MMC3.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Exchange Server Toolbox, Version {0}, Licensed mailboxes: {1}, Trial ends: {2}.
+        /// </summary>
+        internal static string AboutText {
+            get {
+                return ResourceManager.GetString("AboutText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to About.
         /// </summary>
         internal static string About {
