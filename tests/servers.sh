@@ -35,3 +35,13 @@ CONF
   slapd -f /tmp/est-slapd/slapd.conf -h ldap://127.0.0.1:10389/
   for i in $(seq 30); do bash -c 'echo > /dev/tcp/127.0.0.1/10389' 2>/dev/null && break; sleep 1; done
 fi
+# PostgreSQL: the MailSafe archive database "mailsafe" on 127.0.0.1:5433 (user est, trust), its
+# cluster under /tmp/est-pgsql, run as the postgres user.
+if ! bash -c 'echo > /dev/tcp/127.0.0.1/5433' 2>/dev/null; then
+  pg=/usr/lib/postgresql/$(ls /usr/lib/postgresql | sort -n | tail -1)/bin
+  rm -rf /tmp/est-pgsql && mkdir -p /tmp/est-pgsql && chown postgres /tmp/est-pgsql
+  runuser -u postgres -- $pg/initdb -A trust -U est -D /tmp/est-pgsql/data >/dev/null
+  runuser -u postgres -- $pg/pg_ctl -D /tmp/est-pgsql/data -l /tmp/est-pgsql/log -w \
+    -o "-h 127.0.0.1 -p 5433 -k /tmp/est-pgsql" start >/dev/null
+  $pg/createdb -h 127.0.0.1 -p 5433 -U est mailsafe
+fi

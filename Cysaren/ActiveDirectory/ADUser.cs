@@ -122,7 +122,7 @@ namespace Cysaren.ActiveDirectory
         /// <summary>
         /// pValue with the characters that LDAP filters reserve escaped (RFC 4515).
         /// </summary>
-        private static string EscapeFilterValue(string pValue)
+        internal static string EscapeFilterValue(string pValue)
         {
             return pValue.Replace("\\", "\\5c").Replace("*", "\\2a").Replace("(", "\\28").Replace(")", "\\29").Replace("\0", "\\00");
         }

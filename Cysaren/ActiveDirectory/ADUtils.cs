@@ -20,28 +20,41 @@ namespace Cysaren.ActiveDirectory
         /// </summary>
         public static StringCollectionEx MailAddresses
         {
-            get
+            get { return MailAddressesMatching("(|(mail=*)(proxyAddresses=smtp:*))"); }
+        }
+
+        /// <summary>
+        /// The SMTP addresses of the user pLogonName, or null where the directory has no such user.
+        /// </summary>
+        public static StringCollectionEx MailAddressesOf(string pLogonName)
+        {
+            return ADUser.Exists(pLogonName) ? MailAddressesMatching("(sAMAccountName=" + ADUser.EscapeFilterValue(pLogonName) + ")") : null;
+        }
+
+        /// <summary>
+        /// Each mail and smtp: proxy address, once, of the entries that pFilter finds.
+        /// </summary>
+        private static StringCollectionEx MailAddressesMatching(string pFilter)
+        {
+            return DomainDirectory.Call(() =>
             {
-                return DomainDirectory.Call(() =>
+                StringCollectionEx addresses = new StringCollectionEx();
+                HashSet<string> seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                using (DirectorySearcher searcher = DomainDirectory.CreateSearcher(pFilter, "mail", "proxyAddresses"))
+                using (SearchResultCollection results = searcher.FindAll())
                 {
-                    StringCollectionEx addresses = new StringCollectionEx();
-                    HashSet<string> seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-                    using (DirectorySearcher searcher = DomainDirectory.CreateSearcher("(|(mail=*)(proxyAddresses=smtp:*))", "mail", "proxyAddresses"))
-                    using (SearchResultCollection results = searcher.FindAll())
+                    foreach (SearchResult result in results)
                     {
-                        foreach (SearchResult result in results)
-                        {
-                            foreach (string mail in Values(result, "mail"))
-                                if (seen.Add(mail))
-                                    addresses.Add(mail);
-                            foreach (string proxy in Values(result, "proxyAddresses"))
-                                if (proxy.StartsWith(cSmtpPrefix, StringComparison.OrdinalIgnoreCase) && seen.Add(proxy.Substring(cSmtpPrefix.Length)))
-                                    addresses.Add(proxy.Substring(cSmtpPrefix.Length));
-                        }
+                        foreach (string mail in Values(result, "mail"))
+                            if (seen.Add(mail))
+                                addresses.Add(mail);
+                        foreach (string proxy in Values(result, "proxyAddresses"))
+                            if (proxy.StartsWith(cSmtpPrefix, StringComparison.OrdinalIgnoreCase) && seen.Add(proxy.Substring(cSmtpPrefix.Length)))
+                                addresses.Add(proxy.Substring(cSmtpPrefix.Length));
                     }
-                    return addresses;
-                });
-            }
+                }
+                return addresses;
+            });
         }
 
         /// <summary>
