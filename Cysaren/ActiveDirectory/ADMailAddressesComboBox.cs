@@ -7,7 +7,7 @@ namespace Cysaren.ActiveDirectory
     /// <summary>
     /// A combo box that offers the mail addresses of the domain's directory.
     /// </summary>
-    public class ADMailAddressesComboBox : ComboBox
+    public class ADMailAddressesComboBox : Cysaren.Forms.CysarenComboBox
     {
         protected override void OnHandleCreated(EventArgs e)
         {
