@@ -6,7 +6,7 @@ dotnet build ExchangeServerToolbox.slnx -nologo -v q
 tests/servers.sh
 export MONO_IOMAP=all MONO_EVENTLOG_TYPE=local:/tmp/est-eventlog
 rm -f /tmp/est-tests.xml
-mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe bin/ExchangeServerToolbox.Tests.dll -noshadow -xml /tmp/est-tests.xml || true
+xvfb-run -a mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe bin/ExchangeServerToolbox.Tests.dll -noshadow -xml /tmp/est-tests.xml || true
 python3 - <<'PY'
 import sys, xml.etree.ElementTree as ET
 try:

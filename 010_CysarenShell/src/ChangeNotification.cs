@@ -4,14 +4,15 @@ using System.Windows.Forms;
 namespace Cysaren.Shell
 {
 	/// <summary>The hidden window to which the shell sends the change notices of a ShellChangeNotifier.</summary>
-	internal class ChangeNotifyWindow : NativeWindow, IDisposable
+	internal class ChangeNotifyWindow : Control
 	{
 		private readonly ShellChangeNotifier m_Notifier;
 
 		public ChangeNotifyWindow(ShellChangeNotifier p_Notifier)
 		{
 			m_Notifier = p_Notifier;
-			CreateHandle(new CreateParams());
+			Visible = false;
+			CreateHandle();
 		}
 
 		protected override void WndProc(ref Message m)
@@ -20,11 +21,6 @@ namespace Cysaren.Shell
 				m_Notifier.DoBroadcastMessage(ref m);
 			else
 				base.WndProc(ref m);
-		}
-
-		public void Dispose()
-		{
-			DestroyHandle();
 		}
 	}
 

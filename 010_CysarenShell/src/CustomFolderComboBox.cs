@@ -16,6 +16,7 @@ namespace Cysaren.Shell
 		private readonly TextBox m_OverlayTextBox = new TextBox();
 		private PathEdit.ShellAutoComplete m_AutoCompleteMode = PathEdit.ShellAutoComplete.FileSystem | PathEdit.ShellAutoComplete.Url;
 		private bool m_Initialized = true;
+		private object m_SelectedItem;
 
 		/// <summary>Raised when a Show… option changed and the list must be redrawn or refilled.</summary>
 		public event EventHandler<ShowOptionEventArgs> ShowOptionChangedEvent;
@@ -96,8 +97,12 @@ namespace Cysaren.Shell
 			e.Handled = true;
 		}
 
+		/// <summary>Raised only when another item is selected: removing items before the selected one moves it without selecting anew, as in the native combo box.</summary>
 		protected override void OnSelectedIndexChanged(EventArgs e)
 		{
+			if (SelectedItem != null && SelectedItem == m_SelectedItem)
+				return;
+			m_SelectedItem = SelectedItem;
 			base.OnSelectedIndexChanged(e);
 			UpdateOverlayTextBox();
 		}

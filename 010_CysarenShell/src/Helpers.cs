@@ -2,6 +2,8 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("ExchangeServerToolbox.Tests")]
+
 /// <summary>Anchor for the toolbox bitmaps: outside any namespace, so "Cysaren.Shell.Resources.X.gif" is found as the resource name.</summary>
 internal class Resfinder
 {

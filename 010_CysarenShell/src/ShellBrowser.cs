@@ -1159,8 +1159,8 @@ namespace Cysaren.Shell
 				if (value == null)
 					throw new System.ArgumentNullException("CurrentFolderIdList");
 				_CurrentFolderIdList = value;
-				ShellBrowser.FolderIdList = _CurrentFolderIdList;
 				SelectedIndex = AddIdListToCombo(_CurrentFolderIdList);
+				ShellBrowser.FolderIdList = _CurrentFolderIdList;
 				UpdateOverlayTextBox();
 			}
 		}

@@ -38,6 +38,8 @@ namespace WindowsShell
 		{
 			var textBox = (TextBox)sender;
 			string text = textBox.Text;
+			if (text.Length == 0 || text.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
+				return;
 			string folder = text.EndsWith("/", StringComparison.Ordinal) ? text : Path.GetDirectoryName(text);
 			string filled;
 			if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder) || (filledFolders.TryGetValue(textBox, out filled) && filled == folder))

@@ -1,11 +1,10 @@
 // Stand-in for the shell's change notices (shell32 SHChangeNotifyRegister, SHChangeNotifyDeregister,
 // SHChangeNotify): a registered folder is watched with a FileSystemWatcher, and each change is sent to the
 // registered window as the shell does it: message = the registered id, wParam = a pointer to the two
-// item id lists, lParam = the SHCNE event. On Mono the message is sent through its window system (XplatUI).
+// item id lists, lParam = the SHCNE event. The message is handled on the window's thread before the lists are freed.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -77,10 +76,38 @@ namespace WindowsShell
 				Queue(r, eventId, path, null);
 		}
 
+		static readonly Queue<Action> pending = new Queue<Action>();
+		static bool sending;
+
+		/// <summary>Notices are sent one after the other, in the order of the changes.</summary>
 		static void Queue(Registration r, int eventId, string path1, string path2)
 		{
-			if ((eventId & r.Events) != 0)
-				ThreadPool.QueueUserWorkItem(delegate { Send(r, eventId, path1, path2); });
+			if ((eventId & r.Events) == 0)
+				return;
+			lock (pending)
+			{
+				pending.Enqueue(() => Send(r, eventId, path1, path2));
+				if (sending)
+					return;
+				sending = true;
+			}
+			ThreadPool.QueueUserWorkItem(delegate
+			{
+				while (true)
+				{
+					Action send;
+					lock (pending)
+					{
+						if (pending.Count == 0)
+						{
+							sending = false;
+							return;
+						}
+						send = pending.Dequeue();
+					}
+					send();
+				}
+			});
 		}
 
 		static void Send(Registration r, int eventId, string path1, string path2)
@@ -105,14 +132,24 @@ namespace WindowsShell
 			}
 		}
 
-		/// <summary>user32 SendMessage: Mono's window system runs the window procedure on the window's thread and waits for it.</summary>
+		/// <summary>user32 SendMessage: the window's procedure handles the message on the window's thread while the caller waits.</summary>
 		static void SendMessage(IntPtr hwnd, int message, IntPtr wParam, IntPtr lParam)
 		{
-			Type xplatUI = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
-			Type msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
-			MethodInfo send = xplatUI.GetMethod("SendMessage", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public, null,
-				new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null);
-			send.Invoke(null, new object[] { hwnd, Enum.ToObject(msg, message), wParam, lParam });
+			Control window = Control.FromHandle(hwnd);
+			if (window == null || window.IsDisposed)
+				return;
+			try
+			{
+				window.Invoke((MethodInvoker)delegate
+				{
+					Message m = Message.Create(hwnd, message, wParam, lParam);
+					window.WindowTarget.OnMessage(ref m);
+				});
+			}
+			catch (Exception e) when (e is ObjectDisposedException || e is InvalidOperationException)
+			{
+				// the window went away while the notice was on its way
+			}
 		}
 	}
 }
