@@ -19,8 +19,11 @@ static class Program
 		var notifier = new ShellChangeNotifier();
 		combo.SelectedIndexChanged += (s, e) =>
 		{
-			Console.WriteLine("Folder: " + combo.SelectedPath + " (" + combo.SelectedItem + ")");
-			pathEdit.Path = combo.SelectedPath;
+			var item = combo.SelectedItem as ShellComboItem;
+			if (item == null)
+				return;
+			Console.WriteLine("Folder: " + item.PIDL.Path + " (" + item + ")");
+			pathEdit.Path = item.PIDL.Path;
 		};
 		pathEdit.Change += (s, e) => Console.WriteLine("Path: " + pathEdit.Path + (pathEdit.IsValidPath || Directory.Exists(pathEdit.Path) ? string.Empty : " (not found)"));
 		notifier.Change += (s, e) => Console.WriteLine("Change: " + e.Event + " " + e.Path1 + (string.IsNullOrEmpty(e.Path2) ? string.Empty : " -> " + e.Path2));
