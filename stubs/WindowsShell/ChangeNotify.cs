@@ -110,11 +110,16 @@ namespace WindowsShell
 			});
 		}
 
-		static void Send(Registration r, int eventId, string path1, string path2)
+		static bool IsRegistered(Registration r)
 		{
 			lock (registrations)
-				if (!registrations.ContainsValue(r))
-					return;
+				return registrations.ContainsValue(r);
+		}
+
+		static void Send(Registration r, int eventId, string path1, string path2)
+		{
+			if (!IsRegistered(r))
+				return;
 			IntPtr pidls = Marshal.AllocCoTaskMem(2 * IntPtr.Size);
 			IntPtr pidl1 = ShellNamespace.PidlFromPath(path1);
 			IntPtr pidl2 = path2 == null ? IntPtr.Zero : ShellNamespace.PidlFromPath(path2);
@@ -122,7 +127,7 @@ namespace WindowsShell
 			Marshal.WriteIntPtr(pidls, IntPtr.Size, pidl2);
 			try
 			{
-				SendMessage(r.Window, r.Message, pidls, new IntPtr(eventId));
+				SendMessage(r, pidls, new IntPtr(eventId));
 			}
 			finally
 			{
@@ -132,18 +137,20 @@ namespace WindowsShell
 			}
 		}
 
-		/// <summary>user32 SendMessage: the window's procedure handles the message on the window's thread while the caller waits.</summary>
-		static void SendMessage(IntPtr hwnd, int message, IntPtr wParam, IntPtr lParam)
+		/// <summary>user32 SendMessage: the window's procedure handles the message on the window's thread while the caller
+		/// waits; a registration ended meanwhile gets no more notices.</summary>
+		static void SendMessage(Registration r, IntPtr wParam, IntPtr lParam)
 		{
-			Control window = Control.FromHandle(hwnd);
+			Control window = Control.FromHandle(r.Window);
 			if (window == null || window.IsDisposed)
 				return;
 			try
 			{
 				window.Invoke((MethodInvoker)delegate
 				{
-					Message m = Message.Create(hwnd, message, wParam, lParam);
-					window.WindowTarget.OnMessage(ref m);
+					Message m = Message.Create(r.Window, r.Message, wParam, lParam);
+					if (IsRegistered(r))
+						window.WindowTarget.OnMessage(ref m);
 				});
 			}
 			catch (Exception e) when (e is ObjectDisposedException || e is InvalidOperationException)
