@@ -12,6 +12,14 @@ namespace Cysaren.TemplateEngine
         private static readonly Regex Variable = new Regex("%([A-Za-z]+)%");
         private readonly Dictionary<string, string> m_Variables = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
+        /// <summary>
+        /// The variables' names with their values.
+        /// </summary>
+        public IEnumerable<KeyValuePair<string, string>> Variables
+        {
+            get { return m_Variables; }
+        }
+
         public void Add(string pName, string pValue)
         {
             m_Variables[pName] = pValue;

@@ -28,5 +28,24 @@ namespace Cysaren.ExchangeServerToolbox.MailSafe
             get { return (string)this["DatabaseConnectionString"]; }
             set { this["DatabaseConnectionString"] = value; }
         }
+
+        /// <summary>
+        /// The certificate (.pfx file) that signs each archived mail; empty: none is signed.
+        /// </summary>
+        [UserScopedSetting]
+        [DefaultSettingValue("")]
+        public string SignatureCertificate
+        {
+            get { return (string)this["SignatureCertificate"]; }
+            set { this["SignatureCertificate"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("")]
+        public string SignatureCertificatePassword
+        {
+            get { return (string)this["SignatureCertificatePassword"]; }
+            set { this["SignatureCertificatePassword"] = value; }
+        }
     }
 }

@@ -26,5 +26,10 @@ namespace Cysaren.ExchangeServerToolbox.MailSafe.DatabaseLibrary
         /// The whole RFC 822 mail.
         /// </summary>
         public byte[] Data { get; set; }
+
+        /// <summary>
+        /// Data's signature by the Signator; null where none was set up.
+        /// </summary>
+        public byte[] Signature { get; set; }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Cysaren.ExchangeServerToolbox.Interfaces;
 using Cysaren.ExchangeServerToolbox.MailSafe.DatabaseLibrary;
+using Cysaren.ExchangeServerToolbox.MailSafe.SignatorLibrary;
 using Cysaren.ExchangeServerToolbox.MailSafe.Storages.Classes;
 using Npgsql;
 
@@ -39,6 +40,7 @@ namespace Cysaren.ExchangeServerToolbox.MailSafe.Storages
                 Subject = pMsg.Subject,
                 Data = pMsg.ContentReaderStream.ToArray()
             };
+            mail.Signature = Signator.Sign(mail.Data);
             using (NpgsqlConnection connection = Open())
                 return typeof(MailObject).Name + "/" + DatabaseMapper.Insert(connection, mail);
         }

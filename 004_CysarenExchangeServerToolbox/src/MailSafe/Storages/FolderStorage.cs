@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Cysaren.ExchangeServerToolbox.Interfaces;
+using Cysaren.ExchangeServerToolbox.MailSafe.SignatorLibrary;
 using Cysaren.ExchangeServerToolbox.MailSafe.Storages.Classes;
 using Cysaren.ExtensionMethods;
 using Cysaren.Net;
@@ -26,17 +27,29 @@ namespace Cysaren.ExchangeServerToolbox.MailSafe.Storages
 
         public override string Store(IESTMailMessage pMsg)
         {
-            TemplateVariableContext variables = new TemplateVariableContext();
-            variables.Add("Year", pMsg.ReceivedTime.ToString("yyyy"));
-            variables.Add("Month", pMsg.ReceivedTime.ToString("MM"));
-            variables.Add("Day", pMsg.ReceivedTime.ToString("dd"));
-            variables.Add("Direction", pMsg.MailDirection.ToString());
-            string folder = variables.Apply(m_PathTemplate);
+            string folder = PathVariables(pMsg.ReceivedTime, pMsg.MailDirection).Apply(m_PathTemplate);
             Directory.CreateDirectory(folder);
             string file = Path.Combine(folder, pMsg.ReceivedTime.ToString("yyyyMMdd-HHmmss") + "-" + Guid.NewGuid().ToString("N") + ".eml");
-            File.WriteAllBytes(file, pMsg.ContentReaderStream.ToArray());
+            byte[] data = pMsg.ContentReaderStream.ToArray();
+            File.WriteAllBytes(file, data);
+            byte[] signature = Signator.Sign(data);
+            if (signature != null)
+                File.WriteAllBytes(file + ".sig", signature);
             File.SetLastWriteTime(file, pMsg.ReceivedTime);
             return file;
+        }
+
+        /// <summary>
+        /// The variables of the backup path for a mail received at pReceivedTime in pDirection.
+        /// </summary>
+        public static TemplateVariableContext PathVariables(DateTime pReceivedTime, MailDirection pDirection)
+        {
+            TemplateVariableContext variables = new TemplateVariableContext();
+            variables.Add("Year", pReceivedTime.ToString("yyyy"));
+            variables.Add("Month", pReceivedTime.ToString("MM"));
+            variables.Add("Day", pReceivedTime.ToString("dd"));
+            variables.Add("Direction", pDirection.ToString());
+            return variables;
         }
 
         public override bool IsMailinStore(string pMessageId, DateTime pReceivedTime)

@@ -1,0 +1,96 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+using Cysaren.Shell;
+
+namespace Cysaren.ExchangeServerToolbox.MailSafe.SignatorLibrary.GUI
+{
+    /// <summary>
+    /// Edits the certificate that signs the archived mails (MailSafeEngine.Settings) and shows
+    /// whose it is.
+    /// </summary>
+    public class UserControlSignator : UserControl
+    {
+        private PathEdit pathEditCertificate;
+        private TextBox textBoxPassword;
+        private Label labelCertificate;
+        private ComponentResourceManager m_Resources;
+        private bool m_Showing;
+
+        public UserControlSignator()
+        {
+            InitializeComponent();
+            if (LicenseManager.UsageMode == LicenseUsageMode.Designtime)
+                return;
+            ShowSettings();
+            MailSafeEngine.Settings.SettingsLoaded += delegate { ShowSettings(); };
+        }
+
+        private void ShowSettings()
+        {
+            m_Showing = true;
+            pathEditCertificate.Path = MailSafeEngine.Settings.SignatureCertificate;
+            textBoxPassword.Text = MailSafeEngine.Settings.SignatureCertificatePassword;
+            m_Showing = false;
+            ShowCertificate();
+        }
+
+        private void Field_Changed(object sender, EventArgs e)
+        {
+            if (m_Showing)
+                return;
+            MailSafeEngine.Settings.SignatureCertificate = pathEditCertificate.Path.Trim();
+            MailSafeEngine.Settings.SignatureCertificatePassword = textBoxPassword.Text;
+            ShowCertificate();
+        }
+
+        /// <summary>
+        /// Shows the certificate's subject and validity, that none is set, or why it can't be read.
+        /// </summary>
+        private void ShowCertificate()
+        {
+            try
+            {
+                var certificate = Signator.Certificate;
+                labelCertificate.Text = certificate == null ? m_Resources.GetString("NoCertificate")
+                    : string.Format(m_Resources.GetString("Certificate012"), certificate.Subject, certificate.NotBefore, certificate.NotAfter);
+            }
+            catch (Exception ex)
+            {
+                labelCertificate.Text = ex.Message;
+            }
+        }
+
+        private void InitializeComponent()
+        {
+            m_Resources = new ComponentResourceManager(typeof(UserControlSignator));
+            SuspendLayout();
+            Add<Label>("labelTitle");
+            Add<Label>("labelFile");
+            pathEditCertificate = Add<PathEdit>("pathEditCertificate");
+            pathEditCertificate.FolderMode = false;
+            pathEditCertificate.FileFilter = m_Resources.GetString("pathEditCertificate.FileFilter");
+            Add<Label>("labelPassword");
+            textBoxPassword = Add<TextBox>("textBoxPassword");
+            textBoxPassword.UseSystemPasswordChar = true;
+            labelCertificate = Add<Label>("labelCertificate");
+            pathEditCertificate.Change += Field_Changed;
+            textBoxPassword.TextChanged += Field_Changed;
+            m_Resources.ApplyResources(this, "$this");
+            Name = "UserControlSignator";
+            ResumeLayout(false);
+        }
+
+        /// <summary>
+        /// A new control named pName, with its texts and place from the resources, on this control.
+        /// </summary>
+        private T Add<T>(string pName) where T : Control, new()
+        {
+            T control = new T();
+            control.Name = pName;
+            m_Resources.ApplyResources(control, pName);
+            Controls.Add(control);
+            return control;
+        }
+    }
+}
