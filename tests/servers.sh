@@ -37,3 +37,18 @@ CONF
   slapd -f /tmp/est-slapd/slapd.conf -h ldap://127.0.0.1:10389/
   for i in $(seq 30); do bash -c 'echo > /dev/tcp/127.0.0.1/10389' 2>/dev/null && break; sleep 1; done
 fi
+# clamd: Debian's clamav-daemon on 127.0.0.1:3310, with its config and one signature (the EICAR test
+# file, as Eicar-Test-Signature) under /tmp/est-clamav, since no signatures can be downloaded.
+if ! bash -c 'echo > /dev/tcp/127.0.0.1/3310' 2>/dev/null; then
+  mkdir -p /tmp/est-clamav/db
+  echo 'Eicar-Test-Signature:0:*:58354f2150254041505b345c505a58353428505e2937434329377d2445494341522d5354414e444152442d414e544956495255532d544553542d46494c452124482b482a' > /tmp/est-clamav/db/est.ndb
+  cat > /tmp/est-clamav/clamd.conf <<CONF
+TCPSocket 3310
+TCPAddr 127.0.0.1
+DatabaseDirectory /tmp/est-clamav/db
+PidFile /tmp/est-clamav/clamd.pid
+LogFile /tmp/est-clamav/clamd.log
+CONF
+  clamd -c /tmp/est-clamav/clamd.conf
+  for i in $(seq 30); do bash -c 'echo > /dev/tcp/127.0.0.1/3310' 2>/dev/null && break; sleep 1; done
+fi

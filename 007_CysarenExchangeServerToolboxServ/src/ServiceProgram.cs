@@ -1,7 +1,4 @@
 using Cysaren.ComponentModel;
-using Cysaren.Entities;
-using Cysaren.EventSink;
-using Cysaren.Logging;
 using Cysaren.ServiceProcess;
 using Cysaren.Utils;
 using System;

@@ -43,7 +43,7 @@ namespace Cysaren.ExchangeServerToolbox.Interfaces
 			{
 				// Only the existence of the service is tested. Reading Status throws when the
 				// service is absent.
-				ServiceControllerStatus status = new ServiceController("MSExchangeIS").Status;
+				ServiceControllerStatus status = new Cysaren.ServiceProcess.ServiceController("MSExchangeIS").Status;
 				returnValue = ExchangeServerVersion.Exchange2003;
 			}
 			catch (Exception)
@@ -51,7 +51,7 @@ namespace Cysaren.ExchangeServerToolbox.Interfaces
 			}
 			try
 			{
-				ServiceControllerStatus status = new ServiceController("MSExchangeTransport").Status;
+				ServiceControllerStatus status = new Cysaren.ServiceProcess.ServiceController("MSExchangeTransport").Status;
 				// Checked second, so this result wins when both services exist.
 				returnValue = ExchangeServerVersion.Exchange2007_2010;
 			}
