@@ -5,6 +5,7 @@ using System.Configuration;
 using System.IO;
 using System.IO.Compression;
 using System.ServiceProcess;
+using Cysaren.Data;
 using Cysaren.ExchangeServerToolbox.RulesEngine;
 
 namespace Cysaren.ExchangeServerToolbox
@@ -53,8 +54,20 @@ namespace Cysaren.ExchangeServerToolbox
         public bool SaveUndoEnable
         {
             get { return m_SaveUndoEnable; }
-            set { m_SaveUndoEnable = value; }
+            set
+            {
+                if (m_SaveUndoEnable == value)
+                    return;
+                m_SaveUndoEnable = value;
+                if (SaveUndoEnableChanged != null)
+                    SaveUndoEnableChanged(this, new BoolEventArgs(value));
+            }
         }
+
+        /// <summary>
+        /// Raised when SaveUndoEnable changes (the console's save and discard actions follow it).
+        /// </summary>
+        public event EventHandler<BoolEventArgs> SaveUndoEnableChanged;
 
         public RulesCollection IncomingRules
         {
@@ -72,6 +85,15 @@ namespace Cysaren.ExchangeServerToolbox
         {
             get { return m_InternalRules ?? (m_InternalRules = RulesCollection.Load(Path.Combine(SettingsFolder, "InternalRules.config"))); }
             set { m_InternalRules = value; }
+        }
+
+        /// <summary>
+        /// Tells of an edit that is not a setting's value, such as a rule added to pSender: it is
+        /// stored by Save and discarded by Reload.
+        /// </summary>
+        public void Changed(object pSender, ObjectEventArgs pEventArgs)
+        {
+            SaveUndoEnable = true;
         }
 
         protected override void OnPropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -26,6 +26,18 @@ namespace Cysaren.ComponentModel
 
         public EventLogEntryType LogType { get; set; }
 
+        [NonSerialized]
+        private System.Drawing.Image m_IconImage;
+
+        /// <summary>
+        /// The icon a list shows for the entry.
+        /// </summary>
+        public System.Drawing.Image IconImage
+        {
+            get { return m_IconImage; }
+            set { m_IconImage = value; }
+        }
+
         /// <summary>
         /// The entry this object was read from; null for an object not read from a log.
         /// </summary>

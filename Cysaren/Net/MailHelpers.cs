@@ -13,6 +13,14 @@ namespace Cysaren.Net
         static readonly Regex EncodedWord = new Regex(@"=\?([^?]+)\?([BbQq])\?([^?]*)\?=(\s+(?==\?))?");
 
         /// <summary>
+        /// True for an address of the form local@domain (no spaces, one @, a dot in the domain).
+        /// </summary>
+        public static bool IsValidEmailAddress(string pAddress)
+        {
+            return pAddress != null && Regex.IsMatch(pAddress, @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
+        }
+
+        /// <summary>
         /// The header block of a mail: everything before the first empty line.
         /// </summary>
         public static string GetMailHeader(string pMail)

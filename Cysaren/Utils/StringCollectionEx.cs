@@ -41,6 +41,14 @@ namespace Cysaren.Utils
             return values;
         }
 
+        /// <summary>
+        /// The entries, one per line.
+        /// </summary>
+        public override string ToString()
+        {
+            return Text;
+        }
+
         public string ToString(string pSeparator)
         {
             return string.Join(pSeparator, ToArray());

@@ -5,7 +5,7 @@ using System.ServiceProcess;
 using ServiceController = Cysaren.ServiceProcess.ServiceController;
 using System.Windows.Forms;
 
-namespace Cysaren.ExchangeServerToolbox.Interfaces
+namespace Cysaren.ExchangeServerToolbox
 {
 	/// <summary>
 	/// version of Exchange server

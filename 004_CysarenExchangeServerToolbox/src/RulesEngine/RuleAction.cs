@@ -45,7 +45,7 @@ namespace Cysaren.ExchangeServerToolbox.RulesEngine
         public override void Execute(ESTMailMessage pMail)
         {
             pMail.DeliveryAbort = true;
-            pMail.Status = Interfaces.ExchangeServer.Version == ExchangeServerVersion.Exchange2003 ? ExchangeMessageStatus.AbortDelivery : ExchangeMessageStatus.SMTP_ACCEPT_DROP;
+            pMail.Status = ExchangeServer.Version == ExchangeServerVersion.Exchange2003 ? ExchangeMessageStatus.AbortDelivery : ExchangeMessageStatus.SMTP_ACCEPT_DROP;
         }
     }
 

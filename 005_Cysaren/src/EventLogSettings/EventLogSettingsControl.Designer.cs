@@ -5,7 +5,6 @@ namespace EventLogSettings
     using System.Drawing;
     using System.Windows.Forms;
 
-    using Cysaren.Forms.Controls;
     using Cysaren.Forms.UserControls;
 
     /// <content>

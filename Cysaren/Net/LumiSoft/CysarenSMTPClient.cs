@@ -38,6 +38,14 @@ namespace Cysaren.Net.LumiSoft
         }
 
         /// <summary>
+        /// A new mail from the address pFrom to the address pTo.
+        /// </summary>
+        public static Mail_Message CreateMail_Message(string pSubject, string pFrom, string pTo, bool pMultipart)
+        {
+            return CreateMail_Message(pSubject, new Mail_t_Mailbox(null, pFrom), new Mail_t_Mailbox(null, pTo), pMultipart);
+        }
+
+        /// <summary>
         /// Makes pEntity's body multipart/alternative with pText as text/plain and pHtml as text/html.
         /// </summary>
         public static void AddMailContent(MIME_Entity pEntity, string pText, string pHtml)

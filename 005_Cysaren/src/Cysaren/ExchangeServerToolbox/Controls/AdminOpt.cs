@@ -173,7 +173,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 				// Each selected file is processed on its own thread, so several test mails run at
 				// once and finish in any order; fileName is copied per iteration so each thread
 				// keeps its own file.
-				new Thread(delegate
+				new Thread(delegate ()
 				{
 					MessageFromFile mff = new MessageFromFile(fileName);
 					ESTClientCannel.ProcessMessage(mff, ProcessMode.ClientLog);

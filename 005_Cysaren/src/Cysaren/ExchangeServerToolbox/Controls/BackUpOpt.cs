@@ -10,7 +10,6 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 	using Cysaren.ExchangeServerToolbox.MailSafe.Utils;
 	using Cysaren.Forms;
 	using Cysaren.Forms.UserControls;
-	using Cysaren.MMC3;
 	using Cysaren.Shell;
 	using Cysaren.TemplateEngine;
 	using Cysaren.Utils;

@@ -14,11 +14,9 @@ using LumiSoft.Net.Mail;
 using LumiSoft.Net.SMTP.Client;
 using System.Threading;
 using System.Net.Mail;
-using Cysaren.Net.PostOffice;
 using Cysaren.Utils.Domain;
 using Cysaren.Forms.UserControls;
 using System.Collections.Generic;
-using LumiSoft.Net.IMAP.Client;
 
 
 namespace Cysaren.ExchangeServerToolbox.Controls

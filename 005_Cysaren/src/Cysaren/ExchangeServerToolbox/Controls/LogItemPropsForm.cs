@@ -13,6 +13,7 @@ using Cysaren.ExchangeServerToolbox.MailSafe;
 using Cysaren.ExchangeServerToolbox.MailSafe.DatabaseLibrary;
 using Cysaren.ExchangeServerToolbox.MailSafe.GUI;
 using Cysaren.ExchangeServerToolbox.MailSafe.Storages;
+using Cysaren.ExchangeServerToolbox.MailSafe.Storages.Classes;
 using Cysaren.ExchangeServerToolbox.MailSafe.Utils;
 using Cysaren.ExchangeServerToolbox.MMC3;
 using Cysaren.ExchangeServerToolbox.MMC3.Properties;
@@ -78,23 +79,6 @@ namespace Cysaren.ExchangeServerToolbox.Controls
         {
             lBackupPath.Text = string.Empty;
 
-            // Cancel the running archive check and wait briefly so that a fresh check can start
-            // for the newly selected row. If the worker is still busy after the wait, no new check
-            // starts, and the pending completion applies SetBackupPath to whatever entry is
-            // current by then.
-            if (backgroundWorker1.IsBusy)
-            {
-                backgroundWorker1.CancelAsync();
-                System.Threading.Thread.Sleep(100);
-            }
-            if (!backgroundWorker1.IsBusy)
-            {
-                // DoWork runs IsMailinStore off the UI thread. RunWorkerCompleted then calls
-                // SetBackupPath, which touches the controls, on the thread that started the
-                // worker.
-                backgroundWorker1.RunWorkerAsync();
-            }
-
             // Marks the backup context menu as hosted in the console before any path is set.
             contextMenuBackup1.IsMMC = true;
 
@@ -112,6 +96,23 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             // The list is shared across the console and indexed by row. A null entry falls through
             // to the else branch, which disables the fields instead of filling them.
             _LogItemProperties = LogListBaseWindowsEventLog<ESTMailMessage>.Instance[_SelectedRow];
+
+            // Cancel the running archive check and wait briefly so that a fresh check can start
+            // for the newly selected row. If the worker is still busy after the wait, no new check
+            // starts, and the pending completion applies SetBackupPath to whatever entry is
+            // current by then.
+            if (backgroundWorker1.IsBusy)
+            {
+                backgroundWorker1.CancelAsync();
+                System.Threading.Thread.Sleep(100);
+            }
+            if (!backgroundWorker1.IsBusy)
+            {
+                // DoWork runs IsMailinStore off the UI thread. RunWorkerCompleted then calls
+                // SetBackupPath, which touches the controls, on the thread that started the
+                // worker.
+                backgroundWorker1.RunWorkerAsync();
+            }
 
             if (_LogItemProperties != null)
             {
@@ -244,7 +245,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 
         void SelectNextRow(object sender, EventArgs e)
         {
-            ReadPreviousLogEntry();
+            ReadNextLogEntry();
             LogList_RowSelect();
         }
 
@@ -254,7 +255,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 
         void SelectPreviousRow(object sender, EventArgs e)
         {
-            ReadNextLogEntry();
+            ReadPreviousLogEntry();
             LogList_RowSelect();
         }
 

@@ -50,7 +50,9 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 					// The designer sets both boxes to Checked, so they are first set from the
 					// actual rules; the Reset args are passed only because the handler's signature
 					// requires them.
+					bool save = Settings.Default.SaveUndoEnable;
 					this.Root_CollectionChanged(this, new System.ComponentModel.ListChangedEventArgs(System.ComponentModel.ListChangedType.Reset, -1));
+					Settings.Default.SaveUndoEnable = save;
 					// Later edits to the incoming rules keep both boxes in sync without reopening
 					// the page.
 					Settings.Default.IncomingRules.ListChanged += new ListChangedEventHandler(this.Root_CollectionChanged);

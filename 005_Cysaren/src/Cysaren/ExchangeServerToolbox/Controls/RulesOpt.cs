@@ -1,6 +1,7 @@
 using System;
 using Cysaren.Data;
 using Cysaren.ExchangeServerToolbox.RulesEngine;
+using Cysaren.ExchangeServerToolbox.MMC3;
 using System.Windows.Forms;
 using Microsoft.ManagementConsole;
 using ScopeNode=Microsoft.ManagementConsole.ScopeNode;

@@ -19,7 +19,7 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
         /// </summary>
         public static new ScopeNode ScopeNode
         {
-            get { return ((View)m_Shown).ScopeNode; }
+            get { return ((Microsoft.ManagementConsole.View)m_Shown).ScopeNode; }
         }
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
         /// </summary>
         public static new void SelectScopeNode(ScopeNode pScopeNode)
         {
-            ((View)m_Shown).SelectScopeNode(pScopeNode);
+            ((Microsoft.ManagementConsole.View)m_Shown).SelectScopeNode(pScopeNode);
         }
 
         public ESTViewFormHost()

@@ -1,5 +1,3 @@
-using ESTInterfaces;
-
 namespace Cysaren.ExchangeServerToolbox.MMC3
 {
     public static class MMCConstants

@@ -51,7 +51,7 @@ namespace Cysaren.ExchangeServerToolbox.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to ESTMailBackup.
+        ///   Looks up a localized string similar to Mail backup.
         /// </summary>
         internal static string mailsrc_Backup {
             get {
@@ -60,7 +60,7 @@ namespace Cysaren.ExchangeServerToolbox.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to ESTMailIn.
+        ///   Looks up a localized string similar to Incoming mail.
         /// </summary>
         internal static string mailsrc_in {
             get {
@@ -69,7 +69,7 @@ namespace Cysaren.ExchangeServerToolbox.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to ESTMailInternal.
+        ///   Looks up a localized string similar to Internal mail.
         /// </summary>
         internal static string mailsrc_intern {
             get {
@@ -78,7 +78,7 @@ namespace Cysaren.ExchangeServerToolbox.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to ESTMailOut.
+        ///   Looks up a localized string similar to Outgoing mail.
         /// </summary>
         internal static string mailsrc_out {
             get {
@@ -130,5 +130,69 @@ namespace Cysaren.ExchangeServerToolbox.Properties {
                 return ResourceManager.GetString("TestMailSuccess", resourceCulture);
             }
         }
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap Filter {
+            get {
+                object obj = ResourceManager.GetObject("Filter", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Loading the log entries.
+        /// </summary>
+        internal static string LoadingLogEntries {
+            get {
+                return ResourceManager.GetString("LoadingLogEntries", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Log entries loaded.
+        /// </summary>
+        internal static string LoadingLogEntriesDone {
+            get {
+                return ResourceManager.GetString("LoadingLogEntriesDone", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to IN.
+        /// </summary>
+        internal static string Shortcut_Mail_In {
+            get {
+                return ResourceManager.GetString("Shortcut_Mail_In", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to INT.
+        /// </summary>
+        internal static string Shortcut_Mail_Int {
+            get {
+                return ResourceManager.GetString("Shortcut_Mail_Int", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OUT.
+        /// </summary>
+        internal static string Shortcut_Mail_Out {
+            get {
+                return ResourceManager.GetString("Shortcut_Mail_Out", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to -.
+        /// </summary>
+        internal static string Shortcut_Unknown {
+            get {
+                return ResourceManager.GetString("Shortcut_Unknown", resourceCulture);
+            }
+        }
+        
     }
 }

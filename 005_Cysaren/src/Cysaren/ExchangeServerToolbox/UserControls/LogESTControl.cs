@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Cysaren.ComponentModel;
-using Cysaren.ExchangeServerToolbox.MMC3.Properties;
 
 namespace Cysaren.ExchangeServerToolbox.UserControls
 {
@@ -30,7 +29,7 @@ namespace Cysaren.ExchangeServerToolbox.UserControls
             bar.WrapContents = false;
             bar.Controls.Add(m_FilterTextBox);
             bar.Controls.Add(m_FilterColumnComboBox);
-            bar.Controls.Add(NewButton(Resources.Filter, "Filter", ApplyFilter));
+            bar.Controls.Add(NewButton(Properties.Resources.Filter, "Filter", ApplyFilter));
             bar.Controls.Add(NewButton(null, "Refresh", RefreshList));
             bar.Controls.Add(NewButton(null, "Copy", delegate { if (CopyToClipboard != null) CopyToClipboard(); }));
             Controls.Add(bar);

@@ -384,16 +384,6 @@ namespace Cysaren.ExchangeServerToolbox.MMC3.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Bitmap.
-        /// </summary>
-        internal static System.Drawing.Bitmap Filter {
-            get {
-                object obj = ResourceManager.GetObject("Filter", resourceCulture);
-                return ((System.Drawing.Bitmap)(obj));
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to Incoming.
         /// </summary>
         internal static string Incoming {
@@ -426,24 +416,6 @@ namespace Cysaren.ExchangeServerToolbox.MMC3.Properties {
         internal static string LoadingAutoWhitelistFromFile {
             get {
                 return ResourceManager.GetString("LoadingAutoWhitelistFromFile", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Loading the log entries.
-        /// </summary>
-        internal static string LoadingLogEntries {
-            get {
-                return ResourceManager.GetString("LoadingLogEntries", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Log entries loaded.
-        /// </summary>
-        internal static string LoadingLogEntriesDone {
-            get {
-                return ResourceManager.GetString("LoadingLogEntriesDone", resourceCulture);
             }
         }
         
@@ -669,42 +641,6 @@ namespace Cysaren.ExchangeServerToolbox.MMC3.Properties {
         internal static string SearchResults {
             get {
                 return ResourceManager.GetString("SearchResults", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to IN.
-        /// </summary>
-        internal static string Shortcut_Mail_In {
-            get {
-                return ResourceManager.GetString("Shortcut_Mail_In", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to INT.
-        /// </summary>
-        internal static string Shortcut_Mail_Int {
-            get {
-                return ResourceManager.GetString("Shortcut_Mail_Int", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to OUT.
-        /// </summary>
-        internal static string Shortcut_Mail_Out {
-            get {
-                return ResourceManager.GetString("Shortcut_Mail_Out", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to -.
-        /// </summary>
-        internal static string Shortcut_Unknown {
-            get {
-                return ResourceManager.GetString("Shortcut_Unknown", resourceCulture);
             }
         }
         

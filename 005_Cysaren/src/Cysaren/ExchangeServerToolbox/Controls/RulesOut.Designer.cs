@@ -2,7 +2,7 @@
 
 namespace Cysaren.ExchangeServerToolbox.Controls
 {
-  partial class RulesOutgoing
+  partial class RulesOut
   {
     /// <summary> 
     /// Required designer variable.
@@ -32,7 +32,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private void InitializeComponent()
     {
-      System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(RulesOutgoing));
+      System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(RulesOut));
       this.outgoingRules = new Cysaren.ExchangeServerToolbox.RulesEngine.RulesList();
       this.gBIncoming = new Cysaren.Forms.UserControls.SingleLineGroupBox();
       this.ContentPanel.SuspendLayout();
@@ -67,13 +67,13 @@ namespace Cysaren.ExchangeServerToolbox.Controls
       this.gBIncoming.TitleColor = System.Drawing.Color.Black;
       this.gBIncoming.TitleFont = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
       // 
-      // RulesOutgoing
+      // RulesOut
       // 
       resources.ApplyResources(this, "$this");
       this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
       this.BackColor = System.Drawing.Color.Transparent;
       this.MinimumSize = new System.Drawing.Size(397, 208);
-      this.Name = "RulesOutgoing";
+      this.Name = "RulesOut";
       this.ContentPanel.ResumeLayout(false);
       this.gBIncoming.ResumeLayout(false);
       this.ResumeLayout(false);

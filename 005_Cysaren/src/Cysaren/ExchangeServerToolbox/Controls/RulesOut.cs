@@ -10,14 +10,14 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 
   using Cysaren.ExchangeServerToolbox;
 
-  public sealed partial class RulesOutgoing : ESTUserControlBase
+  public sealed partial class RulesOut : ESTUserControlBase
   {
     /// <summary>
     /// Builds the controls, binds the save path, then loads the saved outgoing rules. Any failure
     /// goes to HandleException, so the page still opens.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public RulesOutgoing()
+    public RulesOut()
     {
       try
       {
