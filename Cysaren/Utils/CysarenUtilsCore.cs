@@ -33,12 +33,16 @@ namespace Cysaren.Utils
         public static bool IsInitialized { get; private set; }
 
         /// <summary>
-        /// Checks that CoreObject names the product and its version, and makes it the running one.
+        /// Checks that CoreObject names the product and its version, and makes it the running one:
+        /// an exception that reaches a window's message loop then goes to the bug report
+        /// (BugReportingSendMode) and the program goes on.
         /// </summary>
         public static void Initialize()
         {
             if (string.IsNullOrEmpty(CoreObject.Product) || string.IsNullOrEmpty(CoreObject.ProductVarName) || CoreObject.Version == null)
                 throw new InvalidOperationException("CysarenUtilsCore.CoreObject must name the product and its version before Initialize.");
+            if (!IsInitialized)
+                System.Windows.Forms.Application.ThreadException += (sender, e) => EurekaLogSystem.ExceptionHandler.HandleException(e.Exception);
             IsInitialized = true;
         }
     }

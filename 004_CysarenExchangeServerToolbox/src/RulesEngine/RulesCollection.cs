@@ -107,13 +107,16 @@ namespace Cysaren.ExchangeServerToolbox.RulesEngine
         }
 
         /// <summary>
-        /// Enables or disables every rule with a condition of type T.
+        /// Enables or disables every rule with a condition of type T; the list tells of the change
+        /// when there is such a rule.
         /// </summary>
         public void SetRulesEnabled<T>(bool pEnabled) where T : Condition
         {
-            foreach (Rule rule in RulesWith<T>())
+            Rule[] rules = RulesWith<T>().ToArray();
+            foreach (Rule rule in rules)
                 rule.Enabled = pEnabled;
-            ResetBindings();
+            if (rules.Length > 0)
+                ResetBindings();
         }
 
         /// <summary>

@@ -27,6 +27,11 @@ namespace Cysaren.ExchangeServerToolbox.UserControls
                     IpAddressesChanged(this, EventArgs.Empty);
             };
             Controls.Add(m_TextBox);
+            Label caption = new Label();
+            caption.Text = "IP addresses of the mail gateways in front of this server (their mails count as coming from outside):";
+            caption.Dock = DockStyle.Top;
+            caption.Height = 20;
+            Controls.Add(caption);
         }
 
         public string IpAddresses
