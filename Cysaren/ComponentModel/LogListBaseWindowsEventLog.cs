@@ -20,6 +20,7 @@ namespace Cysaren.ComponentModel
         private static LogListBaseWindowsEventLog<T> m_Instance;
         private PropertyDescriptor m_SortProperty;
         private ListSortDirection m_SortDirection;
+        private EventLogEx m_EventLog;
 
         public event EventHandler InitBgThreadBegin;
         public event EventHandler InitBgThreadStep;
@@ -56,9 +57,9 @@ namespace Cysaren.ComponentModel
         /// </summary>
         public int SearchFromAndResultIndex { get; set; }
 
-        public EventLog EventLog
+        public EventLogEx EventLog
         {
-            get { return LogObjectBaseWindowsEventLog<T>.WindowsEventLog; }
+            get { return m_EventLog ?? (m_EventLog = new EventLogEx(LogObjectBaseWindowsEventLog<T>.WindowsEventLog.Log)); }
         }
 
         /// <summary>
