@@ -7,7 +7,6 @@ namespace Cysaren.ExchangeServerToolbox.Agent
     using System.Reflection;
     using System.Text;
     using System.Windows.Forms;
-    using Cysaren.ESTInterfaces;
     using Cysaren.ExchangePowershellCommands;
     using Resx = Cysaren.ExchangeServerToolbox.Agent.Properties.Resources;
     using Cysaren.Utils;

@@ -13,7 +13,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
-using IfMail = Cysaren.ExchangeServerToolbox.Interfaces.IMessage;
 
 namespace Cysaren.ExchangeServerToolbox.Agent
 {

@@ -132,7 +132,7 @@ namespace Cysaren.ExchangeServerToolbox.Agent.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Failed to install agents into the Exchange server.
+        ///   Looks up a localized string similar to Failed to install agents into the Exchange server: {0}.
         /// </summary>
         internal static string InstallAgentsFailed {
             get {
