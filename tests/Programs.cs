@@ -21,6 +21,7 @@ namespace Cysaren.Tests
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
             info.RedirectStandardError = true;
+            info.RedirectStandardInput = true;
             info.WorkingDirectory = BinFolder;
             return Process.Start(info);
         }

@@ -1,0 +1,80 @@
+using System.Diagnostics;
+using System.Linq;
+using System.IO;
+using System.ServiceProcess;
+using System.Xml.Linq;
+using Cysaren.ExchangePowershellCommands;
+using Cysaren.ServiceProcess;
+using Xunit;
+
+namespace Cysaren.Tests.Agents
+{
+    [Collection("ExchangeTransport")]
+    public class AgentProgramTests
+    {
+        public static readonly string AgentsConfig = Path.Combine(Programs.BinFolder, "ExchangeTransport", "agents.config");
+
+        public static string Run(string pExe, string pArguments)
+        {
+            using (Process process = Programs.Start(pExe, pArguments))
+            {
+                process.StandardInput.Close();
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output + process.ExitCode;
+            }
+        }
+
+        /// <summary>
+        /// The enabled state of each installed agent, by name.
+        /// </summary>
+        static string Agents()
+        {
+            return string.Join(",", XDocument.Load(AgentsConfig).Root.Elements("agent").Select(a => a.Attribute("name").Value + "=" + a.Attribute("enabled").Value));
+        }
+
+        [Fact]
+        public void InstallListDisableEnableUninstallAndUsage()
+        {
+            File.Delete(AgentsConfig);
+            Run("edgetransport.exe", "/install");
+            try
+            {
+                Assert.EndsWith("Done0", Run("ESTAgent.exe", "/install"));
+                Assert.Equal("ExchangeServerToolbox SMTP Agent=true,ExchangeServerToolbox Routing Agent=true", Agents());
+                Assert.Contains("TransportAgentFactory: Cysaren.ExchangeServerToolbox.Agent.ESTRoutingAgentFactory", Run("ESTAgent.exe", "/list"));
+                Assert.EndsWith("Done0", Run("ESTAgent.exe", "/disable"));
+                Assert.Equal("ExchangeServerToolbox SMTP Agent=false,ExchangeServerToolbox Routing Agent=false", Agents());
+                Assert.Equal(ServiceControllerStatus.Running, Service.GetServiceStatus("MSExchangeTransport"));
+                Assert.EndsWith("Done0", Run("ESTAgent.exe", "/enable"));
+                Assert.Equal("ExchangeServerToolbox SMTP Agent=true,ExchangeServerToolbox Routing Agent=true", Agents());
+                Assert.Contains("Agent ExchangeServerToolbox Routing Agent: loaded", File.ReadAllText("/tmp/ServiceControl/msexchangetransport.log"));
+                Assert.EndsWith("Done0", Run("ESTAgent.exe", "/uninstall"));
+                Assert.Equal("", Agents());
+                Assert.EndsWith("Done1", Run("ESTAgent.exe", "/uninstall"));
+                Assert.Contains("/disable\t\tdisable the Exchange agents", Run("ESTAgent.exe", ""));
+            }
+            finally
+            {
+                Service.SimpleStopService("MSExchangeTransport");
+            }
+        }
+
+        [Fact]
+        public void FailedInstallGivesItsMessage()
+        {
+            File.WriteAllText(AgentsConfig, "broken");
+            try
+            {
+                string message = ExchangePowerShellCommands.InstallExchange2007Agents();
+                Assert.Contains("transport agent ExchangeServerToolbox SMTP Agent could not be installed properly", message);
+                Assert.Contains("Please try installing manually", message);
+                Assert.False(ExchangePowerShellCommands.AreExchange2007AgentsInstalled());
+            }
+            finally
+            {
+                File.Delete(AgentsConfig);
+            }
+        }
+    }
+}
