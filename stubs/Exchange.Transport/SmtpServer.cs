@@ -4,6 +4,7 @@ using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("edgetransport")]
 [assembly: InternalsVisibleTo("System.Management.Automation")]
+[assembly: InternalsVisibleTo("ExchangeServerToolbox.Tests")]
 
 namespace Microsoft.Exchange.Data.Transport
 {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Cysaren.Tests.Agents
 {
-    [Collection("ExchangeTransport")]
+    [Collection("Engine")]
     public class AgentProgramTests
     {
         public static readonly string AgentsConfig = Path.Combine(Programs.BinFolder, "ExchangeTransport", "agents.config");
