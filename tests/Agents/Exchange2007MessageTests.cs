@@ -44,7 +44,7 @@ namespace Cysaren.Tests.Agents
         }
 
         [Fact]
-        public void RejectDropAndRecipientsAreWrittenIntoTheMail()
+        public void RejectRecipientsContentAndDropAreWrittenIntoTheMail()
         {
             ReceiveMessageEventSource source = new ReceiveMessageEventSource();
             MailItem item = NewMailItem();
@@ -60,6 +60,10 @@ namespace Cysaren.Tests.Agents
                 message.AddRCPT(new[] { "ivy@example.com" }, true);
                 Assert.Equal("gina@example.com;hank@example.com;ivy@example.com", message.SMTPRecipients.ToString(";"));
                 Assert.Equal(3, item.Recipients.Count);
+
+                message.SetContentByteArray(Encoding.ASCII.GetBytes("Subject: changed\r\n\r\nHi.\r\nunused"), 25);
+                Assert.Equal("changed", item.Message.Subject);
+                Assert.Equal(25, message.ContentByteArray.Length);
 
                 message.MessageStatus = (uint)ExchangeMessageStatus.SMTP_ACCEPT_DROP;
                 Assert.Equal(0, item.Recipients.Count);
