@@ -5,6 +5,7 @@ using System.ServiceProcess;
 using System.Xml.Linq;
 using Cysaren.ExchangePowershellCommands;
 using Cysaren.ServiceProcess;
+using ServiceControl;
 using Xunit;
 
 namespace Cysaren.Tests.Agents
@@ -46,9 +47,11 @@ namespace Cysaren.Tests.Agents
                 Assert.EndsWith("Done0", Run("ESTAgent.exe", "/disable"));
                 Assert.Equal("ExchangeServerToolbox SMTP Agent=false,ExchangeServerToolbox Routing Agent=false", Agents());
                 Assert.Equal(ServiceControllerStatus.Running, Service.GetServiceStatus("MSExchangeTransport"));
+                string log = Path.Combine(ServiceManager.StateFolder, "msexchangetransport.log");
+                File.WriteAllText(log, string.Empty);
                 Assert.EndsWith("Done0", Run("ESTAgent.exe", "/enable"));
                 Assert.Equal("ExchangeServerToolbox SMTP Agent=true,ExchangeServerToolbox Routing Agent=true", Agents());
-                Assert.Contains("Agent ExchangeServerToolbox Routing Agent: loaded", File.ReadAllText("/tmp/ServiceControl/msexchangetransport.log"));
+                Assert.Contains("Agent ExchangeServerToolbox Routing Agent: loaded", File.ReadAllText(log));
                 Assert.EndsWith("Done0", Run("ESTAgent.exe", "/uninstall"));
                 Assert.Equal("", Agents());
                 Assert.EndsWith("Done1", Run("ESTAgent.exe", "/uninstall"));
