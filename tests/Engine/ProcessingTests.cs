@@ -69,7 +69,7 @@ namespace Cysaren.Tests.Engine
         {
             string id;
             using (MessageFromFile mail = Process(EngineMails.Infected, out id))
-                Assert.Equal(ExchangeMessageStatus.SMTP_ACCEPT_DROP, (ExchangeMessageStatus)mail.MessageStatus);
+                Assert.Equal(ExchangeServer.Version == ExchangeServerVersion.Exchange2003 ? ExchangeMessageStatus.AbortDelivery : ExchangeMessageStatus.SMTP_ACCEPT_DROP, (ExchangeMessageStatus)mail.MessageStatus);
             ESTMailMessage entry = EngineMails.LogEntryOf(id);
             Assert.True(entry.HasVirus && entry.DeliveryAbort);
             Assert.StartsWith("Eicar-Test-Signature", entry.VirusName);
