@@ -1,10 +1,12 @@
 using System.Diagnostics;
-using Cysaren.ComponentModel;
+using Cysaren.ExchangeServerToolbox;
 
-namespace Cysaren.ExchangeServerToolbox
+namespace Cysaren.ComponentModel
 {
     /// <summary>
-    /// An entry of the product's event log: a source, a text and the mail it is about.
+    /// An entry of the product's event log: a source, a text and the mail it is about. It is in
+    /// the framework's namespace, where its callers look for it, but with the product, whose mail
+    /// it carries.
     /// </summary>
     public class Log
     {

@@ -61,7 +61,7 @@ namespace Cysaren.Tests.Engine
             Assert.Equal("erin@example.org", entry.Sender);
             Assert.Equal("frank@example.com", entry.SMTPRecipientsDisplay);
             Assert.Equal(EventLogEntryType.Information, entry.LogType);
-            Assert.Equal(Log.GetEventSourceID(entry.LogSource), entry.EventLogEntry.InstanceId);
+            Assert.Equal(Cysaren.ComponentModel.Log.GetEventSourceID(entry.LogSource), entry.EventLogEntry.InstanceId);
         }
 
         [Fact]
