@@ -121,6 +121,8 @@ namespace ServiceControl
                 }
                 if (ReadState(pName) != null)
                     throw new InvalidOperationException("An instance of the service " + pName + " is already running.");
+                // A service that ended by itself leaves mono-service's lock behind.
+                File.Delete(StatePath(pName, ".lock"));
                 File.WriteAllText(StatePath(pName, ".sh"), "exec setsid " + CommandLine(pName, imagePath) + " </dev/null >>\"" + StatePath(pName, ".log") + "\" 2>&1\n");
                 ProcessStartInfo info = new ProcessStartInfo("/bin/sh", "\"" + StatePath(pName, ".sh") + "\"");
                 info.UseShellExecute = false;
