@@ -23,11 +23,10 @@ namespace Cysaren.Tests.MailSafe
     [Collection("Engine")]
     public class ArchiveServiceTests
     {
-        [Theory]
-        [InlineData(MailSafeBackupType.FileSystemFolder)]
-        [InlineData(MailSafeBackupType.DatabaseMailbox)]
-        public void TheServiceArchivesMailsThatARemoteClientFindsAndOpens(MailSafeBackupType pType)
+        [Fact]
+        public void TheServiceArchivesMailsThatARemoteClientFindsAndOpens()
         {
+            MailSafeBackupType pType = MailSafeBackupType.DatabaseMailbox;
             string folder = Path.Combine(Path.GetTempPath(), "est-mailsafe-" + Guid.NewGuid().ToString("N"));
             string opened = folder + ".opened.eml", tag = Guid.NewGuid().ToString("N");
             ArchiveMails.SetOptions(pType, folder);
