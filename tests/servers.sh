@@ -2,8 +2,10 @@
 # Starts on 127.0.0.1 the servers the tests use, where they are not running yet.
 # spamd: the service SpamdServiceControl in the service control stand-in (bin/ServiceControl.exe),
 # run by bin/spamdservice.exe with the SpamD settings: TELL allowed, X-Spam-Report added to spam,
-# one Bayes database that spamd can write.
+# one Bayes database that spamd can write, the product's .cf files of SpamD.SiteRulesFolder.
 bin=$(cd "$(dirname "$0")/../bin" && pwd)
+# spamd.exe of SpamAssassin for Windows (stand-in over Debian's spamd) where SpamD.EXEFileLocation is.
+install -D "$bin/spamd.exe" /opt/IxbeBex/SpamAssassin/spamd.exe
 mono "$bin/ServiceControl.exe" install SpamdServiceControl "mono $bin/spamdservice.exe" >/dev/null
 if ! bash -c 'echo > /dev/tcp/127.0.0.1/783' 2>/dev/null; then
   mono "$bin/ServiceControl.exe" start SpamdServiceControl

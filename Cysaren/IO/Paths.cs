@@ -9,9 +9,13 @@ namespace Cysaren.IO
             ProgramFiles
         }
 
+        /// <summary>
+        /// The special folder; where the system has none (ProgramFiles on Mono), /opt.
+        /// </summary>
         public static string GetFolderPath(SpecialFolder pFolder)
         {
-            return Environment.GetFolderPath((Environment.SpecialFolder)Enum.Parse(typeof(Environment.SpecialFolder), pFolder.ToString()));
+            string folder = Environment.GetFolderPath((Environment.SpecialFolder)Enum.Parse(typeof(Environment.SpecialFolder), pFolder.ToString()));
+            return folder.Length == 0 ? "/opt" : folder;
         }
     }
 }

@@ -1,7 +1,9 @@
 // Stand-in for the Windows spamd service program that runs as the service SpamdServiceControl.
 // Like it, it reads its settings from the registry when it starts (SpamD.ListeningPort,
-// SpamD.Parameters) and runs spamd with them: Debian's spamd on 127.0.0.1, as the user
-// debian-spamd, with report_safe 0 and a Bayes database that spamd can write. It replaces itself
+// SpamD.Parameters) and runs spamd (SpamD.EXEFileLocation, the stand-in stubs/SpamAssassin over
+// Debian's spamd) with them: on 127.0.0.1, as the user debian-spamd, with report_safe 0, a Bayes
+// database that spamd can write, and after Debian's configuration the .cf files of
+// SpamD.SiteRulesFolder (the product's settings). It replaces itself
 // with spamd (same pid), so that stopping the service stops spamd.
 using System.Globalization;
 using System.Runtime.InteropServices;
@@ -16,8 +18,9 @@ namespace SpamdService
 
         static int Main()
         {
-            string spamd = "exec /usr/sbin/spamd -i 127.0.0.1 -p " + SpamD.ListeningPort.ToString(CultureInfo.InvariantCulture) + " " + SpamD.Parameters
-                + " -u debian-spamd -x --cf='report_safe 0' --cf='bayes_path /var/lib/spamassassin/.spamassassin/bayes'";
+            string spamd = "exec mono '" + SpamD.EXEFileLocation.Replace('\\', '/') + "' -i 127.0.0.1 -p " + SpamD.ListeningPort.ToString(CultureInfo.InvariantCulture) + " " + SpamD.Parameters
+                + " -u debian-spamd -x --cf='report_safe 0' --cf='bayes_path /var/lib/spamassassin/.spamassassin/bayes'"
+                + " --cf='include " + SpamD.SiteRulesFolder.Replace('\\', '/') + "'";
             return execv("/bin/sh", new string[] { "sh", "-c", spamd, null });
         }
     }
