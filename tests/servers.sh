@@ -39,11 +39,16 @@ CONF
   slapd -f /tmp/est-slapd/slapd.conf -h ldap://127.0.0.1:10389/
   for i in $(seq 30); do bash -c 'echo > /dev/tcp/127.0.0.1/10389' 2>/dev/null && break; sleep 1; done
 fi
+# ClamAV's signature updates: freshclam with /tmp/est-clamav/freshclam.conf (the setting
+# CYSARENFreshclamConfig) takes the custom database est.ndb from the local mirror folder
+# /tmp/est-clamav/mirror into clamd's database folder, no official database.
+mkdir -p /tmp/est-clamav/db /tmp/est-clamav/mirror
+[ -f /tmp/est-clamav/mirror/est.ndb ] || echo 'Eicar-Test-Signature:0:*:58354f2150254041505b345c505a58353428505e2937434329377d2445494341522d5354414e444152442d414e544956495255532d544553542d46494c452124482b482a' > /tmp/est-clamav/mirror/est.ndb
+printf 'DatabaseDirectory /tmp/est-clamav/db\nDatabaseOwner root\nPrivateMirror 127.0.0.1\nExcludeDatabase daily\nExcludeDatabase main\nExcludeDatabase bytecode\nDatabaseCustomURL file:///tmp/est-clamav/mirror/est.ndb\n' > /tmp/est-clamav/freshclam.conf
 # clamd: Debian's clamav-daemon on 127.0.0.1:3310, with its config and one signature (the EICAR test
 # file, as Eicar-Test-Signature) under /tmp/est-clamav, since no signatures can be downloaded.
 if ! bash -c 'echo > /dev/tcp/127.0.0.1/3310' 2>/dev/null; then
-  mkdir -p /tmp/est-clamav/db
-  echo 'Eicar-Test-Signature:0:*:58354f2150254041505b345c505a58353428505e2937434329377d2445494341522d5354414e444152442d414e544956495255532d544553542d46494c452124482b482a' > /tmp/est-clamav/db/est.ndb
+  cp /tmp/est-clamav/mirror/est.ndb /tmp/est-clamav/db/est.ndb
   cat > /tmp/est-clamav/clamd.conf <<CONF
 TCPSocket 3310
 TCPAddr 127.0.0.1

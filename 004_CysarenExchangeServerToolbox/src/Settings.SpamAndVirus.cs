@@ -1,0 +1,20 @@
+namespace Cysaren.ExchangeServerToolbox
+{
+    /// <summary>
+    /// The keys of the spam and antivirus pages that Settings.Keys.cs lacks.
+    /// </summary>
+    public sealed partial class Settings
+    {
+        /// <summary>
+        /// The freshclam configuration with which the ClamAV signatures are updated (its mirrors or
+        /// custom database URLs are the update's source).
+        /// </summary>
+        [global::System.Configuration.UserScopedSetting]
+        [global::System.Configuration.DefaultSettingValue("/etc/clamav/freshclam.conf")]
+        public string CYSARENFreshclamConfig
+        {
+            get { return (string)this["CYSARENFreshclamConfig"]; }
+            set { this["CYSARENFreshclamConfig"] = value; }
+        }
+    }
+}
