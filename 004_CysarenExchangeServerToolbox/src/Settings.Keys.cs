@@ -263,6 +263,7 @@ namespace Cysaren.ExchangeServerToolbox
         }
 
         [global::System.Configuration.UserScopedSetting]
+        [global::System.Configuration.SettingsProvider(typeof(global::Cysaren.SpamUtils.SpamAssassinSettingsProvider))]
         [global::System.Configuration.DefaultSettingValue("")]
         public string blacklist_from
         {
@@ -271,6 +272,7 @@ namespace Cysaren.ExchangeServerToolbox
         }
 
         [global::System.Configuration.UserScopedSetting]
+        [global::System.Configuration.SettingsProvider(typeof(global::Cysaren.SpamUtils.SpamAssassinSettingsProvider))]
         [global::System.Configuration.DefaultSettingValue("")]
         public string whitelist_from
         {
@@ -279,6 +281,7 @@ namespace Cysaren.ExchangeServerToolbox
         }
 
         [global::System.Configuration.UserScopedSetting]
+        [global::System.Configuration.SettingsProvider(typeof(global::Cysaren.SpamUtils.SpamAssassinSettingsProvider))]
         [global::System.Configuration.DefaultSettingValue("True")]
         public bool use_bayes
         {
@@ -303,6 +306,7 @@ namespace Cysaren.ExchangeServerToolbox
         }
 
         [global::System.Configuration.UserScopedSetting]
+        [global::System.Configuration.SettingsProvider(typeof(global::Cysaren.SpamUtils.SpamAssassinSettingsProvider))]
         [global::System.Configuration.DefaultSettingValue("")]
         public string rawbody__CYSAREN__SP2E_BodyWordWLRule
         {
@@ -311,6 +315,7 @@ namespace Cysaren.ExchangeServerToolbox
         }
 
         [global::System.Configuration.UserScopedSetting]
+        [global::System.Configuration.SettingsProvider(typeof(global::Cysaren.SpamUtils.SpamAssassinSettingsProvider))]
         [global::System.Configuration.DefaultSettingValue("-1")]
         public double score__CYSAREN__SP2E_BodyWordWLRule
         {
@@ -319,6 +324,7 @@ namespace Cysaren.ExchangeServerToolbox
         }
 
         [global::System.Configuration.UserScopedSetting]
+        [global::System.Configuration.SettingsProvider(typeof(global::Cysaren.SpamUtils.SpamAssassinSettingsProvider))]
         [global::System.Configuration.DefaultSettingValue("-1")]
         public double score__CYSAREN__SP2E_HeaderWordWLRule
         {
@@ -327,6 +333,7 @@ namespace Cysaren.ExchangeServerToolbox
         }
 
         [global::System.Configuration.UserScopedSetting]
+        [global::System.Configuration.SettingsProvider(typeof(global::Cysaren.SpamUtils.SpamAssassinSettingsProvider))]
         [global::System.Configuration.DefaultSettingValue("-1")]
         public double score__CYSAREN__SP2E_CompleteWordWLRule
         {

@@ -6,6 +6,15 @@ namespace Cysaren.ExchangeServerToolbox
     public sealed partial class Settings
     {
         /// <summary>
+        /// The provider that keeps the SpamAssassin settings (use_bayes, whitelist_from, ...) in
+        /// spamd's configuration.
+        /// </summary>
+        public global::Cysaren.SpamUtils.SpamAssassinSettingsProvider SpamAssassinSettingsProvider
+        {
+            get { return (global::Cysaren.SpamUtils.SpamAssassinSettingsProvider)Properties["use_bayes"].Provider; }
+        }
+
+        /// <summary>
         /// The freshclam configuration with which the ClamAV signatures are updated (its mirrors or
         /// custom database URLs are the update's source).
         /// </summary>

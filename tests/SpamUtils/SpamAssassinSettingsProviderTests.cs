@@ -1,34 +1,18 @@
 using System;
-using System.Configuration;
 using System.IO;
 using System.Linq;
+using Cysaren.ExchangeServerToolbox;
 using Cysaren.SpamUtils;
 using Xunit;
 
 namespace Cysaren.Tests.SpamUtils
 {
     /// <summary>
-    /// Reads and writes the configuration spamd reads (SpamD.SiteRulesFolder); each test puts the
-    /// files back as they were.
+    /// The product's settings that SpamAssassinSettingsProvider keeps in the configuration spamd
+    /// reads (SpamD.SiteRulesFolder); each test puts the files back as they were.
     /// </summary>
     public class SpamAssassinSettingsProviderTests
     {
-        [SettingsProvider(typeof(SpamAssassinSettingsProvider))]
-        sealed class SpamAssassinSettings : ApplicationSettingsBase
-        {
-            [UserScopedSetting, DefaultSettingValue("True")]
-            public bool use_bayes { get { return (bool)this["use_bayes"]; } set { this["use_bayes"] = value; } }
-
-            [UserScopedSetting, DefaultSettingValue("")]
-            public string whitelist_from { get { return (string)this["whitelist_from"]; } set { this["whitelist_from"] = value; } }
-
-            [UserScopedSetting, DefaultSettingValue("")]
-            public string rawbody__CYSAREN__SP2E_BodyWordWLRule { get { return (string)this["rawbody__CYSAREN__SP2E_BodyWordWLRule"]; } set { this["rawbody__CYSAREN__SP2E_BodyWordWLRule"] = value; } }
-
-            [UserScopedSetting, DefaultSettingValue("-1")]
-            public double score__CYSAREN__SP2E_BodyWordWLRule { get { return (double)this["score__CYSAREN__SP2E_BodyWordWLRule"]; } set { this["score__CYSAREN__SP2E_BodyWordWLRule"] = value; } }
-        }
-
         static string[] Keep(params string[] pFiles)
         {
             string[] contents = new string[pFiles.Length];
@@ -62,7 +46,8 @@ namespace Cysaren.Tests.SpamUtils
                 Directory.CreateDirectory(SpamD.SiteRulesFolder);
                 string config = SpamAssassinSettingsProvider.GetSettingsFile(SpamAssassinConstants.LocalCFFilename);
                 File.WriteAllText(config, "required_score 6\nscore CYSAREN__OTHER -3\nuse_bayes 1\n");
-                SpamAssassinSettings settings = new SpamAssassinSettings();
+                Settings settings = Settings.Default;
+                settings.Reload();
                 Assert.True(settings.use_bayes);
                 Assert.Equal(-1, settings.score__CYSAREN__SP2E_BodyWordWLRule);
 
@@ -76,25 +61,26 @@ namespace Cysaren.Tests.SpamUtils
                 Assert.Equal(new[] { "required_score 6", "score CYSAREN__OTHER -3" }, lines.Take(2));
                 Assert.Equal(new[] {
                     @"rawbody CYSAREN__SP2E_BodyWordWLRule /hello world|C\+\+ \(x\)\/y/i",
-                    "score CYSAREN__SP2E_BodyWordWLRule -2.5", "use_bayes 0",
+                    "score CYSAREN__SP2E_BodyWordWLRule -2.5", "score CYSAREN__SP2E_CompleteWordWLRule -1", "score CYSAREN__SP2E_HeaderWordWLRule -1", "use_bayes 0",
                     "whitelist_from *@partner.example", "whitelist_from anna@example.com", "whitelist_from bob@example.org" },
                     lines.Skip(2).OrderBy(l => l, StringComparer.Ordinal));
-                Assert.Equal("/opt/IxbeBex/SpamAssassin/etc/spamassassin/local.cf", Path.GetFullPath(new SpamAssassinSettingsProvider().UsedConfig).Replace('\\', '/'));
+                Assert.Equal("/opt/IxbeBex/SpamAssassin/etc/spamassassin/local.cf", Path.GetFullPath(settings.SpamAssassinSettingsProvider.UsedConfig).Replace('\\', '/'));
 
-                SpamAssassinSettings read = new SpamAssassinSettings();
-                Assert.False(read.use_bayes);
-                Assert.Equal(new[] { "anna@example.com", "*@partner.example", "bob@example.org" }, read.whitelist_from.Split('\n'));
-                Assert.Equal(new[] { "hello world", "C++ (x)/y" }, read.rawbody__CYSAREN__SP2E_BodyWordWLRule.Split('\n'));
-                Assert.Equal(-2.5, read.score__CYSAREN__SP2E_BodyWordWLRule);
+                settings.Reload();
+                Assert.False(settings.use_bayes);
+                Assert.Equal(new[] { "anna@example.com", "*@partner.example", "bob@example.org" }, settings.whitelist_from.Split('\n'));
+                Assert.Equal(new[] { "hello world", "C++ (x)/y" }, settings.rawbody__CYSAREN__SP2E_BodyWordWLRule.Split('\n'));
+                Assert.Equal(-2.5, settings.score__CYSAREN__SP2E_BodyWordWLRule);
 
                 // An empty word list leaves no rule that would match every mail.
-                read.rawbody__CYSAREN__SP2E_BodyWordWLRule = "";
-                read.Save();
+                settings.rawbody__CYSAREN__SP2E_BodyWordWLRule = "";
+                settings.Save();
                 Assert.DoesNotContain(File.ReadAllLines(config), l => l.StartsWith("rawbody"));
             }
             finally
             {
                 Restore(files, kept);
+                Settings.Default.Reload();
             }
         }
 
