@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.IO;
 
 namespace Cysaren.IO
 {
@@ -35,6 +36,14 @@ namespace Cysaren.IO
                 if (process != null && pWaitMilliseconds > 0)
                     process.WaitForExit(pWaitMilliseconds);
             }
+        }
+
+        /// <summary>
+        /// The whole text of a text file.
+        /// </summary>
+        public static string ReadFromTxtFile(string pFileName)
+        {
+            return File.ReadAllText(pFileName);
         }
     }
 }
