@@ -85,6 +85,18 @@ public class SpamAssassinSettingsProvider : SettingsProvider
     }
 
     /// <summary>
+    /// Adds addresses to the auto-whitelist: to CYSARENAutoWL.partial, which ReloadAutoWhitelistMerged merges.
+    /// </summary>
+    public static void AddToAutoWhitelist(IEnumerable<string> pAddresses)
+    {
+        lock (typeof(SpamAssassinSettingsProvider))
+        {
+            Directory.CreateDirectory(SpamD.SiteRulesFolder);
+            File.AppendAllLines(GetSettingsFile(SpamAssassinConstants.CYSARENAutoWLPartialFile), pAddresses);
+        }
+    }
+
+    /// <summary>
     /// Brings the configuration of an earlier version up to this one: the folder spamd reads, and
     /// the auto-whitelist merged.
     /// </summary>
