@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace Cysaren.ExtensionMethods
+namespace Cysaren.Utils
 {
     public static class ControlExtensions
     {
