@@ -111,9 +111,12 @@ namespace Cysaren.ExchangeServerToolbox.RulesEngine
         /// </summary>
         public void SetRulesEnabled<T>(bool pEnabled) where T : Condition
         {
-            foreach (Rule rule in RulesWith<T>())
+            Rule[] rules = RulesWith<T>().ToArray();
+            foreach (Rule rule in rules)
                 rule.Enabled = pEnabled;
-            ResetBindings();
+            // with no such rule nothing changed: the switch of a page stays as the user set it
+            if (rules.Length > 0)
+                ResetBindings();
         }
 
         /// <summary>
