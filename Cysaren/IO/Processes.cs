@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 
 namespace Cysaren.IO
 {
@@ -13,33 +12,23 @@ namespace Cysaren.IO
         }
 
         /// <summary>
-        /// Ends every process of the program pProcessName (its file name without extension).
+        /// Kills the processes of that name (without ".exe"), also a program that mono runs (named by its command line).
         /// </summary>
         public static void Kill(string pProcessName)
         {
             foreach (Process process in Process.GetProcesses())
             {
-                using (process)
+                try
                 {
-                    if (process.ProcessName == pProcessName || RunsProgram(process.Id, pProcessName + ".exe"))
+                    string cmdLine = "/proc/" + process.Id + "/cmdline";
+                    if (String.Equals(process.ProcessName, pProcessName, StringComparison.OrdinalIgnoreCase)
+                        || (File.Exists(cmdLine) && Array.Exists(File.ReadAllText(cmdLine).Split('\0'), a => String.Equals(Path.GetFileName(a), pProcessName + ".exe", StringComparison.OrdinalIgnoreCase))))
                         process.Kill();
                 }
-            }
-        }
-
-        /// <summary>
-        /// Under Mono a managed program's process is mono, with the program among its arguments.
-        /// </summary>
-        private static bool RunsProgram(int pId, string pFileName)
-        {
-            try
-            {
-                return File.ReadAllText("/proc/" + pId + "/cmdline").Split('\0').Skip(1)
-                    .Any(argument => Path.GetFileName(argument).Equals(pFileName, StringComparison.OrdinalIgnoreCase));
-            }
-            catch (Exception)
-            {
-                return false;
+                catch (Exception)
+                {
+                    // the process ended meanwhile or may not be killed
+                }
             }
         }
     }

@@ -61,7 +61,7 @@ namespace Cysaren.Tests.Engine
             Assert.Equal("erin@example.org", entry.Sender);
             Assert.Equal("frank@example.com", entry.SMTPRecipientsDisplay);
             Assert.Equal(EventLogEntryType.Information, entry.LogType);
-            Assert.Equal(Log.GetEventSourceID(entry.LogSource), entry.EventLogEntry.InstanceId);
+            Assert.Equal(Cysaren.ComponentModel.Log.GetEventSourceID(entry.LogSource), entry.EventLogEntry.InstanceId);
         }
 
         [Fact]
@@ -69,7 +69,7 @@ namespace Cysaren.Tests.Engine
         {
             string id;
             using (MessageFromFile mail = Process(EngineMails.Infected, out id))
-                Assert.Equal(ExchangeMessageStatus.SMTP_ACCEPT_DROP, (ExchangeMessageStatus)mail.MessageStatus);
+                Assert.Equal(ExchangeServer.Version == ExchangeServerVersion.Exchange2003 ? ExchangeMessageStatus.AbortDelivery : ExchangeMessageStatus.SMTP_ACCEPT_DROP, (ExchangeMessageStatus)mail.MessageStatus);
             ESTMailMessage entry = EngineMails.LogEntryOf(id);
             Assert.True(entry.HasVirus && entry.DeliveryAbort);
             Assert.StartsWith("Eicar-Test-Signature", entry.VirusName);
