@@ -15,6 +15,16 @@ namespace Cysaren.ExchangeServerToolbox
         }
 
         /// <summary>
+        /// Stores the settings; the SpamAssassin settings are read first, so that their provider
+        /// also stores what it keeps beside them (the unwhitelist) when no page has read them.
+        /// </summary>
+        public override void Save()
+        {
+            bool read = use_bayes;
+            base.Save();
+        }
+
+        /// <summary>
         /// The freshclam configuration with which the ClamAV signatures are updated (its mirrors or
         /// custom database URLs are the update's source).
         /// </summary>
