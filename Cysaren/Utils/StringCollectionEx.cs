@@ -41,6 +41,14 @@ namespace Cysaren.Utils
             return values;
         }
 
+        /// <summary>
+        /// The entries one a line, as Text.
+        /// </summary>
+        public override string ToString()
+        {
+            return Text;
+        }
+
         public string ToString(string pSeparator)
         {
             return string.Join(pSeparator, ToArray());
