@@ -26,5 +26,24 @@ namespace Cysaren.ExchangeServerToolbox
             get { return (string)this["DatabaseConnectionString"]; }
             set { this["DatabaseConnectionString"] = value; }
         }
+
+        /// <summary>
+        /// The certificate (.pfx file) that signs each archived mail; empty: none is signed.
+        /// </summary>
+        [global::System.Configuration.UserScopedSetting]
+        [global::System.Configuration.DefaultSettingValue("")]
+        public string SignatureCertificate
+        {
+            get { return (string)this["SignatureCertificate"]; }
+            set { this["SignatureCertificate"] = value; }
+        }
+
+        [global::System.Configuration.UserScopedSetting]
+        [global::System.Configuration.DefaultSettingValue("")]
+        public string SignatureCertificatePassword
+        {
+            get { return (string)this["SignatureCertificatePassword"]; }
+            set { this["SignatureCertificatePassword"] = value; }
+        }
     }
 }
