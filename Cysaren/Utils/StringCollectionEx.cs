@@ -42,7 +42,7 @@ namespace Cysaren.Utils
         }
 
         /// <summary>
-        /// The entries, one per line.
+        /// The entries one a line, as Text.
         /// </summary>
         public override string ToString()
         {

@@ -115,6 +115,7 @@ namespace Cysaren.ExchangeServerToolbox.RulesEngine
             Rule[] rules = RulesWith<T>().ToArray();
             foreach (Rule rule in rules)
                 rule.Enabled = pEnabled;
+            // with no such rule nothing changed: the switch of a page stays as the user set it
             if (rules.Length > 0)
                 ResetBindings();
         }

@@ -71,7 +71,7 @@ namespace Cysaren.ExchangeServerToolbox.MailSafe.GUI
                 }
                 else
                 {
-                    EMLData = StorageHelper.Instance.GetMail(MessageId, ReceiveDate);
+                    EMLData = StorageHelper.Call(s => s.GetMail(MessageId, ReceiveDate));
                     if (EMLData == null)
                         throw new FileNotFoundException(MessageId);
                     RealFilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".eml");

@@ -27,7 +27,7 @@ namespace Cysaren.ExchangeServerToolbox.MailSafe.Storages
                 {
                     m_HostInstance = new WCFServiceHosts();
                     m_HostInstance.ProductName = "MailSafe";
-                    m_HostInstance.Port = WCFServiceHosts.cDefaultPort + 2;
+                    m_HostInstance.Port = WCFServiceHosts.cDefaultPort + 3;
                 }
                 return m_HostInstance;
             }
@@ -57,6 +57,24 @@ namespace Cysaren.ExchangeServerToolbox.MailSafe.Storages
                 {
                     throw new EndpointNotFoundException(HostInstance.GetAddress(typeof(IStorageHelper)) + ": " + ex.Message, ex);
                 }
+            }
+        }
+
+        /// <summary>
+        /// pCall on a new Instance, whose channel is closed afterwards.
+        /// </summary>
+        public static T Call<T>(Func<IStorageHelper, T> pCall)
+        {
+            IStorageHelper storage = Instance;
+            try
+            {
+                return pCall(storage);
+            }
+            finally
+            {
+                ICommunicationObject channel = storage as ICommunicationObject;
+                if (channel != null)
+                    channel.Abort();
             }
         }
 
