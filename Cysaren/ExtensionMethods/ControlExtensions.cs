@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Windows.Forms;
 
 namespace Cysaren.ExtensionMethods
@@ -13,6 +14,18 @@ namespace Cysaren.ExtensionMethods
                 pControl.Invoke(new MethodInvoker(() => pControl.Text = pText));
             else
                 pControl.Text = pText;
+        }
+
+        /// <summary>
+        /// A new control named pName, with its texts and place from pResources, on pParent.
+        /// </summary>
+        public static T AddControl<T>(this Control pParent, ComponentResourceManager pResources, string pName) where T : Control, new()
+        {
+            T control = new T();
+            control.Name = pName;
+            pResources.ApplyResources(control, pName);
+            pParent.Controls.Add(control);
+            return control;
         }
     }
 }

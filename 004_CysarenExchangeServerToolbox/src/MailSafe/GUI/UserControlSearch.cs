@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
+using Cysaren.ExtensionMethods;
 using Cysaren.ExchangeServerToolbox.MailSafe.Storages;
 using Cysaren.ExchangeServerToolbox.MailSafe.Storages.Classes;
 using Cysaren.ServiceModel;
@@ -170,20 +171,20 @@ namespace Cysaren.ExchangeServerToolbox.MailSafe.GUI
         {
             m_Resources = new ComponentResourceManager(typeof(UserControlSearch));
             SuspendLayout();
-            labelSender = Add<Label>("labelSender");
-            textBoxSender = Add<TextBox>("textBoxSender");
-            labelRecipient = Add<Label>("labelRecipient");
-            textBoxRecipient = Add<TextBox>("textBoxRecipient");
-            labelSubject = Add<Label>("labelSubject");
-            textBoxSubject = Add<TextBox>("textBoxSubject");
-            labelFrom = Add<Label>("labelFrom");
-            dateTimePickerFrom = Add<DateTimePicker>("dateTimePickerFrom");
-            labelTo = Add<Label>("labelTo");
-            dateTimePickerTo = Add<DateTimePicker>("dateTimePickerTo");
-            buttonSearch = Add<Button>("buttonSearch");
-            buttonStop = Add<Button>("buttonStop");
-            listViewResults = Add<ListView>("listViewResults");
-            labelStatus = Add<Label>("labelStatus");
+            labelSender = this.AddControl<Label>(m_Resources, "labelSender");
+            textBoxSender = this.AddControl<TextBox>(m_Resources, "textBoxSender");
+            labelRecipient = this.AddControl<Label>(m_Resources, "labelRecipient");
+            textBoxRecipient = this.AddControl<TextBox>(m_Resources, "textBoxRecipient");
+            labelSubject = this.AddControl<Label>(m_Resources, "labelSubject");
+            textBoxSubject = this.AddControl<TextBox>(m_Resources, "textBoxSubject");
+            labelFrom = this.AddControl<Label>(m_Resources, "labelFrom");
+            dateTimePickerFrom = this.AddControl<DateTimePicker>(m_Resources, "dateTimePickerFrom");
+            labelTo = this.AddControl<Label>(m_Resources, "labelTo");
+            dateTimePickerTo = this.AddControl<DateTimePicker>(m_Resources, "dateTimePickerTo");
+            buttonSearch = this.AddControl<Button>(m_Resources, "buttonSearch");
+            buttonStop = this.AddControl<Button>(m_Resources, "buttonStop");
+            listViewResults = this.AddControl<ListView>(m_Resources, "listViewResults");
+            labelStatus = this.AddControl<Label>(m_Resources, "labelStatus");
             contextMenuBackup = new ContextMenuBackup();
             dateTimePickerFrom.ShowCheckBox = dateTimePickerTo.ShowCheckBox = true;
             dateTimePickerFrom.Checked = dateTimePickerTo.Checked = false;
@@ -203,18 +204,6 @@ namespace Cysaren.ExchangeServerToolbox.MailSafe.GUI
             Name = "UserControlSearch";
             ResumeLayout(false);
             PerformLayout();
-        }
-
-        /// <summary>
-        /// A new control named pName, with its texts and place from the resources, on this control.
-        /// </summary>
-        private T Add<T>(string pName) where T : Control, new()
-        {
-            T control = new T();
-            control.Name = pName;
-            m_Resources.ApplyResources(control, pName);
-            Controls.Add(control);
-            return control;
         }
     }
 }

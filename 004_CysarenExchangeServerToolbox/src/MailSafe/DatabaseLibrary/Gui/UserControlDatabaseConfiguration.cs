@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Configuration;
 using System.Windows.Forms;
+using Cysaren.ExtensionMethods;
 using Npgsql;
 
 namespace Cysaren.ExchangeServerToolbox.MailSafe.DatabaseLibrary.Gui
@@ -79,33 +80,21 @@ namespace Cysaren.ExchangeServerToolbox.MailSafe.DatabaseLibrary.Gui
             m_Resources = new ComponentResourceManager(typeof(UserControlDatabaseConfiguration));
             SuspendLayout();
             foreach (string label in new[] { "labelServer", "labelPort", "labelDatabase", "labelUser", "labelPassword" })
-                Add<Label>(label);
-            textBoxServer = Add<TextBox>("textBoxServer");
-            textBoxPort = Add<TextBox>("textBoxPort");
-            textBoxDatabase = Add<TextBox>("textBoxDatabase");
-            textBoxUser = Add<TextBox>("textBoxUser");
-            textBoxPassword = Add<TextBox>("textBoxPassword");
+                this.AddControl<Label>(m_Resources, label);
+            textBoxServer = this.AddControl<TextBox>(m_Resources, "textBoxServer");
+            textBoxPort = this.AddControl<TextBox>(m_Resources, "textBoxPort");
+            textBoxDatabase = this.AddControl<TextBox>(m_Resources, "textBoxDatabase");
+            textBoxUser = this.AddControl<TextBox>(m_Resources, "textBoxUser");
+            textBoxPassword = this.AddControl<TextBox>(m_Resources, "textBoxPassword");
             textBoxPassword.UseSystemPasswordChar = true;
             foreach (TextBox field in new[] { textBoxServer, textBoxPort, textBoxDatabase, textBoxUser, textBoxPassword })
                 field.TextChanged += Field_TextChanged;
-            buttonTest = Add<Button>("buttonTest");
+            buttonTest = this.AddControl<Button>(m_Resources, "buttonTest");
             buttonTest.Click += buttonTest_Click;
-            labelStatus = Add<Label>("labelStatus");
+            labelStatus = this.AddControl<Label>(m_Resources, "labelStatus");
             m_Resources.ApplyResources(this, "$this");
             Name = "UserControlDatabaseConfiguration";
             ResumeLayout(false);
-        }
-
-        /// <summary>
-        /// A new control named pName, with its texts and place from the resources, on this control.
-        /// </summary>
-        private T Add<T>(string pName) where T : Control, new()
-        {
-            T control = new T();
-            control.Name = pName;
-            m_Resources.ApplyResources(control, pName);
-            Controls.Add(control);
-            return control;
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
+using Cysaren.ExtensionMethods;
 using Cysaren.Shell;
 
 namespace Cysaren.ExchangeServerToolbox.MailSafe.SignatorLibrary.GUI
@@ -65,32 +66,20 @@ namespace Cysaren.ExchangeServerToolbox.MailSafe.SignatorLibrary.GUI
         {
             m_Resources = new ComponentResourceManager(typeof(UserControlSignator));
             SuspendLayout();
-            Add<Label>("labelTitle");
-            Add<Label>("labelFile");
-            pathEditCertificate = Add<PathEdit>("pathEditCertificate");
+            this.AddControl<Label>(m_Resources, "labelTitle");
+            this.AddControl<Label>(m_Resources, "labelFile");
+            pathEditCertificate = this.AddControl<PathEdit>(m_Resources, "pathEditCertificate");
             pathEditCertificate.FolderMode = false;
             pathEditCertificate.FileFilter = m_Resources.GetString("pathEditCertificate.FileFilter");
-            Add<Label>("labelPassword");
-            textBoxPassword = Add<TextBox>("textBoxPassword");
+            this.AddControl<Label>(m_Resources, "labelPassword");
+            textBoxPassword = this.AddControl<TextBox>(m_Resources, "textBoxPassword");
             textBoxPassword.UseSystemPasswordChar = true;
-            labelCertificate = Add<Label>("labelCertificate");
+            labelCertificate = this.AddControl<Label>(m_Resources, "labelCertificate");
             pathEditCertificate.Change += Field_Changed;
             textBoxPassword.TextChanged += Field_Changed;
             m_Resources.ApplyResources(this, "$this");
             Name = "UserControlSignator";
             ResumeLayout(false);
-        }
-
-        /// <summary>
-        /// A new control named pName, with its texts and place from the resources, on this control.
-        /// </summary>
-        private T Add<T>(string pName) where T : Control, new()
-        {
-            T control = new T();
-            control.Name = pName;
-            m_Resources.ApplyResources(control, pName);
-            Controls.Add(control);
-            return control;
         }
     }
 }
