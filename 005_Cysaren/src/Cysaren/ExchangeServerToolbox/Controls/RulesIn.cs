@@ -1,0 +1,21 @@
+using Cysaren.ExchangeServerToolbox.RulesEngine;
+
+namespace Cysaren.ExchangeServerToolbox.Controls
+{
+    /// <summary>
+    /// The editor of the incoming rules: the outgoing rules' editor over IncomingRules.
+    /// </summary>
+    public sealed class RulesIn : RulesOutgoing
+    {
+        protected override RulesCollection Rules
+        {
+            get { return Settings.Default.IncomingRules; }
+            set { Settings.Default.IncomingRules = value; }
+        }
+
+        protected override string RulesPathSetting
+        {
+            get { return "CYSARENIncomingRulesPath"; }
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using Cysaren.ExchangeServerToolbox.RulesEngine;
+
+namespace Cysaren.ExchangeServerToolbox.Controls
+{
+    /// <summary>
+    /// The editor of the internal rules: the outgoing rules' editor over InternalRules.
+    /// </summary>
+    public sealed class RulesIntern : RulesOutgoing
+    {
+        protected override RulesCollection Rules
+        {
+            get { return Settings.Default.InternalRules; }
+            set { Settings.Default.InternalRules = value; }
+        }
+
+        protected override string RulesPathSetting
+        {
+            get { return "CYSARENInternalRulesPath"; }
+        }
+    }
+}
