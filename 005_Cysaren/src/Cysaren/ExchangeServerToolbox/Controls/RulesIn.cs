@@ -15,7 +15,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 
         protected override string RulesPathSetting
         {
-            get { return "CYSARENIncomingRulesPath"; }
+            get { return null; }
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Windows.Forms;
 using Cysaren.Data;
 using Cysaren.Forms;
@@ -9,8 +10,9 @@ namespace Cysaren.ExchangeServerToolbox.Controls
   using System.Runtime.CompilerServices;
 
   using Cysaren.ExchangeServerToolbox;
+  using Cysaren.ExchangeServerToolbox.RulesEngine;
 
-  public sealed partial class RulesOutgoing : ESTUserControlBase
+  public partial class RulesOutgoing : ESTUserControlBase
   {
     /// <summary>
     /// Builds the controls, binds the save path, then loads the saved outgoing rules. Any failure
@@ -22,8 +24,9 @@ namespace Cysaren.ExchangeServerToolbox.Controls
       try
       {
         this.InitializeComponent();
+        new ComponentResourceManager(GetType()).ApplyResources(this.gBIncoming, "gBIncoming");
         this.AddBindings();
-        this.outgoingRules.Rules = Settings.Default.OutgoingRules;
+        this.outgoingRules.Rules = Rules;
       }
       catch (Exception exception)
       {
@@ -35,12 +38,12 @@ namespace Cysaren.ExchangeServerToolbox.Controls
     public void AddBindings()
     {
       // Settings are not available in the designer, so binding is skipped there.
-      if (DesignMode)
+      if (DesignMode || RulesPathSetting == null)
       {
         return;
       }
 
-      outgoingRules.AddDataBinding("RulesSavePath", "CYSARENOutgoingRulesPath");
+      outgoingRules.AddDataBinding("RulesSavePath", RulesPathSetting);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -48,7 +51,24 @@ namespace Cysaren.ExchangeServerToolbox.Controls
     {
       // The change is reported before the rules are copied back into the settings.
       Settings.Default.Changed(sender, (ObjectEventArgs)e);
-      Settings.Default.OutgoingRules = this.outgoingRules.Rules;
+      Rules = this.outgoingRules.Rules;
+    }
+
+    /// <summary>
+    /// The rules this editor edits.
+    /// </summary>
+    protected virtual RulesCollection Rules
+    {
+      get { return Settings.Default.OutgoingRules; }
+      set { Settings.Default.OutgoingRules = value; }
+    }
+
+    /// <summary>
+    /// The setting that names the file of the rules; null: there is none.
+    /// </summary>
+    protected virtual string RulesPathSetting
+    {
+      get { return "CYSARENOutgoingRulesPath"; }
     }
   }
 }

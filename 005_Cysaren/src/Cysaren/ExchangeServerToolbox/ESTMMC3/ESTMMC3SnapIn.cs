@@ -258,7 +258,7 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                 FormViewDescription RulesClassOutView = new FormViewDescription();
                 RulesClassOutView.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.Outgoing;
                 RulesClassOutView.ViewType = typeof(ESTViewFormHost);
-                RulesClassOutView.ControlType = typeof(Cysaren.ExchangeServerToolbox.Controls.RulesOut);
+                RulesClassOutView.ControlType = typeof(Cysaren.ExchangeServerToolbox.Controls.RulesOutgoing);
                 RulesOutgoing.ViewDescriptions.Add(RulesClassOutView);
                 RulesOutgoing.HelpTopic = RulesTopic;
 
