@@ -89,6 +89,10 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
 
             this.ActionsPaneItems.Add(new ActionSeparator());
 
+            Action remoteInstaller = new Action(Resources.RemoteInstallOutlookAddin, Resources.RemoteInstallOutlookAddinDesc, IconImageListContainer.cOutlook);
+            remoteInstaller.Triggered += new Action.ActionEventHandler(Action_Triggered);
+            this.ActionsPaneItems.Add(remoteInstaller);
+
             // Save and Discard are enabled through SetBtnStates when the settings signal a change
             // in SaveUndoEnable.
             Settings.Default.SaveUndoEnableChanged += new EventHandler<BoolEventArgs>(SaveUndoEnable_Changed);

@@ -619,6 +619,24 @@ namespace Cysaren.ExchangeServerToolbox.MMC3.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Install Outlook add-in.
+        /// </summary>
+        internal static string RemoteInstallOutlookAddin {
+            get {
+                return ResourceManager.GetString("RemoteInstallOutlookAddin", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Installs the Outlook add-in on the client computers.
+        /// </summary>
+        internal static string RemoteInstallOutlookAddinDesc {
+            get {
+                return ResourceManager.GetString("RemoteInstallOutlookAddinDesc", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Restart service.
         /// </summary>
         internal static string RestartService {
