@@ -1,4 +1,3 @@
-using Cysaren.Data;
 using Cysaren.ExchangeServerToolbox.MailSafe;
 
 namespace Cysaren.ExchangeServerToolbox
@@ -19,20 +18,7 @@ namespace Cysaren.ExchangeServerToolbox
                 MailSafeEngine.Settings.Reload();
                 Loading = loading;
             };
-            MailSafeEngine.Settings.PropertyChanged += delegate
-            {
-                if (!Loading)
-                    SaveUndoEnable = true;
-            };
-        }
-
-        /// <summary>
-        /// Signals that a page changed a rule collection (pSender) or a rule (pArgs): there are
-        /// changes to save or discard.
-        /// </summary>
-        public void Changed(object pSender, ObjectEventArgs pArgs)
-        {
-            SaveUndoEnable = true;
+            MailSafeEngine.Settings.PropertyChanged += (sender, e) => Changed(sender, null);
         }
     }
 }
