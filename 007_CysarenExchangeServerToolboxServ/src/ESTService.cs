@@ -3,6 +3,7 @@ using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.ServiceProcess;
 using System.Threading;
+using Cysaren.ExchangeServerToolbox.MailSafe.Storages;
 
 namespace Cysaren.ExchangeServerToolbox.Service
 {
@@ -51,7 +52,8 @@ namespace Cysaren.ExchangeServerToolbox.Service
         }
 
         /// <summary>
-        /// Exposes ESTClientCannel at CYSARENServicePort of this machine until stopped.
+        /// Exposes ESTClientCannel at CYSARENServicePort of this machine, and the MailSafe archive to
+        /// remote clients (StorageHelper), until stopped.
         /// </summary>
         private void ExposeObjects()
         {
@@ -59,7 +61,9 @@ namespace Cysaren.ExchangeServerToolbox.Service
             ChannelServices.RegisterChannel(channel, false);
             RemotingConfiguration.RegisterWellKnownServiceType(typeof(ESTClientCannel), ESTClientCannel.cObjectUri, WellKnownObjectMode.Singleton);
             ESTMailMessage.WriteSimpleEventLogEntry("Mail processing exposed at " + channel.GetUrlsForUri(ESTClientCannel.cObjectUri)[0]);
+            StorageHelper.StartServiceHost();
             m_Stop.WaitOne();
+            StorageHelper.StopServiceHost();
             ChannelServices.UnregisterChannel(channel);
         }
 

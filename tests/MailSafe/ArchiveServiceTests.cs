@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.ServiceModel;
@@ -8,38 +9,40 @@ using Cysaren.ExchangeServerToolbox.Interfaces;
 using Cysaren.ExchangeServerToolbox.MailSafe;
 using Cysaren.ExchangeServerToolbox.MailSafe.GUI;
 using Cysaren.ExchangeServerToolbox.MailSafe.Storages;
+using Cysaren.Tests.Engine;
 using Microsoft.Win32;
 using Xunit;
 
 namespace Cysaren.Tests.MailSafe
 {
     /// <summary>
-    /// The archive service on 127.0.0.1 and a remote client's search control on a form.
+    /// J12's backup and J13: mails processed by the running service (ESTService.exe /noservice)
+    /// land in the archive, which a remote client on 127.0.0.1 searches with the search control on
+    /// a form and opens a mail of, until the service stops.
     /// </summary>
-    [Collection("MailSafe")]
+    [Collection("Engine")]
     public class ArchiveServiceTests
     {
         [Fact]
-        public void ARemoteClientFindsAndOpensArchivedMailsUntilTheServiceStops()
+        public void TheServiceArchivesMailsThatARemoteClientFindsAndOpens()
         {
+            MailSafeBackupType pType = MailSafeBackupType.DatabaseMailbox;
             string folder = Path.Combine(Path.GetTempPath(), "est-mailsafe-" + Guid.NewGuid().ToString("N"));
-            string opened = folder + ".opened.eml";
-            ESTCommonUtils.SetRegistrySetting("JAMdoMailBackup", true);
-            ESTCommonUtils.SetRegistrySetting("CYSARENBackupIncoming", true);
-            ESTCommonUtils.SetRegistrySetting("JAMbackup_path", folder);
-            MailSafeEngine.Settings.BackupType = MailSafeBackupType.FileSystemFolder;
-            DateTime received = new DateTime(2024, 6, 1, 8, 0, 0);
-            IESTMailMessage first = ArchiveMail.Create(ArchiveMail.Text("alice@example.org", "bob@example.com", "Quarterly figures"), MailDirection.Incoming, received);
-            IESTMailMessage second = ArchiveMail.Create(ArchiveMail.Text("carol@example.com", "dave@example.org", "Lunch"), MailDirection.Incoming, received.AddDays(5));
-            MailSafeEngine.Instance.Backup(first);
-            MailSafeEngine.Instance.Backup(second);
+            string opened = folder + ".opened.eml", tag = Guid.NewGuid().ToString("N");
+            ArchiveMails.SetOptions(pType, folder);
+            Settings.Default.Save(false);
             using (RegistryKey command = Registry.ClassesRoot.CreateSubKey(@"ESTTest.eml\shell\open\command"))
                 command.SetValue(string.Empty, "/bin/cp \"%1\" \"" + opened + "\"");
             object oldProgId = Registry.ClassesRoot.CreateSubKey(".eml").GetValue(string.Empty);
             Registry.ClassesRoot.CreateSubKey(".eml").SetValue(string.Empty, "ESTTest.eml");
-            StorageHelper.StartServiceHost();
+            Process service = Programs.Start("ESTService.exe", "/noservice");
             try
             {
+                string first = ProcessInService(ArchiveMails.Write("alice@example.org", "bob@example.com", "Quarterly figures " + tag));
+                string second = ProcessInService(ArchiveMails.Write("carol@example.com", "dave@example.org", "Lunch " + tag));
+                ESTMailMessage entry = EngineMails.LogEntryOf(second);
+                Assert.True(MailSafeEngine.Instance.Storage.IsMailinStore(second, entry.ReceivedTime));
+
                 StorageHelper.IsRemoteClient = true;
                 StorageHelper.HostInstance.Server = "127.0.0.1";
                 StorageHelper.Instance.TestChannel();
@@ -48,45 +51,60 @@ namespace Cysaren.Tests.MailSafe
                     UserControlSearch search = new UserControlSearch { ServiceHost = StorageHelper.HostInstance, Dock = DockStyle.Fill };
                     form.Controls.Add(search);
                     form.Show();
-                    Assert.Equal(new[] { second.MessageID }, Search(search, "textBoxSender", "CAROL"));
-                    Assert.Equal(new[] { first.MessageID }, Search(search, "textBoxRecipient", "bob@"));
-                    Assert.Equal(new[] { first.MessageID }, Search(search, "textBoxSubject", "quarterly"));
+                    Assert.Equal(new[] { second }, Search(search, "carol@", tag));
+                    Assert.Equal(new[] { first }, Search(search, "", "QUARTERLY FIGURES " + tag, "bob@"));
                     DateTimePicker from = (DateTimePicker)search.Controls["dateTimePickerFrom"];
-                    from.Value = received.AddDays(1);
+                    from.Value = DateTime.Today;
                     from.Checked = true;
-                    Assert.Equal(new[] { second.MessageID }, Search(search, "textBoxSubject", ""));
+                    Assert.Equal(new[] { second, first }, Search(search, "", tag));
+                    from.Value = DateTime.Today.AddDays(1);
+                    Assert.Empty(Search(search, "", tag));
 
+                    from.Checked = false;
+                    Search(search, "", "Lunch " + tag);
                     ListView list = (ListView)search.Controls["listViewResults"];
                     list.Items[0].Selected = true;
                     ((ContextMenuBackup)list.ContextMenuStrip).OpenMailClick(list, EventArgs.Empty);
-                    Assert.Equal(second.ContentReaderStream.ToArray(), Programs.Retry(() => File.ReadAllBytes(opened)));
+                    Assert.Contains("Subject: Lunch " + tag, Programs.Retry(() => File.ReadAllText(opened)));
                 }
-            }
-            finally
-            {
-                StorageHelper.StopServiceHost();
-                Registry.ClassesRoot.CreateSubKey(".eml").SetValue(string.Empty, oldProgId ?? string.Empty);
-                Registry.ClassesRoot.DeleteSubKeyTree("ESTTest.eml", false);
-                Directory.Delete(folder, true);
-                File.Delete(opened);
-            }
-            try
-            {
+                ServiceTests.CloseDialog(service);
                 Assert.Throws<EndpointNotFoundException>(() => StorageHelper.Instance.TestChannel());
             }
             finally
             {
+                if (!service.HasExited)
+                    service.Kill();
                 StorageHelper.IsRemoteClient = false;
+                ArchiveMails.ResetOptions();
+                Settings.Default.Save(false);
+                Registry.ClassesRoot.CreateSubKey(".eml").SetValue(string.Empty, oldProgId ?? string.Empty);
+                Registry.ClassesRoot.DeleteSubKeyTree("ESTTest.eml", false);
+                if (Directory.Exists(folder))
+                    Directory.Delete(folder, true);
+                File.Delete(opened);
             }
         }
 
         /// <summary>
-        /// Fills the field pTextBox with pText, clicks Search and gives the Message-IDs listed.
+        /// Hands the mail pFile to the running service and gives its Message-ID.
         /// </summary>
-        static string[] Search(UserControlSearch pSearch, string pTextBox, string pText)
+        static string ProcessInService(string pFile)
         {
-            foreach (string field in new[] { "textBoxSender", "textBoxRecipient", "textBoxSubject" })
-                pSearch.Controls[field].Text = field == pTextBox ? pText : string.Empty;
+            using (MessageFromFile mail = new MessageFromFile(pFile))
+            {
+                Programs.Retry(() => { ESTClientCannel.ProcessMessage(mail, ProcessMode.ClientLog); return 0; });
+                return mail.MessageID;
+            }
+        }
+
+        /// <summary>
+        /// Fills in sender, subject and recipient, clicks Search and gives the Message-IDs listed.
+        /// </summary>
+        static string[] Search(UserControlSearch pSearch, string pSender, string pSubject, string pRecipient = "")
+        {
+            pSearch.Controls["textBoxSender"].Text = pSender;
+            pSearch.Controls["textBoxSubject"].Text = pSubject;
+            pSearch.Controls["textBoxRecipient"].Text = pRecipient;
             Button button = (Button)pSearch.Controls["buttonSearch"];
             button.PerformClick();
             DateTime end = DateTime.Now.AddSeconds(30);

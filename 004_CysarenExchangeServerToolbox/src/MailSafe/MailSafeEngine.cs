@@ -10,12 +10,14 @@ namespace Cysaren.ExchangeServerToolbox.MailSafe
     /// </summary>
     public sealed class MailSafeEngine
     {
-        private static MailSafeSettings m_Settings;
         private static MailSafeEngine m_Instance;
 
-        public static MailSafeSettings Settings
+        /// <summary>
+        /// The product's settings, which hold the archive's (Settings.MailSafe.cs).
+        /// </summary>
+        public static ExchangeServerToolbox.Settings Settings
         {
-            get { return m_Settings ?? (m_Settings = new MailSafeSettings()); }
+            get { return ExchangeServerToolbox.Settings.Default; }
         }
 
         public static MailSafeEngine Instance
@@ -31,7 +33,7 @@ namespace Cysaren.ExchangeServerToolbox.MailSafe
             get
             {
                 if (Settings.BackupType == MailSafeBackupType.FileSystemFolder)
-                    return new FolderStorage(BackupPath);
+                    return new FolderStorage(Settings.JAMbackup_path);
                 return new DatabaseStorage();
             }
         }
@@ -42,28 +44,28 @@ namespace Cysaren.ExchangeServerToolbox.MailSafe
         /// </summary>
         public static bool IsBackupWanted(IESTMailMessage pMsg)
         {
-            if (!Option("JAMdoMailBackup"))
+            if (!Settings.JAMdoMailBackup)
                 return false;
             switch (pMsg.MailDirection)
             {
                 case MailDirection.Incoming:
-                    if (!Option("CYSARENBackupIncoming"))
+                    if (!Settings.CYSARENBackupIncoming)
                         return false;
                     break;
                 case MailDirection.Outgoing:
-                    if (!Option("CYSARENBackupOutgoing"))
+                    if (!Settings.CYSARENBackupOutgoing)
                         return false;
                     break;
                 default:
-                    if (!Option("CYSARENBackupInternal"))
+                    if (!Settings.CYSARENBackupInternal)
                         return false;
                     break;
             }
             foreach (string sensitivity in MailHelpers.GetHeaderFieldValues(pMsg.HeaderAsString, "Sensitivity"))
             {
-                if (sensitivity.Equals("Private", StringComparison.OrdinalIgnoreCase) && !Option("CYSARENBackupPrivateMail"))
+                if (sensitivity.Equals("Private", StringComparison.OrdinalIgnoreCase) && !Settings.CYSARENBackupPrivateMail)
                     return false;
-                if (sensitivity.Equals("Company-Confidential", StringComparison.OrdinalIgnoreCase) && !Option("CYSARENBackupConfidentailMail"))
+                if (sensitivity.Equals("Company-Confidential", StringComparison.OrdinalIgnoreCase) && !Settings.CYSARENBackupConfidentailMail)
                     return false;
             }
             return true;
@@ -90,17 +92,6 @@ namespace Cysaren.ExchangeServerToolbox.MailSafe
                 state.SetStatus(BackupStatus.Error);
                 state.LogMessage = ex.Message;
             }
-        }
-
-        // Until the product settings land: the backup options as the registry keeps them.
-        private static bool Option(string pName)
-        {
-            return ESTCommonUtils.GetRegistrySetting<bool>(pName, false);
-        }
-
-        private static string BackupPath
-        {
-            get { return ESTCommonUtils.GetRegistrySetting<string>("JAMbackup_path", "Backup"); }
         }
     }
 }
