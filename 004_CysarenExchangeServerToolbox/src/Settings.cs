@@ -64,6 +64,9 @@ namespace Cysaren.ExchangeServerToolbox
             }
         }
 
+        /// <summary>
+        /// Raised when SaveUndoEnable changes (the console's save and discard actions follow it).
+        /// </summary>
         public event EventHandler<BoolEventArgs> SaveUndoEnableChanged;
 
         public RulesCollection IncomingRules
@@ -84,17 +87,18 @@ namespace Cysaren.ExchangeServerToolbox
             set { m_InternalRules = value; }
         }
 
+        /// <summary>
+        /// Tells of an edit that is not a setting's value, such as a rule added to pSender: it is
+        /// stored by Save and discarded by Reload.
+        /// </summary>
+        public void Changed(object pSender, ObjectEventArgs pEventArgs)
+        {
+            SaveUndoEnable = true;
+        }
+
         protected override void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(sender, e);
-            Changed(sender, null);
-        }
-
-        /// <summary>
-        /// Tells that pSender changed a setting, as e says: an edit, unless Loading.
-        /// </summary>
-        public void Changed(object pSender, ObjectEventArgs e)
-        {
             if (!Loading)
                 SaveUndoEnable = true;
         }

@@ -7,10 +7,8 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 	using Cysaren.ExchangeServerToolbox.MailSafe;
 	using Cysaren.ExchangeServerToolbox.MailSafe.SignatorLibrary;
 	using Cysaren.ExchangeServerToolbox.MailSafe.SignatorLibrary.GUI;
-	using Cysaren.ExchangeServerToolbox.MailSafe.Utils;
 	using Cysaren.Forms;
 	using Cysaren.Forms.UserControls;
-	using Cysaren.MMC3;
 	using Cysaren.Shell;
 	using Cysaren.TemplateEngine;
 	using Cysaren.Utils;

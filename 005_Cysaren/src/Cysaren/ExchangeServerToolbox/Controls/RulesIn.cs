@@ -3,9 +3,9 @@ using Cysaren.ExchangeServerToolbox.RulesEngine;
 namespace Cysaren.ExchangeServerToolbox.Controls
 {
     /// <summary>
-    /// The editor of the incoming rules: the outgoing rules' editor over IncomingRules.
+    /// The editor of the incoming rules: the outgoing rules' editor (RulesOut) over IncomingRules.
     /// </summary>
-    public sealed class RulesIn : RulesOutgoing
+    public sealed class RulesIn : RulesOut
     {
         protected override RulesCollection Rules
         {

@@ -3,9 +3,9 @@ using Cysaren.ExchangeServerToolbox.RulesEngine;
 namespace Cysaren.ExchangeServerToolbox.Controls
 {
     /// <summary>
-    /// The editor of the internal rules: the outgoing rules' editor over InternalRules.
+    /// The editor of the internal rules: the outgoing rules' editor (RulesOut) over InternalRules.
     /// </summary>
-    public sealed class RulesIntern : RulesOutgoing
+    public sealed class RulesIntern : RulesOut
     {
         protected override RulesCollection Rules
         {

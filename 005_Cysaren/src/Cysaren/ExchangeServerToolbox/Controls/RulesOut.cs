@@ -12,14 +12,14 @@ namespace Cysaren.ExchangeServerToolbox.Controls
   using Cysaren.ExchangeServerToolbox;
   using Cysaren.ExchangeServerToolbox.RulesEngine;
 
-  public partial class RulesOutgoing : ESTUserControlBase
+  public partial class RulesOut : ESTUserControlBase
   {
     /// <summary>
     /// Builds the controls, binds the save path, then loads the saved outgoing rules. Any failure
     /// goes to HandleException, so the page still opens.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public RulesOutgoing()
+    public RulesOut()
     {
       try
       {
