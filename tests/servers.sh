@@ -2,8 +2,10 @@
 # Starts on 127.0.0.1 the servers the tests use, where they are not running yet.
 # spamd: the service SpamdServiceControl in the service control stand-in (bin/ServiceControl.exe),
 # run by bin/spamdservice.exe with the SpamD settings: TELL allowed, X-Spam-Report added to spam,
-# one Bayes database that spamd can write.
+# one Bayes database that spamd can write, the product's .cf files of SpamD.SiteRulesFolder.
 bin=$(cd "$(dirname "$0")/../bin" && pwd)
+# spamd.exe of SpamAssassin for Windows (stand-in over Debian's spamd) where SpamD.EXEFileLocation is.
+install -D "$bin/spamd.exe" /opt/IxbeBex/SpamAssassin/spamd.exe
 mono "$bin/ServiceControl.exe" install SpamdServiceControl "mono $bin/spamdservice.exe" >/dev/null
 if ! bash -c 'echo > /dev/tcp/127.0.0.1/783' 2>/dev/null; then
   mono "$bin/ServiceControl.exe" start SpamdServiceControl
@@ -47,11 +49,16 @@ if ! bash -c 'echo > /dev/tcp/127.0.0.1/5433' 2>/dev/null; then
     -o "-h 127.0.0.1 -p 5433 -k /tmp/est-pgsql" start >/dev/null
   $pg/createdb -h 127.0.0.1 -p 5433 -U est mailsafe
 fi
+# ClamAV's signature updates: freshclam with /tmp/est-clamav/freshclam.conf (the setting
+# CYSARENFreshclamConfig) takes the custom database est.ndb from the local mirror folder
+# /tmp/est-clamav/mirror into clamd's database folder, no official database.
+mkdir -p /tmp/est-clamav/db /tmp/est-clamav/mirror
+[ -f /tmp/est-clamav/mirror/est.ndb ] || echo 'Eicar-Test-Signature:0:*:58354f2150254041505b345c505a58353428505e2937434329377d2445494341522d5354414e444152442d414e544956495255532d544553542d46494c452124482b482a' > /tmp/est-clamav/mirror/est.ndb
+printf 'DatabaseDirectory /tmp/est-clamav/db\nDatabaseOwner root\nPrivateMirror 127.0.0.1\nExcludeDatabase daily\nExcludeDatabase main\nExcludeDatabase bytecode\nDatabaseCustomURL file:///tmp/est-clamav/mirror/est.ndb\n' > /tmp/est-clamav/freshclam.conf
 # clamd: Debian's clamav-daemon on 127.0.0.1:3310, with its config and one signature (the EICAR test
 # file, as Eicar-Test-Signature) under /tmp/est-clamav, since no signatures can be downloaded.
 if ! bash -c 'echo > /dev/tcp/127.0.0.1/3310' 2>/dev/null; then
-  mkdir -p /tmp/est-clamav/db
-  echo 'Eicar-Test-Signature:0:*:58354f2150254041505b345c505a58353428505e2937434329377d2445494341522d5354414e444152442d414e544956495255532d544553542d46494c452124482b482a' > /tmp/est-clamav/db/est.ndb
+  cp /tmp/est-clamav/mirror/est.ndb /tmp/est-clamav/db/est.ndb
   cat > /tmp/est-clamav/clamd.conf <<CONF
 TCPSocket 3310
 TCPAddr 127.0.0.1

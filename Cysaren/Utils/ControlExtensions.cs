@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 
-namespace Cysaren.ExtensionMethods
+namespace Cysaren.Utils
 {
     public static class ControlExtensions
     {
