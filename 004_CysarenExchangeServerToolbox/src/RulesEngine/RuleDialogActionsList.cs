@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
@@ -76,16 +78,32 @@ namespace Cysaren.ExchangeServerToolbox.RulesEngine
             m_Filling = true;
             BeginUpdate();
             Items.Clear();
-            foreach (Type type in cActionTypes.Where(t => !NonModifyingActionsOnly || t != typeof(AddHeaderAction)))
+            foreach (Type type in Kinds)
                 Items.Add(new ListViewItem(ConditionActionEventArgs.DisplayName(type)) { Tag = type, Checked = ActionOf(type) != null });
             EndUpdate();
             Enabled = m_Rule != null;
             m_Filling = false;
         }
 
-        private RuleAction ActionOf(Type pType)
+        /// <summary>
+        /// The kinds of item the list offers.
+        /// </summary>
+        protected virtual IEnumerable<Type> Kinds
         {
-            return m_Rule == null ? null : m_Rule.Actions.FirstOrDefault(a => a.GetType() == pType);
+            get { return cActionTypes.Where(t => !NonModifyingActionsOnly || t != typeof(AddHeaderAction)); }
+        }
+
+        /// <summary>
+        /// The rule's items of the list's kinds: its actions.
+        /// </summary>
+        protected virtual IList ItemsOf(Rule pRule)
+        {
+            return pRule.Actions;
+        }
+
+        private object ActionOf(Type pType)
+        {
+            return m_Rule == null ? null : ItemsOf(m_Rule).Cast<object>().FirstOrDefault(a => a.GetType() == pType);
         }
 
         protected override void OnItemChecked(ItemCheckedEventArgs e)
@@ -94,11 +112,11 @@ namespace Cysaren.ExchangeServerToolbox.RulesEngine
             if (m_Filling || m_Rule == null)
                 return;
             Type type = (Type)e.Item.Tag;
-            RuleAction action = ActionOf(type);
+            object action = ActionOf(type);
             if (e.Item.Checked && action == null)
-                m_Rule.Actions.Add(action = (RuleAction)Activator.CreateInstance(type));
+                ItemsOf(m_Rule).Add(action = Activator.CreateInstance(type));
             else if (!e.Item.Checked && action != null)
-                m_Rule.Actions.Remove(action);
+                ItemsOf(m_Rule).Remove(action);
             else
                 return;
             if (SummaryList != null)

@@ -35,12 +35,19 @@ namespace Cysaren.ExchangeServerToolbox.RulesEngine
             set
             {
                 m_Rule = value;
-                m_Summary.Text = value == null ? string.Empty
-                    : string.Join(", ", value.Conditions.Select(c => ConditionActionEventArgs.DisplayName(c.GetType()))) + ": "
-                      + string.Join(", ", value.Actions.Select(a => ConditionActionEventArgs.DisplayName(a.GetType())));
-                if (SelectedItem != null && (value == null || !value.Actions.Contains(SelectedItem)))
+                m_Summary.Text = value == null ? string.Empty : Describe(value);
+                if (SelectedItem != null && (value == null || !value.Actions.Contains(SelectedItem) && !value.Conditions.Contains(SelectedItem)))
                     SelectedItem = null;
             }
+        }
+
+        /// <summary>
+        /// pRule in words: its conditions, then its actions.
+        /// </summary>
+        public static string Describe(Rule pRule)
+        {
+            return string.Join(", ", pRule.Conditions.Select(c => ConditionActionEventArgs.DisplayName(c.GetType()))) + ": "
+                + string.Join(", ", pRule.Actions.Select(a => ConditionActionEventArgs.DisplayName(a.GetType())));
         }
 
         /// <summary>

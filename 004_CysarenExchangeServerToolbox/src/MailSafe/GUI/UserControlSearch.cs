@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
-using Cysaren.ExtensionMethods;
+using Cysaren.Utils;
 using Cysaren.ExchangeServerToolbox.MailSafe.Storages;
 using Cysaren.ExchangeServerToolbox.MailSafe.Storages.Classes;
 using Cysaren.ServiceModel;

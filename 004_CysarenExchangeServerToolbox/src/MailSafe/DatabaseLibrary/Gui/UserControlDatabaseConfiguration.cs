@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Configuration;
 using System.Windows.Forms;
-using Cysaren.ExtensionMethods;
+using Cysaren.Utils;
 using Npgsql;
 
 namespace Cysaren.ExchangeServerToolbox.MailSafe.DatabaseLibrary.Gui

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Cysaren.ExtensionMethods;
+using Cysaren.Utils;
 using Cysaren.Shell;
 
 namespace Cysaren.ExchangeServerToolbox.MailSafe.SignatorLibrary.GUI

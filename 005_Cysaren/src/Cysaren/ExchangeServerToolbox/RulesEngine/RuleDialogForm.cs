@@ -61,7 +61,7 @@ namespace Cysaren.ExchangeServerToolbox.RulesEngine
             {
                 var empty = item.GetType().GetProperties().FirstOrDefault(p => p.PropertyType == typeof(string) && p.CanWrite && string.IsNullOrEmpty((string)p.GetValue(item, null)));
                 if (empty != null)
-                    return string.Format(m_Resources.GetString("ValueMissing01"), empty.Name, RuleDialogSummeryList.KindText(item.GetType()));
+                    return string.Format(m_Resources.GetString("ValueMissing01"), empty.Name, ConditionActionEventArgs.DisplayName(item.GetType()));
             }
             return null;
         }

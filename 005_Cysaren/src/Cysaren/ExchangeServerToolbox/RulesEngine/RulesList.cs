@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Cysaren.Data;
-using Cysaren.ExtensionMethods;
+using Cysaren.Utils;
 
 namespace Cysaren.ExchangeServerToolbox.RulesEngine
 {
