@@ -90,6 +90,14 @@ namespace Cysaren.ExchangeServerToolbox
         protected override void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(sender, e);
+            Changed(sender, null);
+        }
+
+        /// <summary>
+        /// Tells that pSender changed a setting, as e says: an edit, unless Loading.
+        /// </summary>
+        public void Changed(object pSender, ObjectEventArgs e)
+        {
             if (!Loading)
                 SaveUndoEnable = true;
         }
