@@ -1,0 +1,140 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.ServiceProcess;
+using Cysaren.ExchangeServerToolbox;
+using Cysaren.ExchangeServerToolbox.ESTMMC3;
+using Cysaren.ExchangeServerToolbox.MMC3;
+using Cysaren.ServiceProcess;
+using Microsoft.ManagementConsole;
+using Xunit;
+using Action = Microsoft.ManagementConsole.Action;
+
+namespace Cysaren.Tests.Console
+{
+    /// <summary>
+    /// ESTMMC.exe and the snap-in in the MMC stand-in: registration and the console start (J21), the
+    /// tree and the actions of its nodes (J22).
+    /// </summary>
+    public class SnapInTests
+    {
+        const string cSnapInKey = @"SOFTWARE\Microsoft\MMC\SnapIns\FX:" + MMCConstants.cSnapInGUID;
+
+        static string Run(string pExe, string pArguments)
+        {
+            using (Process process = Programs.Start(pExe, pArguments))
+            {
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output;
+            }
+        }
+
+        /// <summary>
+        /// The processes whose command line holds all of pParts.
+        /// </summary>
+        static int[] ProcessesWith(params string[] pParts)
+        {
+            return Directory.GetDirectories("/proc").Select(d => Path.GetFileName(d)).Where(d => d.All(char.IsDigit))
+                .Where(id => { try { string line = File.ReadAllText("/proc/" + id + "/cmdline"); return pParts.All(line.Contains); } catch (IOException) { return false; } })
+                .Select(int.Parse).ToArray();
+        }
+
+        [Fact]
+        public void InstallOpensTheConsoleAndUninstall()
+        {
+            // A machine of its own for the programs (Mono's registry in a folder): no Exchange 2003
+            // stand-in, whose 32-bit registration a 64-bit Mono cannot do.
+            string registry = Path.Combine(Path.GetTempPath(), "est-registry-" + Guid.NewGuid().ToString("N"));
+            string snapInValues = Path.Combine(registry, "LocalMachine", cSnapInKey.ToLowerInvariant().Replace('\\', '/'), "values.xml");
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registry);
+            try
+            {
+                Run("mmc.exe", "/register");
+                Run("ESTService.exe", "/install /silent");
+                // The 32-bit registration runs in EST32BITHost.exe, which writes to the same output.
+                string output = Run("ESTMMC.exe", "/install /silent");
+                Assert.Contains("Installing for 64 bit MMC", output);
+                Assert.Contains("This is no 32 bit process", output);
+                Assert.Contains(Path.Combine(Programs.BinFolder, "ESTMMC.exe"), File.ReadAllText(snapInValues));
+
+                using (Process start = Programs.Start("ESTMMC.exe"))
+                {
+                    Assert.Contains("ExchangeServerToolbox.msc", start.StandardOutput.ReadLine());
+                    start.WaitForExit();
+                }
+                int console = Programs.Retry(() => ProcessesWith(Path.Combine(Programs.BinFolder, "mmc.exe"), Path.Combine(Programs.BinFolder, "ExchangeServerToolbox.msc")).Single());
+                try
+                {
+                    Programs.Retry(() =>
+                    {
+                        using (Process search = Process.Start(new ProcessStartInfo("xdotool", "search --name \"ExchangeServerToolbox - \\[Exchange Server Toolbox\\]\"") { UseShellExecute = false, RedirectStandardOutput = true }))
+                            return int.Parse(search.StandardOutput.ReadToEnd().Split('\n')[0]);
+                    });
+                }
+                finally
+                {
+                    Process.GetProcessById(console).Kill();
+                    foreach (int host in ProcessesWith(Path.Combine(Programs.BinFolder, "EST32BITHost.exe")))
+                        Process.GetProcessById(host).Kill();
+                }
+
+                Run("ESTMMC.exe", "/uninstall /silent");
+                Assert.False(File.Exists(snapInValues));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", null);
+                Directory.Delete(registry, true);
+            }
+        }
+
+        static void Trigger(ActionsPaneItem pAction)
+        {
+            Assert.Empty(ConsolePages.Answering(() => typeof(Action).GetMethod("Trigger", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(pAction, null)));
+        }
+
+        [Fact]
+        public void TreeAndActions()
+        {
+            using (Process install = Programs.Start("ESTService.exe", "/install /silent"))
+                install.WaitForExit();
+            ESTMMC3SnapIn snapIn = new ESTMMC3SnapIn();
+            try
+            {
+                ScopeNode root = snapIn.RootNode;
+                Assert.Equal(new[] { "Spam filter", "Antivirus", "Mail archive", "Rules", "Common options", "Event log", "About" }, root.Children.Select(n => n.DisplayName));
+                Assert.Equal(3, root.Children[0].Children.Count);
+                Assert.Equal(1, root.Children[2].Children.Count);
+
+                // Start, stop, save and discard, on any node (here the root); check for update on the root.
+                ActionsPaneItem[] actions = root.ActionsPaneItems.ToArray();
+                Trigger(actions[0]);
+                Assert.Equal(ServiceControllerStatus.Running, Service.GetServiceStatus(ESTClientCannel.cServiceName));
+                Trigger(actions[1]);
+                Assert.Equal(ServiceControllerStatus.Stopped, Service.GetServiceStatus(ESTClientCannel.cServiceName));
+
+                string recipient = "console-" + Guid.NewGuid().ToString("N") + "@corp.local";
+                Settings.Default.CYSARENTestMailRecipient = recipient;
+                Trigger(actions[4]);
+                Assert.Contains(recipient, File.ReadAllText(Settings.SettingsFile));
+                Settings.Default.CYSARENTestMailRecipient = "other@corp.local";
+                Trigger(actions[5]);
+                Assert.Equal(recipient, Settings.Default.CYSARENTestMailRecipient);
+
+                string versionFile = Path.Combine(Path.GetTempPath(), "est-version.txt");
+                File.WriteAllText(versionFile, "9.8.7.6\n");
+                ESTCommonUtils.SetRegistrySetting(ESTUtils.cUpdateUrlRegKey, new Uri(versionFile).AbsoluteUri);
+                Action update = (Action)actions.Last();
+                Assert.Contains("9.8.7.6", ConsolePages.Answering(() => ConsolePages.Call(root, "OnAction", update, new AsyncStatus())).Single());
+            }
+            finally
+            {
+                ConsolePages.Call(snapIn, "OnShutdown", new AsyncStatus());
+                using (Process uninstall = Programs.Start("ESTService.exe", "/uninstall /silent"))
+                    uninstall.WaitForExit();
+            }
+        }
+    }
+}
