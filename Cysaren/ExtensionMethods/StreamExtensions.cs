@@ -20,5 +20,29 @@ namespace Cysaren.ExtensionMethods
                 return new StringBuilder(reader.ReadToEnd());
             }
         }
+
+        /// <summary>
+        /// Copies the stream from its position to its end into pTarget.
+        /// </summary>
+        public static void CopyToStream(this Stream pSource, Stream pTarget)
+        {
+            pSource.CopyTo(pTarget);
+        }
+
+        /// <summary>
+        /// The bytes of the whole stream, whatever its position.
+        /// </summary>
+        public static byte[] ToArray(this Stream pStream)
+        {
+            MemoryStream memoryStream = pStream as MemoryStream;
+            if (memoryStream != null)
+                return memoryStream.ToArray();
+            using (MemoryStream copy = new MemoryStream())
+            {
+                pStream.Position = 0;
+                pStream.CopyTo(copy);
+                return copy.ToArray();
+            }
+        }
     }
 }

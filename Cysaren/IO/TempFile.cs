@@ -21,7 +21,7 @@ namespace Cysaren.IO
         public TempFile(bool pDeleteOnDispose)
         {
             m_DeleteOnDispose = pDeleteOnDispose;
-            FilePath = Path.GetTempFileName();
+            FilePath = System.IO.Path.GetTempFileName();
         }
 
         public string FilePath { get; private set; }

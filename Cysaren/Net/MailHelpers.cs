@@ -10,6 +10,7 @@ namespace Cysaren.Net
     /// </summary>
     public static class MailHelpers
     {
+        static readonly Regex EmailAddress = new Regex(@"[^\s<>""(),;:@\[\]]+@[^\s<>""(),;:@\[\]]+");
         static readonly Regex EncodedWord = new Regex(@"=\?([^?]+)\?([BbQq])\?([^?]*)\?=(\s+(?==\?))?");
 
         /// <summary>
@@ -34,6 +35,15 @@ namespace Cysaren.Net
                 values.Add(m.Groups[1].Value.TrimEnd('\r').Trim(' '));
             }
             return values;
+        }
+
+        /// <summary>
+        /// The first e-mail address (local@domain) in pText, e.g. of "Name &lt;a@b.c&gt;, d@e.f" a@b.c;
+        /// empty when there is none.
+        /// </summary>
+        public static string ExtractFristEmailAddress(string pText)
+        {
+            return string.IsNullOrEmpty(pText) ? string.Empty : EmailAddress.Match(pText).Value;
         }
 
         public static string DecodeHeaderValue(string pValue)

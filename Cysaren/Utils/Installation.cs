@@ -1,5 +1,7 @@
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using Microsoft.Win32;
 
 namespace Cysaren.Utils
 {
@@ -30,6 +32,28 @@ namespace Cysaren.Utils
         {
             Console.WriteLine("Press Enter to continue.");
             Console.ReadLine();
+        }
+
+        /// <summary>
+        /// Registers the COM classes of the assembly at pAssemblyPath as regasm does: for each public
+        /// COM-visible class with a default constructor HKEY_CLASSES_ROOT\&lt;ProgID&gt; (its type name,
+        /// CLSID) and, with pSetCodeBase, its value CodeBase, the assembly's full path.
+        /// </summary>
+        public static void RegisterAssembly(string pAssemblyPath, bool pSetCodeBase)
+        {
+            string path = System.IO.Path.GetFullPath(pAssemblyPath);
+            foreach (Type type in Assembly.LoadFrom(path).GetExportedTypes())
+            {
+                if (!type.IsClass || type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null || !Marshal.IsTypeVisibleFromCom(type))
+                    continue;
+                using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(Marshal.GenerateProgIdForType(type)))
+                {
+                    key.SetValue(string.Empty, type.FullName);
+                    key.CreateSubKey("CLSID").SetValue(string.Empty, type.GUID.ToString("B").ToUpperInvariant());
+                    if (pSetCodeBase)
+                        key.SetValue("CodeBase", path);
+                }
+            }
         }
     }
 }
