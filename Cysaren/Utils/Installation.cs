@@ -42,11 +42,14 @@ namespace Cysaren.Utils
         public static void RegisterAssembly(string pAssemblyPath, bool pSetCodeBase)
         {
             string path = System.IO.Path.GetFullPath(pAssemblyPath);
-            foreach (Type type in Assembly.LoadFrom(path).GetExportedTypes())
+            Assembly assembly = Assembly.LoadFrom(path);
+            foreach (Type type in assembly.GetExportedTypes())
             {
-                if (!type.IsClass || type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null || !Marshal.IsTypeVisibleFromCom(type))
+                ComVisibleAttribute visible = (ComVisibleAttribute)(Attribute.GetCustomAttribute(type, typeof(ComVisibleAttribute)) ?? Attribute.GetCustomAttribute(assembly, typeof(ComVisibleAttribute)));
+                if (!type.IsClass || type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null || (visible != null && !visible.Value))
                     continue;
-                using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(Marshal.GenerateProgIdForType(type)))
+                ProgIdAttribute progId = (ProgIdAttribute)Attribute.GetCustomAttribute(type, typeof(ProgIdAttribute));
+                using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(progId != null ? progId.Value : type.FullName))
                 {
                     key.SetValue(string.Empty, type.FullName);
                     key.CreateSubKey("CLSID").SetValue(string.Empty, type.GUID.ToString("B").ToUpperInvariant());
