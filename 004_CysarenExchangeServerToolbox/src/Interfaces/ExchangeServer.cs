@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using System.ServiceProcess;
+using ServiceController = Cysaren.ServiceProcess.ServiceController;
 using System.Windows.Forms;
 
 namespace Cysaren.ExchangeServerToolbox.Interfaces
