@@ -57,11 +57,11 @@ namespace Redemption
         }
 
         /// <summary>
-        /// Writes the mail as RFC 822 text, the one format stood in.
+        /// Writes the mail as RFC 822 text (CRLF line ends), the one format stood in.
         /// </summary>
         public void SaveAs(string Path, object Type)
         {
-            Message.WriteTo(Path);
+            Message.WriteTo(new FormatOptions { NewLineFormat = NewLineFormat.Dos }, Path);
         }
 
         /// <summary>

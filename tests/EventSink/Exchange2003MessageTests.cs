@@ -120,7 +120,7 @@ namespace Cysaren.Tests.EventSink
             {
                 converted = Latin1.GetString(msg.ConvertToRFC822(msg.ContentByteArray, tnef.Length, MailDirection.Incoming));
             }
-            Assert.Contains("Hello from the TNEF body", converted);
+            Assert.Contains("Hello from the TNEF body\r\n" + Cysaren.Tests.Engine.EngineMails.Gtube, converted);
             Assert.Contains("report.txt", converted);
             Assert.DoesNotContain("ms-tnef", converted);
             Assert.Empty(Directory.GetFiles(Environment.CurrentDirectory, "EST_RDO*"));
