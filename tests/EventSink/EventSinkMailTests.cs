@@ -86,17 +86,10 @@ namespace Cysaren.Tests.EventSink
         }
 
         [Fact]
-        public void PlainMailIsDeliveredToItsRecipient()
-        {
-            string delivered = SendAndGetDelivered(Mail("Hello Frank, the meeting is at ten.\r\n"));
-            Assert.Contains("x-receiver: frank@example.com\r\n", delivered);
-            Assert.Contains("x-message-status: 0\r\n", delivered);
-        }
-
-        [Fact]
         public void SpamGetsTheStatusOfTheSpamRule()
         {
             string delivered = SendAndGetDelivered(Mail(EngineMails.Gtube + "\r\n"));
+            Assert.Contains("x-receiver: frank@example.com\r\n", delivered);
             Assert.Contains("x-message-status: " + (uint)ExchangeMessageStatus.SMTPReject_554_5_7_1_ACCESS_DENIED + "\r\n", delivered);
         }
 

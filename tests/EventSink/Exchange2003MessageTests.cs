@@ -5,6 +5,7 @@ using System.Text;
 using Cysaren.ExchangeServerToolbox;
 using Cysaren.ExchangeServerToolbox.EventSinks.Transport.EventWrappers;
 using Cysaren.ExchangeServerToolbox.Interfaces;
+using Cysaren.Utils;
 using Microsoft.Exchange.Transport.EventInterop;
 using Xunit;
 
@@ -90,6 +91,9 @@ namespace Cysaren.Tests.EventSink
                 msg.AddRCPT(new[] { "erin@example.com" }, false);
                 Assert.Equal(new[] { "erin@example.com" }, msg.SMTPRecipients.Cast<string>());
                 Assert.Equal(1u, msg.Recipients.Count);
+
+                msg.SMTPRecipients = new StringCollectionEx(new[] { "frank@example.com", "gina@example.com" });
+                Assert.Equal(new[] { "frank@example.com", "gina@example.com" }, msg.SMTPRecipients.Cast<string>());
             }
         }
 
