@@ -40,8 +40,8 @@ namespace Cysaren.Tests.EventSink
 
         public void Dispose()
         {
-            Service.StopService("SMTPSVC");
             EventSinkProgramTests.Run("ESTEventSink.exe", "/uninstall");
+            Service.StopService("IISADMIN");
             Settings.Default.JAMIPsFromInsideAsExternal = string.Empty;
             Settings.Default.Save(false);
             m_Service.Dispose();

@@ -56,6 +56,7 @@ namespace Cysaren.Tests.EventSink
             Assert.Contains("Successfully uninstalled", Run("ESTEventSink.exe", "/uninstall"));
             Assert.DoesNotContain("ExchangeServerToolbox", Run("ESTEventSink.exe", "/list"));
             Assert.Contains("Failed to enable the EST event sink: ", Run("ESTEventSink.exe", "/enable"));
+            Service.StopService("IISADMIN");
         }
     }
 }
