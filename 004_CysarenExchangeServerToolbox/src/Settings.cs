@@ -5,6 +5,7 @@ using System.Configuration;
 using System.IO;
 using System.IO.Compression;
 using System.ServiceProcess;
+using Cysaren.Data;
 using Cysaren.ExchangeServerToolbox.RulesEngine;
 
 namespace Cysaren.ExchangeServerToolbox
@@ -53,8 +54,17 @@ namespace Cysaren.ExchangeServerToolbox
         public bool SaveUndoEnable
         {
             get { return m_SaveUndoEnable; }
-            set { m_SaveUndoEnable = value; }
+            set
+            {
+                if (m_SaveUndoEnable == value)
+                    return;
+                m_SaveUndoEnable = value;
+                if (SaveUndoEnableChanged != null)
+                    SaveUndoEnableChanged(this, new BoolEventArgs(value));
+            }
         }
+
+        public event EventHandler<BoolEventArgs> SaveUndoEnableChanged;
 
         public RulesCollection IncomingRules
         {
@@ -77,6 +87,14 @@ namespace Cysaren.ExchangeServerToolbox
         protected override void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(sender, e);
+            Changed(sender, null);
+        }
+
+        /// <summary>
+        /// Tells that pSender changed a setting, as e says: an edit, unless Loading.
+        /// </summary>
+        public void Changed(object pSender, ObjectEventArgs e)
+        {
             if (!Loading)
                 SaveUndoEnable = true;
         }
