@@ -87,6 +87,14 @@ namespace Cysaren.Tests.Console
         }
 
         /// <summary>
+        /// Ends the console's scope nodes made here: they stop following the settings' changes.
+        /// </summary>
+        public static void EndNodes()
+        {
+            typeof(Cysaren.ExchangeServerToolbox.Settings).GetField("SaveUndoEnableChanged", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Cysaren.ExchangeServerToolbox.Settings.Default, null);
+        }
+
+        /// <summary>
         /// The console's text pName in the snap-in's resources pClass.
         /// </summary>
         public static string Text(Assembly pAssembly, string pClass, string pName)

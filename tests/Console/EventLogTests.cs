@@ -89,15 +89,16 @@ namespace Cysaren.Tests.Console
             Assert.True(row < LogList.Instance.ToList().FindIndex(m => m.MessageID == first));
             Assert.NotNull(LogList.Instance[row].IconImage);
 
-            // The menu on the newest row: filter by its Message-ID, add its sender to the blacklist.
+            // The menu on the newest row: copy it, add its sender to the blacklist, filter by its
+            // Message-ID.
             grid.ClearSelection();
             grid.Rows[row].Selected = true;
-            ConsolePages.Call(page, "filterByMessageidToolStripMenuItem_Click", null, EventArgs.Empty);
-            Assert.Equal(1, grid.Rows.Cast<DataGridViewRow>().Count(r => r.Visible));
-            ConsolePages.Call(page, "addSenderadressToBLToolStripMenuItem_Click", null, EventArgs.Empty);
-            Assert.EndsWith("anna@example.org", Settings.Default.blacklist_from);
             ConsolePages.Call(page, "logESTControl1_CopyToClipboard");
             Assert.StartsWith(ESTUtils.ESTVersionLine, Clipboard.GetText());
+            ConsolePages.Call(page, "addSenderadressToBLToolStripMenuItem_Click", null, EventArgs.Empty);
+            Assert.EndsWith("anna@example.org", Settings.Default.blacklist_from);
+            ConsolePages.Call(page, "filterByMessageidToolStripMenuItem_Click", null, EventArgs.Empty);
+            Assert.Equal(1, grid.Rows.Cast<DataGridViewRow>().Count(r => r.Visible));
 
             // The properties form: the newest mail, the next one is the mail before it.
             using (LogItemPropsForm form = new LogItemPropsForm(row))
@@ -106,6 +107,13 @@ namespace Cysaren.Tests.Console
                 ConsolePages.Call(form, "SelectNextRow", null, EventArgs.Empty);
                 Assert.Equal(LogList.Instance[row + 1].Sender, ConsolePages.Field<TextBox>(form, "tBSender").Text);
             }
+
+            // The node's Refresh reads the log again.
+            ServiceTests.ProcessPlainMail();
+            object node = Activator.CreateInstance(typeof(ReportNode).Assembly.GetType("ClearLogScope.ClearLogScopeNode"), true);
+            ConsolePages.Call(node, "OnRefresh", new Microsoft.ManagementConsole.AsyncStatus());
+            ConsolePages.EndNodes();
+            Programs.Retry(() => { ConsolePages.Pump(300); return LogList.Instance.Count == LogList.Instance.EventLog.Entries.Count ? 0 : int.Parse("loading"); });
 
             // The size page stores the size; clearing empties the log and the list.
             object size = Activator.CreateInstance(typeof(ReportNode).Assembly.GetType("EventLogSettings.EventLogSettingsControl"), true);

@@ -75,9 +75,17 @@ namespace Cysaren.Tests.Console
                 }
                 finally
                 {
-                    Process.GetProcessById(console).Kill();
-                    foreach (int host in ProcessesWith(Path.Combine(Programs.BinFolder, "EST32BITHost.exe")))
-                        Process.GetProcessById(host).Kill();
+                    foreach (int id in ProcessesWith(Path.Combine(Programs.BinFolder, "EST32BITHost.exe")).Concat(new[] { console }))
+                    {
+                        try
+                        {
+                            Process.GetProcessById(id).Kill();
+                        }
+                        catch (ArgumentException)
+                        {
+                            // It ended meanwhile.
+                        }
+                    }
                 }
 
                 Run("ESTMMC.exe", "/uninstall /silent");
@@ -132,6 +140,7 @@ namespace Cysaren.Tests.Console
             finally
             {
                 ConsolePages.Call(snapIn, "OnShutdown", new AsyncStatus());
+                ConsolePages.EndNodes();
                 using (Process uninstall = Programs.Start("ESTService.exe", "/uninstall /silent"))
                     uninstall.WaitForExit();
             }
