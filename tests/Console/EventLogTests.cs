@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Cysaren.ComponentModel;
@@ -7,7 +8,10 @@ using Cysaren.ExchangeServerToolbox;
 using Cysaren.ExchangeServerToolbox.Controls;
 using Cysaren.ExchangeServerToolbox.Interfaces;
 using Cysaren.ExchangeServerToolbox.MMC3;
+using Cysaren.ExchangeServerToolbox.MailSafe;
 using Cysaren.Tests.Engine;
+using Cysaren.Tests.MailSafe;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Cysaren.Tests.Console
@@ -124,6 +128,47 @@ namespace Cysaren.Tests.Console
             Assert.Equal(0, LogList.Instance.EventLog.Entries.Count);
             Assert.Empty(LogList.Instance);
             Settings.Default.Reload();
+        }
+
+        [Fact]
+        public void PropertiesOpenTheArchivedMailOfTheUser()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "est-console-" + Guid.NewGuid().ToString("N"));
+            string opened = folder + ".opened.eml";
+            ArchiveMails.SetOptions(MailSafeBackupType.FileSystemFolder, folder);
+            using (RegistryKey command = Registry.ClassesRoot.CreateSubKey(@"ESTConsoleTest.eml\shell\open\command"))
+                command.SetValue(string.Empty, "/bin/cp \"%1\" \"" + opened + "\"");
+            object progId = Registry.ClassesRoot.CreateSubKey(".eml").GetValue(string.Empty);
+            Registry.ClassesRoot.CreateSubKey(".eml").SetValue(string.Empty, "ESTConsoleTest.eml");
+            try
+            {
+                // To the user running the console (root@corp.local is root's address in the directory).
+                ESTMailMessage mail = ArchiveMails.Process(ArchiveMails.Write("carol@example.com", Environment.UserName + "@corp.local", "archived"));
+                ShowLog();
+                using (LogItemPropsForm form = new LogItemPropsForm(LogList.Instance.ToList().FindIndex(m => m.MessageID == mail.MessageID && m.BackupPath != null)))
+                {
+                    form.Show();
+                    LinkLabel link = ConsolePages.Field<LinkLabel>(form, "lLBackupPath");
+                    Programs.Retry(() => { ConsolePages.Pump(200); return link.Enabled && link.Links[0].LinkData != null ? 0 : int.Parse("checking"); });
+                    ConsolePages.Call(form, "linkLabel1_LinkClicked", link, new LinkLabelLinkClickedEventArgs(link.Links[0], MouseButtons.Left));
+                    Assert.Equal(File.ReadAllText(mail.BackupPath), Programs.Retry(() => File.ReadAllText(opened)));
+                }
+            }
+            finally
+            {
+                ArchiveMails.ResetOptions();
+                using (RegistryKey extension = Registry.ClassesRoot.CreateSubKey(".eml"))
+                {
+                    if (progId == null)
+                        extension.DeleteValue(string.Empty, false);
+                    else
+                        extension.SetValue(string.Empty, progId);
+                }
+                Registry.ClassesRoot.DeleteSubKeyTree("ESTConsoleTest.eml", false);
+                File.Delete(opened);
+                if (Directory.Exists(folder))
+                    Directory.Delete(folder, true);
+            }
         }
 
         static void ProcessMail(string pFile)

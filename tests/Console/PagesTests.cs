@@ -66,6 +66,7 @@ namespace Cysaren.Tests.Console
         {
             string file = Path.Combine(Path.GetTempPath(), "est-settings-" + Guid.NewGuid() + ".zip");
             Settings settings = Settings.Default;
+            string ips = settings.JAMIPsFromInsideAsExternal;
             settings.JAMIPsFromInsideAsExternal = "192.0.2.10";
             settings.IncomingRules.Clear();
             settings.IncomingRules.CreateDefaultSpamRules(settings);
@@ -79,6 +80,8 @@ namespace Cysaren.Tests.Console
             Assert.Equal("192.0.2.10", settings.JAMIPsFromInsideAsExternal);
             Assert.NotNull(settings.IncomingRules.FirstSpamCondition);
             Assert.False(settings.SaveUndoEnable);
+            settings.JAMIPsFromInsideAsExternal = ips;
+            settings.Save(false);
             File.Delete(file);
         }
 
