@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using Cysaren.ExchangeServerToolbox;
 using Cysaren.ExchangeServerToolbox.Interfaces;
+using Cysaren.ExchangeServerToolbox.RulesEngine;
 using Xunit;
 
 namespace Cysaren.Tests.Engine
@@ -14,10 +15,19 @@ namespace Cysaren.Tests.Engine
         private readonly Process m_Service;
 
         public RunningService()
+            : this(new Rule[0])
+        {
+        }
+
+        /// <summary>
+        /// The service with pRules after the default rules.
+        /// </summary>
+        internal RunningService(Rule[] pRules)
         {
             Settings.Default.IncomingRules.Clear();
             Settings.Default.IncomingRules.CreateDefaultAntivirusRule(Settings.Default);
             Settings.Default.IncomingRules.CreateDefaultSpamRules(Settings.Default);
+            Array.ForEach(pRules, Settings.Default.IncomingRules.Add);
             Settings.Default.Save(false);
             m_Service = Programs.Start("ESTService.exe", "/noservice");
             ServiceTests.ProcessPlainMail();

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Cysaren.ExchangeServerToolbox;
 using Cysaren.ExchangeServerToolbox.Interfaces;
+using Cysaren.ExchangeServerToolbox.MailSafe;
 using Cysaren.ExchangeServerToolbox.RulesEngine;
 using Xunit;
 
@@ -106,6 +107,34 @@ namespace Cysaren.Tests.Engine
                 Assert.Equal(ExchangeMessageStatus.SMTPReject_554_5_0_0_Sender_OU_Banned, (ExchangeMessageStatus)mail.MessageStatus);
                 Assert.Equal("go away", mail.CustomSMTPResponse);
                 Assert.Contains("GTUBE", mail.SpamReport);
+            }
+        }
+
+        [Fact]
+        public void ForwardAddsRecipientsAndWithSaveBeforeFWDTheMailIsBackedUpFirst()
+        {
+            string id, folder = Path.Combine(Path.GetTempPath(), "est-mailsafe-" + Guid.NewGuid().ToString("N"));
+            Rule forward = NewRule(new ForwardAction { Recipients = "copy@example.com; audit@example.com" });
+            forward.Actions.Add(new AddHeaderAction { Name = "X-After", Value = "yes" });
+            MailSafe.ArchiveMails.SetOptions(MailSafeBackupType.FileSystemFolder, folder);
+            Settings.Default.CYSARENSaveBeforeFWD = true;
+            try
+            {
+                using (MessageFromFile mail = new MessageFromFile(EngineMails.Write("Hi.", out id)))
+                {
+                    ESTMailMessage processed = Process(mail, ProcessMode.Classify, forward);
+                    Assert.Equal(new[] { "frank@example.com", "copy@example.com", "audit@example.com" }, mail.SMTPRecipients.ToArray());
+                    Assert.Equal("frank@example.com; copy@example.com; audit@example.com", processed.SMTPRecipientsDisplay);
+                    Assert.Equal(BackupStatus.InsertDone, processed.BackupState.Status);
+                    Assert.DoesNotContain("X-After", File.ReadAllText(processed.BackupPath));
+                    Assert.StartsWith("X-After: yes", System.Text.Encoding.ASCII.GetString(mail.ContentByteArray));
+                }
+            }
+            finally
+            {
+                Settings.Default.CYSARENSaveBeforeFWD = false;
+                MailSafe.ArchiveMails.ResetOptions();
+                Directory.Delete(folder, true);
             }
         }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using Cysaren.ExchangeServerToolbox;
+using Cysaren.ExchangeServerToolbox.RulesEngine;
 using Cysaren.ServiceProcess;
 using Cysaren.Tests.Engine;
 using Cysaren.Utils;
@@ -14,12 +15,13 @@ namespace Cysaren.Tests.EventSink
 {
     /// <summary>
     /// An Exchange 2003 server (IIS SMTP stand-in, no Exchange 2007 transport) with the sink
-    /// registered and installed as the installer does, SMTPSVC and the service running, mails from
-    /// 127.0.0.1 taken as incoming (a mail gateway).
+    /// registered and installed as the installer does, SMTPSVC and the service running with a rule
+    /// that forwards every mail to copy@example.com, mails from 127.0.0.1 taken as incoming.
     /// </summary>
     public sealed class Exchange2003Server : IDisposable
     {
         private readonly RunningService m_Service;
+        private readonly Rule m_Forward = new Rule { Name = "copy" };
 
         public Exchange2003Server()
         {
@@ -34,7 +36,8 @@ namespace Cysaren.Tests.EventSink
             EventSinkProgramTests.Run("smtpsvc.exe", "/install");
             EventSinkProgramTests.Run("ESTEventSink.exe", "/install");
             Settings.Default.JAMIPsFromInsideAsExternal = "127.0.0.1";
-            m_Service = new RunningService();
+            m_Forward.Actions.Add(new ForwardAction { Recipients = "copy@example.com" });
+            m_Service = new RunningService(new[] { m_Forward });
             Service.StartService("SMTPSVC");
         }
 
@@ -43,6 +46,7 @@ namespace Cysaren.Tests.EventSink
             EventSinkProgramTests.Run("ESTEventSink.exe", "/uninstall");
             Service.StopService("IISADMIN");
             Settings.Default.JAMIPsFromInsideAsExternal = string.Empty;
+            Settings.Default.IncomingRules.Remove(m_Forward);
             Settings.Default.Save(false);
             m_Service.Dispose();
         }
@@ -90,7 +94,14 @@ namespace Cysaren.Tests.EventSink
         {
             string delivered = SendAndGetDelivered(Mail(EngineMails.Gtube + "\r\n"));
             Assert.Contains("x-receiver: frank@example.com\r\n", delivered);
-            Assert.Contains("x-message-status: " + (uint)ExchangeMessageStatus.SMTPReject_554_5_7_1_ACCESS_DENIED + "\r\n", delivered);
+            Assert.Contains("x-message-status: " + (uint)ExchangeMessageStatus.SMTPReject_554_5_7_1_ACCESS_DENIED + "\r\nx-scl: 9\r\n", delivered);
+        }
+
+        [Fact]
+        public void PlainMailGetsALowSclAndReachesTheRecipientARuleAdded()
+        {
+            string delivered = SendAndGetDelivered(Mail("Hello Frank, the meeting is at ten.\r\n"));
+            Assert.Contains("x-receiver: frank@example.com\r\nx-receiver: copy@example.com\r\nx-message-status: " + (uint)ExchangeMessageStatus.Success + "\r\nx-scl: 0\r\n", delivered);
         }
 
         [Fact]

@@ -8,7 +8,7 @@ namespace Cysaren.ExchangeServerToolbox.RulesEngine
     /// <summary>
     /// What a rule does with a mail it applies to.
     /// </summary>
-    [XmlInclude(typeof(RefuseAction)), XmlInclude(typeof(AbortDeliveryAction)), XmlInclude(typeof(AutoReplyAction)), XmlInclude(typeof(AddHeaderAction))]
+    [XmlInclude(typeof(RefuseAction)), XmlInclude(typeof(AbortDeliveryAction)), XmlInclude(typeof(AutoReplyAction)), XmlInclude(typeof(AddHeaderAction)), XmlInclude(typeof(ForwardAction))]
     public abstract class RuleAction
     {
         public abstract void Execute(ESTMailMessage pMail);
@@ -81,6 +81,27 @@ namespace Cysaren.ExchangeServerToolbox.RulesEngine
         public override void Execute(ESTMailMessage pMail)
         {
             pMail.AddHeaderField(Name, Value);
+        }
+    }
+
+    /// <summary>
+    /// Forwards the mail to the addresses of Recipients (';' or ',' between them) besides its own
+    /// recipients; with CYSARENSaveBeforeFWD the mail is backed up first.
+    /// </summary>
+    public class ForwardAction : RuleAction
+    {
+        public ForwardAction()
+        {
+            Recipients = string.Empty;
+        }
+
+        public string Recipients { get; set; }
+
+        public override void Execute(ESTMailMessage pMail)
+        {
+            if (Settings.Default.CYSARENSaveBeforeFWD)
+                pMail.Backup();
+            pMail.AddRecipients(new StringCollectionEx(Recipients, new string[] { ";", ",", " " }).ToArray());
         }
     }
 }

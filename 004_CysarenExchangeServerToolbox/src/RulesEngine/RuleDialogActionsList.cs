@@ -12,7 +12,7 @@ namespace Cysaren.ExchangeServerToolbox.RulesEngine
     /// </summary>
     public class RuleDialogActionsList : ListView, ISupportInitialize
     {
-        private static readonly Type[] cActionTypes = { typeof(RefuseAction), typeof(AbortDeliveryAction), typeof(AutoReplyAction), typeof(AddHeaderAction) };
+        private static readonly Type[] cActionTypes = { typeof(RefuseAction), typeof(AbortDeliveryAction), typeof(AutoReplyAction), typeof(AddHeaderAction), typeof(ForwardAction) };
 
         private Rule m_Rule;
         private bool m_Filling;
