@@ -48,8 +48,9 @@ namespace Cysaren.Tests.Agents
         {
             string mail = EngineMails.Write(pBody, out pMessageId);
             string stem = Path.Combine(Programs.BinFolder, "ExchangeTransport", pFolder, Path.GetFileNameWithoutExtension(mail));
-            File.WriteAllText(mail, pEnvelope + File.ReadAllText(mail));
-            File.Move(mail, stem + ".eml");
+            // Written beside the folder's mails first: a move across file systems is no rename.
+            File.WriteAllText(stem + ".tmp", pEnvelope + File.ReadAllText(mail));
+            File.Move(stem + ".tmp", stem + ".eml");
             return Programs.Retry(() =>
             {
                 string outcome = new[] { ".delivered.eml", ".dropped.eml", ".rejected.txt", ".error.txt" }.Select(e => stem + e).First(File.Exists);

@@ -20,7 +20,7 @@ namespace Cysaren.ExchangeServerToolbox
         /// The archive database (PostgreSQL), as an Npgsql connection string.
         /// </summary>
         [global::System.Configuration.UserScopedSetting]
-        [global::System.Configuration.DefaultSettingValue("Host=127.0.0.1;Port=5433;Database=mailsafe;Username=est")]
+        [global::System.Configuration.DefaultSettingValue("Host=127.0.0.1;Port=5433;Database=mailsafe;Username=est;Enlist=false")]
         public string DatabaseConnectionString
         {
             get { return (string)this["DatabaseConnectionString"]; }
