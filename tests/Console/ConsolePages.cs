@@ -12,6 +12,20 @@ namespace Cysaren.Tests.Console
     /// </summary>
     static class ConsolePages
     {
+        static readonly List<Form> m_Shown = new List<Form>();
+
+        /// <summary>
+        /// Closes the forms that Show opened and the admin dialog, as the console's end does.
+        /// </summary>
+        public static void CloseForms()
+        {
+            m_Shown.ForEach(form => form.Dispose());
+            m_Shown.Clear();
+            FieldInfo admin = typeof(Cysaren.ExchangeServerToolbox.Controls.AdminOpt).GetField("adminOpt", BindingFlags.NonPublic | BindingFlags.Static);
+            ((Form)admin.GetValue(null))?.Dispose();
+            admin.SetValue(null, null);
+        }
+
         /// <summary>
         /// Runs pAction on this thread and closes each dialog it opens; gives their texts (a message
         /// box's message, else the form's caption).
@@ -48,6 +62,7 @@ namespace Cysaren.Tests.Console
             Form form = new Form();
             pControl.Dock = DockStyle.Fill;
             form.Controls.Add(pControl);
+            m_Shown.Add(form);
             form.Show();
             Pump(200);
             return pControl;

@@ -22,8 +22,13 @@ namespace Cysaren.Tests.Console
     /// the replay of mails through the service (J34).
     /// </summary>
     [Collection("Engine")]
-    public class EventLogTests : IClassFixture<RunningService>
+    public class EventLogTests : IClassFixture<RunningService>, IDisposable
     {
+        public void Dispose()
+        {
+            ConsolePages.CloseForms();
+        }
+
         static string MMC3Text(string pName)
         {
             return ConsolePages.Text(typeof(LogList).Assembly, "Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources", pName);

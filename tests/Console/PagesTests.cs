@@ -14,8 +14,13 @@ namespace Cysaren.Tests.Console
     /// <summary>
     /// The Root page (J23), the common options (J32) and the About page (J35).
     /// </summary>
-    public class PagesTests
+    public class PagesTests : IDisposable
     {
+        public void Dispose()
+        {
+            ConsolePages.CloseForms();
+        }
+
         [Fact]
         public void RootSwitchesChangeTheRulesAndTheBackup()
         {
@@ -51,7 +56,8 @@ namespace Cysaren.Tests.Console
 
             // No recipient: the page says so and sends nothing.
             ConsolePages.Field<ComboBox>(page, "adMailAddressesComboBox").Text = string.Empty;
-            Assert.Single(ConsolePages.Answering(() => ConsolePages.Call(page, "OnSendTestMail", null, null)));
+            Assert.Contains(ConsolePages.Text(typeof(CommonOpt).Assembly, "Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources", "TestMailRecipientMissing"),
+                ConsolePages.Answering(() => ConsolePages.Call(page, "OnSendTestMail", null, null)));
 
             string recipient = "console-" + Guid.NewGuid().ToString("N") + "@corp.local";
             ConsolePages.Answering(() => ConsolePages.Call(page, "SendTestMail", recipient));
