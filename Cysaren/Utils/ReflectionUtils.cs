@@ -38,6 +38,25 @@ namespace Cysaren.Utils
                     else
                         binding.ReadValue();
                 };
+            // Likewise a control that tells its changes by PropertyChanged (PathEdit) writes them to
+            // the setting here; the setting read back meanwhile is no new change.
+            INotifyPropertyChanged control = pControl as INotifyPropertyChanged;
+            bool writing = false;
+            if (control != null)
+                control.PropertyChanged += (sender, e) =>
+                {
+                    if (writing || e.PropertyName != pPropertyName)
+                        return;
+                    writing = true;
+                    try
+                    {
+                        binding.WriteValue();
+                    }
+                    finally
+                    {
+                        writing = false;
+                    }
+                };
         }
 
         /// <summary>

@@ -98,6 +98,7 @@ namespace Cysaren.Forms.UserControls
             {
                 m_ListView.Items.Clear();
                 m_ListView.Items.AddRange(rows.ToArray());
+                m_ListView.AutoResizeColumn(1, ColumnHeaderAutoResizeStyle.ColumnContent);
             });
         }
 
@@ -130,6 +131,7 @@ namespace Cysaren.Forms.UserControls
                         item.SubItems[1].Text = ex.Message;
                     }
                 }
+                m_ListView.AutoResizeColumn(1, ColumnHeaderAutoResizeStyle.ColumnContent);
             }
         }
 

@@ -91,6 +91,7 @@ namespace Cysaren.ExchangeServerToolbox.MailSafe.DatabaseLibrary.Gui
                 field.TextChanged += Field_TextChanged;
             buttonTest = this.AddControl<Button>(m_Resources, "buttonTest");
             buttonTest.Click += buttonTest_Click;
+            buttonTest.BackColor = System.Drawing.SystemColors.Control;
             labelStatus = this.AddControl<Label>(m_Resources, "labelStatus");
             m_Resources.ApplyResources(this, "$this");
             Name = "UserControlDatabaseConfiguration";

@@ -4,7 +4,9 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 	using System.Configuration;
 	using System.IO;
 	using System.Windows.Forms;
+	using Cysaren.ExchangeServerToolbox.Interfaces;
 	using Cysaren.ExchangeServerToolbox.MailSafe;
+	using Cysaren.ExchangeServerToolbox.MailSafe.Storages;
 	using Cysaren.ExchangeServerToolbox.MailSafe.SignatorLibrary;
 	using Cysaren.ExchangeServerToolbox.MailSafe.SignatorLibrary.GUI;
 	using Cysaren.Forms;
@@ -79,7 +81,10 @@ namespace Cysaren.ExchangeServerToolbox.Controls
         /// </summary>
         private void InitPEBackupPath()
         {
+            // No menu of the text box's own (Mono gives it one) hides the template menu.
+            this.pEBackupPath.TextBox.ContextMenu = null;
             this.pEBackupPath.TextBox.ContextMenuStrip = this.pEBackupPath.ContextMenuStrip;
+            this.templateContextMenu.TemplateVariableContext = FolderStorage.PathVariables(DateTime.Now, MailDirection.Incoming);
             this.pEBackupPath.TextBox.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.toolTip1.SetToolTip(this.pEBackupPath.TextBox, updateResources.GetString("pEBackupPath.ToolTip"));
 
