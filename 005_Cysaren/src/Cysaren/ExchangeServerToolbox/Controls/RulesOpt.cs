@@ -30,10 +30,10 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                 if (!IsInDesignMode)
                     Changed();
 
-                // The internal rules group is hidden only when the server version is Unknown. Its
-                // counts are still refreshed by the handlers below, so the labels stay current if
-                // the group is shown again.
-                if (ExchangeServer.Version == ExchangeServerVersion.NotDetected)
+                // The internal rules group is hidden where the snap-in leaves out the internal
+                // rules node (Exchange 2007/2010). Its counts are still refreshed by the handlers
+                // below, so the labels stay current if the group is shown again.
+                if (ExchangeServer.Version == ExchangeServerVersion.Exchange2007_2010)
                     InternRulesSingleLineGroupBox.Visible = false;
                 // Subscriptions are made after the first refresh, so the labels are filled once
                 // even if no event fires. Nothing in this file removes them, and each handler

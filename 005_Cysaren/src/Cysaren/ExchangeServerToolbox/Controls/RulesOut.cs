@@ -27,6 +27,8 @@ namespace Cysaren.ExchangeServerToolbox.Controls
         new ComponentResourceManager(GetType()).ApplyResources(this.gBIncoming, "gBIncoming");
         this.AddBindings();
         this.outgoingRules.Rules = Rules;
+        // Discarded changes read the rules anew: the editor follows.
+        Settings.Default.SettingsLoaded += delegate { this.outgoingRules.Rules = Rules; };
       }
       catch (Exception exception)
       {
