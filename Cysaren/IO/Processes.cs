@@ -22,7 +22,7 @@ namespace Cysaren.IO
                 {
                     string cmdLine = "/proc/" + process.Id + "/cmdline";
                     if (String.Equals(process.ProcessName, pProcessName, StringComparison.OrdinalIgnoreCase)
-                        || (File.Exists(cmdLine) && Array.Exists(File.ReadAllText(cmdLine).Split('\0'), a => String.Equals(Path.GetFileName(a), pProcessName + ".exe", StringComparison.OrdinalIgnoreCase))))
+                        || (File.Exists(cmdLine) && Array.Exists(File.ReadAllText(cmdLine).Split('\0'), a => String.Equals(System.IO.Path.GetFileName(a), pProcessName + ".exe", StringComparison.OrdinalIgnoreCase))))
                         process.Kill();
                 }
                 catch (Exception)
