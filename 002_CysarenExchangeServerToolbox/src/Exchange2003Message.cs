@@ -21,6 +21,7 @@ using Convert = System.Convert;
 using DateTime = System.DateTime;
 using MailMessage = System.Net.Mail.MailMessage;
 using Path = Cysaren.IO.Path;
+using Log = Cysaren.ComponentModel.Log;
 
 
 namespace Cysaren.ExchangeServerToolbox
