@@ -39,6 +39,26 @@ namespace Cysaren.IO
         }
 
         /// <summary>
+        /// pFileName where no such file exists, else the first free name with a number before its
+        /// extension (name(1).ext, name(2).ext, ...).
+        /// </summary>
+        public static string GetFileNameIfFileExists(string pFileName)
+        {
+            string fileName = pFileName;
+            for (int i = 1; File.Exists(fileName); i++)
+                fileName = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(pFileName), System.IO.Path.GetFileNameWithoutExtension(pFileName) + "(" + i + ")" + System.IO.Path.GetExtension(pFileName));
+            return fileName;
+        }
+
+        /// <summary>
+        /// The full path of pRelativePath taken from the folder of the program that runs.
+        /// </summary>
+        public static string GetAssemblyRelativePath(string pRelativePath)
+        {
+            return System.IO.Path.GetFullPath(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, pRelativePath));
+        }
+
+        /// <summary>
         /// The whole text of a text file.
         /// </summary>
         public static string ReadFromTxtFile(string pFileName)

@@ -42,14 +42,9 @@ namespace Cysaren.Utils
         public static void RegisterAssembly(string pAssemblyPath, bool pSetCodeBase)
         {
             string path = System.IO.Path.GetFullPath(pAssemblyPath);
-            Assembly assembly = Assembly.LoadFrom(path);
-            foreach (Type type in assembly.GetExportedTypes())
+            foreach (Type type in ComClasses(path))
             {
-                ComVisibleAttribute visible = (ComVisibleAttribute)(Attribute.GetCustomAttribute(type, typeof(ComVisibleAttribute)) ?? Attribute.GetCustomAttribute(assembly, typeof(ComVisibleAttribute)));
-                if (!type.IsClass || type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null || (visible != null && !visible.Value))
-                    continue;
-                ProgIdAttribute progId = (ProgIdAttribute)Attribute.GetCustomAttribute(type, typeof(ProgIdAttribute));
-                using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(progId != null ? progId.Value : type.FullName))
+                using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(ProgIdOf(type)))
                 {
                     key.SetValue(string.Empty, type.FullName);
                     key.CreateSubKey("CLSID").SetValue(string.Empty, type.GUID.ToString("B").ToUpperInvariant());
@@ -57,6 +52,34 @@ namespace Cysaren.Utils
                         key.SetValue("CodeBase", path);
                 }
             }
+        }
+
+        /// <summary>
+        /// Removes what RegisterAssembly wrote for the assembly at pAssemblyPath.
+        /// </summary>
+        public static void UnRegisterAssembly(string pAssemblyPath)
+        {
+            foreach (Type type in ComClasses(System.IO.Path.GetFullPath(pAssemblyPath)))
+                Registry.ClassesRoot.DeleteSubKeyTree(ProgIdOf(type), false);
+        }
+
+        /// <summary>
+        /// The public COM-visible classes with a default constructor of the assembly.
+        /// </summary>
+        private static Type[] ComClasses(string pPath)
+        {
+            Assembly assembly = Assembly.LoadFrom(pPath);
+            return Array.FindAll(assembly.GetExportedTypes(), type =>
+            {
+                ComVisibleAttribute visible = (ComVisibleAttribute)(Attribute.GetCustomAttribute(type, typeof(ComVisibleAttribute)) ?? Attribute.GetCustomAttribute(assembly, typeof(ComVisibleAttribute)));
+                return type.IsClass && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null && (visible == null || visible.Value);
+            });
+        }
+
+        private static string ProgIdOf(Type pType)
+        {
+            ProgIdAttribute progId = (ProgIdAttribute)Attribute.GetCustomAttribute(pType, typeof(ProgIdAttribute));
+            return progId != null ? progId.Value : pType.FullName;
         }
     }
 }

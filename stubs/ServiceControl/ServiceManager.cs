@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceProcess;
@@ -52,6 +53,25 @@ namespace ServiceControl
                 key.SetValue("DisplayName", pDisplayName);
                 key.SetValue("ObjectName", pAccount ?? "LocalSystem");
                 key.SetValue("DependOnService", pDependOnService, RegistryValueKind.MultiString);
+            }
+        }
+
+        /// <summary>
+        /// Records the recovery settings as the service control manager keeps them: FailureActions
+        /// (reset period in seconds, the number of actions, then each action's type and delay in
+        /// ms), RebootMessage and FailureCommand.
+        /// </summary>
+        public static void SetFailureActions(string pName, int pResetPeriod, string pRebootMessage, string pCommand, params int[] pTypesAndDelays)
+        {
+            OpenKey(pName).Close();
+            List<byte> actions = new List<byte>();
+            foreach (int value in new[] { pResetPeriod, 0, 0, pTypesAndDelays.Length / 2, 0 }.Concat(pTypesAndDelays))
+                actions.AddRange(BitConverter.GetBytes(value));
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(cServicesKey + pName))
+            {
+                key.SetValue("FailureActions", actions.ToArray(), RegistryValueKind.Binary);
+                key.SetValue("RebootMessage", pRebootMessage ?? string.Empty);
+                key.SetValue("FailureCommand", pCommand ?? string.Empty);
             }
         }
 

@@ -245,7 +245,7 @@ namespace Installation
         /// <summary>
         /// The service is stopped before its assemblies are unregistered.
         /// </summary>
-        internal static void UninstallComAssembliesAndServices()
+        internal static void UninstallServices()
         {
             UninstallService();
             SetStatus(InstallResources.UninstallingMMCSnapIn);
