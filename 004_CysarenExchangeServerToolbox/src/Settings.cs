@@ -64,6 +64,9 @@ namespace Cysaren.ExchangeServerToolbox
             }
         }
 
+        /// <summary>
+        /// Raised when SaveUndoEnable changes (the console's save and discard actions follow it).
+        /// </summary>
         public event EventHandler<BoolEventArgs> SaveUndoEnableChanged;
 
         public RulesCollection IncomingRules
@@ -82,6 +85,15 @@ namespace Cysaren.ExchangeServerToolbox
         {
             get { return m_InternalRules ?? (m_InternalRules = RulesCollection.Load(Path.Combine(SettingsFolder, "InternalRules.config"))); }
             set { m_InternalRules = value; }
+        }
+
+        /// <summary>
+        /// Tells of an edit that is not a setting's value, such as a rule added to pSender: it is
+        /// stored by Save and discarded by Reload.
+        /// </summary>
+        public void Changed(object pSender, ObjectEventArgs pEventArgs)
+        {
+            SaveUndoEnable = true;
         }
 
         protected override void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
