@@ -87,15 +87,6 @@ namespace Cysaren.ExchangeServerToolbox
             set { m_InternalRules = value; }
         }
 
-        /// <summary>
-        /// Tells of an edit that is not a setting's value, such as a rule added to pSender: it is
-        /// stored by Save and discarded by Reload.
-        /// </summary>
-        public void Changed(object pSender, ObjectEventArgs pEventArgs)
-        {
-            SaveUndoEnable = true;
-        }
-
         protected override void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(sender, e);
