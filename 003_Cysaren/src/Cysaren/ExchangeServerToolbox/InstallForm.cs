@@ -15,7 +15,6 @@ using Installation;
 using Cysaren.ActiveDirectory;
 using Cysaren.ComponentModel;
 using Cysaren.ExchangeServerToolbox.Install.Properties;
-using Cysaren.ExchangeServerToolbox.Interfaces;
 using Cysaren.ExchangeServerToolbox.MMC3;
 using Cysaren.ExchangeServerToolbox.RulesEngine;
 using Cysaren.ExchangeServerToolbox.UserControls;
