@@ -1,28 +1,26 @@
-using System.Configuration;
-using Cysaren.ExchangeServerToolbox.MailSafe.Utils;
-
-namespace Cysaren.ExchangeServerToolbox.MailSafe
+namespace Cysaren.ExchangeServerToolbox
 {
     /// <summary>
-    /// The archive's settings, kept in the product's registry key (subkey MailSafe), so the
-    /// service, the snap-in and the installer share them.
+    /// The keys of the MailSafe archive (MailSafeEngine.Settings).
     /// </summary>
-    [SettingsProvider(typeof(RegistrySettingsProvider))]
-    public sealed class MailSafeSettings : ApplicationSettingsBase
+    public sealed partial class Settings
     {
-        [UserScopedSetting]
-        [DefaultSettingValue("FileSystemFolder")]
-        public MailSafeBackupType BackupType
+        /// <summary>
+        /// Where the archive keeps its mails.
+        /// </summary>
+        [global::System.Configuration.UserScopedSetting]
+        [global::System.Configuration.DefaultSettingValue("FileSystemFolder")]
+        public MailSafe.MailSafeBackupType BackupType
         {
-            get { return (MailSafeBackupType)this["BackupType"]; }
+            get { return (MailSafe.MailSafeBackupType)this["BackupType"]; }
             set { this["BackupType"] = value; }
         }
 
         /// <summary>
         /// The archive database (PostgreSQL), as an Npgsql connection string.
         /// </summary>
-        [UserScopedSetting]
-        [DefaultSettingValue("Host=127.0.0.1;Port=5433;Database=mailsafe;Username=est")]
+        [global::System.Configuration.UserScopedSetting]
+        [global::System.Configuration.DefaultSettingValue("Host=127.0.0.1;Port=5433;Database=mailsafe;Username=est")]
         public string DatabaseConnectionString
         {
             get { return (string)this["DatabaseConnectionString"]; }
@@ -32,16 +30,16 @@ namespace Cysaren.ExchangeServerToolbox.MailSafe
         /// <summary>
         /// The certificate (.pfx file) that signs each archived mail; empty: none is signed.
         /// </summary>
-        [UserScopedSetting]
-        [DefaultSettingValue("")]
+        [global::System.Configuration.UserScopedSetting]
+        [global::System.Configuration.DefaultSettingValue("")]
         public string SignatureCertificate
         {
             get { return (string)this["SignatureCertificate"]; }
             set { this["SignatureCertificate"] = value; }
         }
 
-        [UserScopedSetting]
-        [DefaultSettingValue("")]
+        [global::System.Configuration.UserScopedSetting]
+        [global::System.Configuration.DefaultSettingValue("")]
         public string SignatureCertificatePassword
         {
             get { return (string)this["SignatureCertificatePassword"]; }
