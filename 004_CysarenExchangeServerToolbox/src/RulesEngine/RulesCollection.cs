@@ -107,7 +107,8 @@ namespace Cysaren.ExchangeServerToolbox.RulesEngine
         }
 
         /// <summary>
-        /// Enables or disables every rule with a condition of type T.
+        /// Enables or disables every rule with a condition of type T; the list tells of the change
+        /// when there is such a rule.
         /// </summary>
         public void SetRulesEnabled<T>(bool pEnabled) where T : Condition
         {

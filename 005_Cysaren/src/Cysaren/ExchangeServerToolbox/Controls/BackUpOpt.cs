@@ -7,7 +7,6 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 	using Cysaren.ExchangeServerToolbox.MailSafe;
 	using Cysaren.ExchangeServerToolbox.MailSafe.SignatorLibrary;
 	using Cysaren.ExchangeServerToolbox.MailSafe.SignatorLibrary.GUI;
-	using Cysaren.ExchangeServerToolbox.MailSafe.Utils;
 	using Cysaren.Forms;
 	using Cysaren.Forms.UserControls;
 	using Cysaren.Shell;

@@ -14,7 +14,6 @@ using Cysaren.ExchangeServerToolbox.MailSafe.DatabaseLibrary;
 using Cysaren.ExchangeServerToolbox.MailSafe.GUI;
 using Cysaren.ExchangeServerToolbox.MailSafe.Storages;
 using Cysaren.ExchangeServerToolbox.MailSafe.Storages.Classes;
-using Cysaren.ExchangeServerToolbox.MailSafe.Utils;
 using Cysaren.ExchangeServerToolbox.MMC3;
 using Cysaren.ExchangeServerToolbox.MMC3.Properties;
 

@@ -1,34 +1,21 @@
-using System;
-using System.Windows.Forms;
-using Cysaren.Data;
 using Cysaren.ExchangeServerToolbox.RulesEngine;
 
 namespace Cysaren.ExchangeServerToolbox.Controls
 {
     /// <summary>
-    /// The internal rules page: the rules editor over Settings.InternalRules, as RulesOut is over the outgoing ones.
+    /// The editor of the internal rules: the outgoing rules' editor (RulesOut) over InternalRules.
     /// </summary>
-    public sealed class RulesIntern : ESTUserControlBase
+    public sealed class RulesIntern : RulesOut
     {
-        private readonly RulesList internalRules = new RulesList();
-
-        public RulesIntern()
+        protected override RulesCollection Rules
         {
-            try
-            {
-                internalRules.Dock = DockStyle.Fill;
-                internalRules.Rules = Settings.Default.InternalRules;
-                internalRules.RuleChanged += delegate (object sender, EventArgs e)
-                {
-                    Settings.Default.Changed(sender, new ObjectEventArgs(internalRules.SelectedRule));
-                    Settings.Default.InternalRules = internalRules.Rules;
-                };
-                ContentPanel.Controls.Add(internalRules);
-            }
-            catch (Exception exception)
-            {
-                HandleException(exception);
-            }
+            get { return Settings.Default.InternalRules; }
+            set { Settings.Default.InternalRules = value; }
+        }
+
+        protected override string RulesPathSetting
+        {
+            get { return null; }
         }
     }
 }
