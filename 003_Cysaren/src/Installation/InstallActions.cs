@@ -50,8 +50,10 @@ namespace Installation
         internal static void MigrateRulesConfigs()
         {
             String oldRulesConfigFile = Path.Combine(ESTCommonUtils.AssemblyFolder, "IncomingRules.config");
+            bool migrated = false;
             if (File.Exists(oldRulesConfigFile))
             {
+                migrated = true;
                 SetStatus(InstallResources.UpgradingRulesSettings);
                 // The old file overwrites the current save path; the original is then renamed to a
                 // ".old" name that GetFileNameIfFileExists chooses so that it does not collide
@@ -63,14 +65,16 @@ namespace Installation
             oldRulesConfigFile = Path.Combine(ESTCommonUtils.AssemblyFolder, "OutgoingRules.config");
             if (File.Exists(oldRulesConfigFile))
             {
+                migrated = true;
                 SetStatus(InstallResources.UpgradingRulesSettings);
                 File.Copy(oldRulesConfigFile, Settings.Default.OutgoingRules.SavePath, true);
                 string oldRulesConfig = Files.GetFileNameIfFileExists(oldRulesConfigFile + ".old");
                 File.Move(oldRulesConfigFile, oldRulesConfig);
             }
             // Resets every setting, not just user settings, so that the copied rule files are
-            // loaded on the next read.
-            Settings.Default.Reset(onlyUserSettings: false);
+            // loaded on the next read. Without a copied file the settings stay.
+            if (migrated)
+                Settings.Default.Reset(onlyUserSettings: false);
         }
 
 
@@ -265,7 +269,7 @@ namespace Installation
         internal static void UninstallService()
         {
             SetStatus(InstallResources.uninstallService);
-            Files.Exec(System.IO.Path.Combine(ESTCommonUtils.AssemblyFolder, ServiceExeName), "/uninstall /silent");
+            Files.Exec(System.IO.Path.Combine(ESTCommonUtils.AssemblyFolder, ServiceExeName), "/uninstall /silent", Int32.MaxValue);
         }
 
         /// <summary>

@@ -48,6 +48,15 @@ namespace Cysaren.Forms.UserControls
         /// </summary>
         public bool ShowCredentialsPanel { get; set; }
 
+        /// <summary>
+        /// Whether the list shows its computers in groups.
+        /// </summary>
+        public bool ShowGroups
+        {
+            get { return m_ListView.ShowGroups; }
+            set { m_ListView.ShowGroups = value; }
+        }
+
         public bool ShowInstallButton
         {
             get { return m_InstallButton.Visible; }
