@@ -9,7 +9,7 @@ namespace Cysaren.Tests.EventSink
     /// <summary>
     /// ESTEventSink.exe's commands on the SEO bindings of the IIS SMTP stand-in (J17).
     /// </summary>
-    [Collection("SMTP stand-in")]
+    [Collection("Engine")]
     public class EventSinkProgramTests
     {
         /// <summary>
