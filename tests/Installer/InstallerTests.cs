@@ -83,15 +83,27 @@ namespace Cysaren.Tests.Installer
         {
             using (Process installer = Start("Installer.exe", ""))
             {
-                Programs.Retry(() => Setting("CYSARENVersion") == "4.03" ? 0 : Throw());
-                Thread.Sleep(5000);
-                installer.Kill();
+                try
+                {
+                    WaitUntil(() => { try { return Setting("CYSARENVersion") == "4.03"; } catch (IOException) { return false; } }, 120);
+                    Thread.Sleep(5000);
+                }
+                finally
+                {
+                    installer.Kill();
+                }
             }
         }
 
-        static int Throw()
+        /// <summary>
+        /// Waits up to pSeconds until pCondition holds; whether it does.
+        /// </summary>
+        public static bool WaitUntil(Func<bool> pCondition, int pSeconds)
         {
-            throw new InvalidOperationException();
+            DateTime end = DateTime.Now.AddSeconds(pSeconds);
+            while (!pCondition() && DateTime.Now < end)
+                Thread.Sleep(1000);
+            return pCondition();
         }
 
         public void Dispose()
@@ -169,14 +181,6 @@ namespace Cysaren.Tests.Installer
             }
         }
 
-        static bool WaitUntil(Func<bool> pCondition, int pSeconds)
-        {
-            DateTime end = DateTime.Now.AddSeconds(pSeconds);
-            while (!pCondition() && DateTime.Now < end)
-                Thread.Sleep(1000);
-            return pCondition();
-        }
-
         static bool IsInstalled(string pService)
         {
             try
@@ -210,7 +214,7 @@ namespace Cysaren.Tests.Installer
                     Click(window, 434, 63, 500);
                     XDoTool("type --delay 50 '" + cServicePassword + "'");
                     Next(window, 0);                // registering, then the Outlook add-in page
-                    WaitUntil(() => Agents(setup).Contains("ESTRoutingAgentFactory"), 180);
+                    SetupFolder.WaitUntil(() => Agents(setup).Contains("ESTRoutingAgentFactory"), 180);
                     Thread.Sleep(3000);
                     Next(window, 0);                // Finish: the firewall rule, then the end
                     Assert.True(installer.WaitForExit(60000));
@@ -265,7 +269,7 @@ namespace Cysaren.Tests.Installer
                     setup.Run("Installer.exe", "/uninstall");
 
                     // ESTAgent.exe /uninstall runs on after the installer has ended.
-                    Assert.True(WaitUntil(() => !Agents(setup).Contains("ESTSMTPAgentFactory"), 60));
+                    Assert.True(SetupFolder.WaitUntil(() => !Agents(setup).Contains("ESTSMTPAgentFactory"), 60));
                     Assert.False(IsInstalled(cServiceName));
                     Assert.DoesNotContain(setup.PathOf("ESTMMC.exe"), SnapIns());
                 }

@@ -15,6 +15,7 @@ namespace Installer
             ESTCommonUtils.InitializeCysarenUtilsCore();
             LogObjectBaseWindowsEventLog<ESTMailMessage>.WindowsEventLogName = "ExchangeServerToolbox";
             LogObjectBaseWindowsEventLog<ESTMailMessage>.AlternativeWindowEventLogName = "ExchSvrToolbox";
+            Application.ThreadException += (sender, e) => OnUnhandledException(sender, new Cysaren.Forms.EnhancedUnhandledExceptionEventArgs(e.Exception));
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             using (InstallForm installForm = new InstallForm())
