@@ -113,6 +113,25 @@ namespace Cysaren.Tests.Installer
     }
 
     /// <summary>
+    /// Gives the Exchange stand-ins' services back the registration they had before a test: that
+    /// of bin/'s programs, or none.
+    /// </summary>
+    sealed class ExchangeRegistrations : IDisposable
+    {
+        private readonly bool m_Transport = InstallerTests.IsInstalled("MSExchangeTransport");
+        private readonly bool m_Smtp = InstallerTests.IsInstalled("MSExchangeIS");
+
+        public void Dispose()
+        {
+            if (m_Transport)
+                Programs.Start("edgetransport.exe", "/install").WaitForExit();
+            else if (InstallerTests.IsInstalled("MSExchangeTransport"))
+                ServiceControl.ServiceManager.Uninstall("MSExchangeTransport");
+            Programs.Start("smtpsvc.exe", m_Smtp ? "/install" : "/uninstall").WaitForExit();
+        }
+    }
+
+    /// <summary>
     /// J19 setup wizard and J20 uninstall of Installer.exe, run from a copy of bin/ on the
     /// Exchange 2007 stand-in (edgetransport) or the Exchange 2003 stand-in (smtpsvc).
     /// </summary>
@@ -181,7 +200,7 @@ namespace Cysaren.Tests.Installer
             }
         }
 
-        static bool IsInstalled(string pService)
+        internal static bool IsInstalled(string pService)
         {
             try
             {
@@ -197,6 +216,7 @@ namespace Cysaren.Tests.Installer
         [Fact]
         public void SetupWizardOnExchange2007InstallsEverythingAndTheServiceRefusesGtube()
         {
+            using (new ExchangeRegistrations())
             using (SetupFolder setup = new SetupFolder())
             {
                 setup.Run("edgetransport.exe", "/install");
@@ -254,6 +274,7 @@ namespace Cysaren.Tests.Installer
         [Fact]
         public void UninstallOnExchange2007RemovesTheAgentsTheServiceAndTheSnapIn()
         {
+            using (new ExchangeRegistrations())
             using (SetupFolder setup = new SetupFolder())
             {
                 setup.Run("edgetransport.exe", "/install");
@@ -283,6 +304,7 @@ namespace Cysaren.Tests.Installer
         [Fact]
         public void UninstallOnExchange2003RemovesTheSinkAndTheService()
         {
+            using (new ExchangeRegistrations())
             using (SetupFolder setup = new SetupFolder())
             {
                 if (IsInstalled("MSExchangeTransport"))
