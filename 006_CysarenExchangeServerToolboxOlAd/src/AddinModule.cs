@@ -14,7 +14,6 @@ using System.Threading;
 using System.Windows.Forms;
 using AddinExpress.MSO;
 using Cysaren.Forms;
-using Cysaren.Globalization;
 using Cysaren.IO;
 using Cysaren.ServiceModel;
 using Cysaren.Utils;
@@ -84,7 +83,7 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 		static private int m_BayesProgressLabel = 0;
 
 		private CustomizableThreadPool m_BayesTrainThreadPool;
-		private System.Runtime.Remoting.Contexts.Context m_MyContext;
+		private SynchronizationContext m_MyContext;
 
 		private RDOSession m_RdoSession;
 		public RDOSession RdoSession
@@ -134,8 +133,8 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 			// CodeBase is a file URI. Going through Uri and unescaping turns it into a plain
 			// directory path, so "%20" becomes a space. Redemption.dll and the help file are
 			// looked up there.
-			m_AppPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase);
-			m_AppPath = Uri.UnescapeDataString(new Uri(m_AppPath).AbsolutePath);
+			m_AppPath = Assembly.GetExecutingAssembly().CodeBase;
+			m_AppPath = Path.GetDirectoryName(Uri.UnescapeDataString(new Uri(m_AppPath).AbsolutePath));
 			Cysaren.IO.Log.CurrentLogLevel = TraceLogLevel;
 			Log.LogDetailed("AddinModule_AddinInitialize");
 
@@ -172,7 +171,7 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 
 			// This is the context of the add-in's startup thread. Pool threads use it later to run
 			// junk-folder moves.
-			m_MyContext = Thread.CurrentContext;
+			m_MyContext = SynchronizationContext.Current;
 
 			try
 			{
@@ -555,10 +554,10 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 						{
 							// The move is marshalled back to the context captured at startup
 							// rather than run on the pool thread.
-							m_MyContext.DoCallBack(delegate
+							m_MyContext.Send(delegate
 							{
 								MoveToJunkFolder(pEntryID, pStoreID);
-							});
+							}, null);
 						}
 
 					}
@@ -690,7 +689,7 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 				Log.LogDetailed("helpProc.StartInfo.FileName: " + helpProc.StartInfo.FileName);
 				if (File.Exists(helpProc.StartInfo.FileName))
 				{
-					helpProc.Start();
+					new Cysaren.Shell.ShellBrowser(helpProc.StartInfo.FileName).InvokeContextMenuCommand(string.Empty);
 				}
 				else
 				{
@@ -730,6 +729,12 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 		private void ShowBalloonTip(string pTitle, string pMessage, Exception pEx, string pCustomExceptionMessage,
 			Icon pIcon, ToolTipIcon pToolTipIcon)
 		{
+			// A balloon shows only from the add-in's UI thread; the test and training threads post it there.
+			if (SynchronizationContext.Current == null)
+			{
+				m_MyContext.Post(delegate { ShowBalloonTip(pTitle, pMessage, pEx, pCustomExceptionMessage, pIcon, pToolTipIcon); }, null);
+				return;
+			}
 			Log.LogDetailedFormat("ShowBalloonTip: {0}", pMessage);
 			notifyIcon.Icon = pIcon;
 			notifyIcon.BalloonTipIcon = pToolTipIcon;

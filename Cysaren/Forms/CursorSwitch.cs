@@ -11,9 +11,18 @@ namespace Cysaren.Forms
         private readonly Cursor m_PreviousCursor;
 
         public CursorSwitch()
+            : this(true)
+        {
+        }
+
+        /// <summary>
+        /// pWaitCursor false keeps the current cursor.
+        /// </summary>
+        public CursorSwitch(bool pWaitCursor)
         {
             m_PreviousCursor = Cursor.Current;
-            Cursor.Current = Cursors.WaitCursor;
+            if (pWaitCursor)
+                Cursor.Current = Cursors.WaitCursor;
         }
 
         public void Dispose()

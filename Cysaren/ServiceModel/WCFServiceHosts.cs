@@ -1,4 +1,5 @@
 using System;
+using System.Net.Sockets;
 using System.ServiceModel;
 using System.Xml;
 
@@ -60,9 +61,20 @@ namespace Cysaren.ServiceModel
             return host;
         }
 
+        /// <summary>
+        /// A channel to the contract T here; a service that cannot be reached gives EndpointNotFoundException
+        /// (Mono connects at once, so the socket's refusal comes here, not at the first call).
+        /// </summary>
         public T CreateChannel<T>()
         {
-            return ChannelFactory<T>.CreateChannel(CreateBinding(), new EndpointAddress(GetAddress(typeof(T))));
+            try
+            {
+                return ChannelFactory<T>.CreateChannel(CreateBinding(), new EndpointAddress(GetAddress(typeof(T))));
+            }
+            catch (SocketException ex)
+            {
+                throw new EndpointNotFoundException(GetAddress(typeof(T)) + ": " + ex.Message, ex);
+            }
         }
     }
 }
