@@ -1,11 +1,10 @@
 // Stand-in for the shell's change notices (shell32 SHChangeNotifyRegister, SHChangeNotifyDeregister,
 // SHChangeNotify): a registered folder is watched with a FileSystemWatcher, and each change is sent to the
 // registered window as the shell does it: message = the registered id, wParam = a pointer to the two
-// item id lists, lParam = the SHCNE event. On Mono the message is sent through its window system (XplatUI).
+// item id lists, lParam = the SHCNE event. The message is handled on the window's thread before the lists are freed.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -77,17 +76,50 @@ namespace WindowsShell
 				Queue(r, eventId, path, null);
 		}
 
+		static readonly Queue<Action> pending = new Queue<Action>();
+		static bool sending;
+
+		/// <summary>Notices are sent one after the other, in the order of the changes.</summary>
 		static void Queue(Registration r, int eventId, string path1, string path2)
 		{
-			if ((eventId & r.Events) != 0)
-				ThreadPool.QueueUserWorkItem(delegate { Send(r, eventId, path1, path2); });
+			if ((eventId & r.Events) == 0)
+				return;
+			lock (pending)
+			{
+				pending.Enqueue(() => Send(r, eventId, path1, path2));
+				if (sending)
+					return;
+				sending = true;
+			}
+			ThreadPool.QueueUserWorkItem(delegate
+			{
+				while (true)
+				{
+					Action send;
+					lock (pending)
+					{
+						if (pending.Count == 0)
+						{
+							sending = false;
+							return;
+						}
+						send = pending.Dequeue();
+					}
+					send();
+				}
+			});
+		}
+
+		static bool IsRegistered(Registration r)
+		{
+			lock (registrations)
+				return registrations.ContainsValue(r);
 		}
 
 		static void Send(Registration r, int eventId, string path1, string path2)
 		{
-			lock (registrations)
-				if (!registrations.ContainsValue(r))
-					return;
+			if (!IsRegistered(r))
+				return;
 			IntPtr pidls = Marshal.AllocCoTaskMem(2 * IntPtr.Size);
 			IntPtr pidl1 = ShellNamespace.PidlFromPath(path1);
 			IntPtr pidl2 = path2 == null ? IntPtr.Zero : ShellNamespace.PidlFromPath(path2);
@@ -95,7 +127,7 @@ namespace WindowsShell
 			Marshal.WriteIntPtr(pidls, IntPtr.Size, pidl2);
 			try
 			{
-				SendMessage(r.Window, r.Message, pidls, new IntPtr(eventId));
+				SendMessage(r, pidls, new IntPtr(eventId));
 			}
 			finally
 			{
@@ -105,14 +137,26 @@ namespace WindowsShell
 			}
 		}
 
-		/// <summary>user32 SendMessage: Mono's window system runs the window procedure on the window's thread and waits for it.</summary>
-		static void SendMessage(IntPtr hwnd, int message, IntPtr wParam, IntPtr lParam)
+		/// <summary>user32 SendMessage: the window's procedure handles the message on the window's thread while the caller
+		/// waits; a registration ended meanwhile gets no more notices.</summary>
+		static void SendMessage(Registration r, IntPtr wParam, IntPtr lParam)
 		{
-			Type xplatUI = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
-			Type msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
-			MethodInfo send = xplatUI.GetMethod("SendMessage", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public, null,
-				new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null);
-			send.Invoke(null, new object[] { hwnd, Enum.ToObject(msg, message), wParam, lParam });
+			Control window = Control.FromHandle(r.Window);
+			if (window == null || window.IsDisposed)
+				return;
+			try
+			{
+				window.Invoke((MethodInvoker)delegate
+				{
+					Message m = Message.Create(r.Window, r.Message, wParam, lParam);
+					if (IsRegistered(r))
+						window.WindowTarget.OnMessage(ref m);
+				});
+			}
+			catch (Exception e) when (e is ObjectDisposedException || e is InvalidOperationException)
+			{
+				// the window went away while the notice was on its way
+			}
 		}
 	}
 }
