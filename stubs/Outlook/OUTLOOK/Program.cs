@@ -4,8 +4,12 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+
+// The add-in's tests run this Outlook window in their own process.
+[assembly: InternalsVisibleTo("ExchangeServerToolbox.Tests")]
 
 namespace Outlook
 {
