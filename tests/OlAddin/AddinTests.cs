@@ -1,8 +1,10 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.ServiceModel;
+using System.Threading;
 using System.Windows.Forms;
 using Cysaren.ExchangeServerToolbox;
 using Cysaren.ExchangeServerToolbox.MailSafe;
@@ -35,12 +37,12 @@ namespace Cysaren.Tests.OlAddin
             string archive = Path.Combine(Path.GetTempPath(), "est-archive-" + Guid.NewGuid().ToString("N"));
             ESTCommonUtils.SetRegistrySetting("JAMbackup_path", archive);
             MailSafeEngine.Settings.BackupType = MailSafeBackupType.FileSystemFolder;
-            Settings["saWcfHost"] = Settings["mailsafeWcfHost"] = "127.0.0.1"; Settings["traceLevel"] = "Verbose";
+            Settings["saWcfHost"] = Settings["mailsafeWcfHost"] = "127.0.0.1";
             using (Process spamService = Programs.Start("Cysaren.WcfSpamd.exe"))
             try
             {
+                StorageHelper.HostInstance.Server = CysarenSpamdHelper.HostInstance.Server = "127.0.0.1";
                 Programs.Retry(() => { StorageHelper.StartServiceHost(); return 0; });
-                CysarenSpamdHelper.HostInstance.Server = "127.0.0.1";
                 Programs.Retry(() => { ICysarenSpamdHelper channel = CysarenSpamdHelper.Instance; channel.TestChannel(); ((IClientChannel)channel).Close(); return 0; });
                 pTest(archive);
             }
@@ -91,6 +93,197 @@ namespace Cysaren.Tests.OlAddin
             finally
             {
                 Close(stopped);
+                Directory.Delete(mailbox, true);
+            }
+        }
+
+        /// <summary>
+        /// Outlook with the add-in, connected to both services, over a mailbox holding pMails.
+        /// </summary>
+        static void InOutlook(Action<OutlookApplication, string> pTest, params string[] pMails)
+        {
+            string mailbox = Mailbox(pMails);
+            WithServices(archive =>
+            {
+                OutlookApplication app = Start(mailbox, "localhost");
+                try
+                {
+                    WaitFor(() => Enabled(app, "Learn as spam") && Enabled(app, "Search archive"));
+                    pTest(app, archive);
+                }
+                finally
+                {
+                    Close(app);
+                    Directory.Delete(mailbox, true);
+                }
+            });
+        }
+
+        static void Select(OutlookApplication pApp, params string[] pFiles)
+        {
+            foreach (ListViewItem item in MailList(pApp.Explorer).Items)
+                item.Selected = pFiles.Contains(Path.GetFileName(((Mail)item.Tag).FullPath));
+        }
+
+        [Fact]
+        public void SpamButtonTrainsTheSelectedMailsAndMovesThemToJunkHamButtonTrainsAsHam()
+        {
+            InOutlook((app, archive) =>
+            {
+                string inbox = Path.Combine(app.Mailbox, "Inbox"), junk = Path.Combine(app.Mailbox, "Junk");
+                WaitFor(() => MailList(app.Explorer).Items.Count == 3);
+                Select(app, "a.eml", "b.eml");
+                Button(app.Explorer, "Learn as spam").PerformClick();
+                WaitFor(() => File.Exists(Path.Combine(junk, "a.eml")) && File.Exists(Path.Combine(junk, "b.eml")));
+                Assert.True(Learned(Path.Combine(junk, "a.eml"), "spam") && Learned(Path.Combine(junk, "b.eml"), "spam"));
+                WaitFor(() => AddinNotifyIcon.BalloonTipText.Contains("2"));
+
+                Select(app, "c.eml");
+                Button(app.Explorer, "Learn as ham").PerformClick();
+                WaitFor(() => AddinNotifyIcon.BalloonTipText.Contains("1"));
+                Assert.True(Learned(Path.Combine(inbox, "c.eml"), "ham"));
+                Assert.True(File.Exists(Path.Combine(inbox, "c.eml")));
+            }, "a.eml", Mail("a"), "b.eml", Mail("b"), "c.eml", Mail("c"));
+        }
+
+        [Fact]
+        public void AnOpenMailIsTrainedFromItsWindowAndTheSelectionOnlyFromTheMainWindow()
+        {
+            InOutlook((app, archive) =>
+            {
+                string junk = Path.Combine(app.Mailbox, "Junk");
+                WaitFor(() => MailList(app.Explorer).Items.Count == 2);
+                Select(app);
+                Button(app.Explorer, "Learn as spam").PerformClick();
+                Select(app, "b.eml");
+                Mail opened = MailList(app.Explorer).Items.Cast<ListViewItem>().Select(i => (Mail)i.Tag).First(m => m.FullPath.EndsWith("a.eml"));
+                app.Open(opened);
+                Form inspector = OpenForm("InspectorForm");
+                Button(inspector, "Learn as spam").PerformClick();
+                WaitFor(() => File.Exists(Path.Combine(junk, "a.eml")));
+                Thread.Sleep(1000);
+                Assert.Equal(new[] { "a.eml" }, Directory.GetFiles(junk).Select(Path.GetFileName).ToArray());
+                Assert.True(Learned(Path.Combine(junk, "a.eml"), "spam"));
+                inspector.Close();
+            }, "a.eml", Mail("a"), "b.eml", Mail("b"));
+        }
+
+        [Fact]
+        public void ArchiveButtonOpensTheSearchFormThatFindsArchivedMails()
+        {
+            InOutlook((app, archive) =>
+            {
+                Directory.CreateDirectory(archive);
+                File.WriteAllText(Path.Combine(archive, "archived.eml"), TestData.Read("plain.eml"));
+                Button(app.Explorer, "Search archive").PerformClick();
+                MailArchiveForm form = (MailArchiveForm)OpenForm("MailArchiveForm");
+                try
+                {
+                    Assert.Same(StorageHelper.HostInstance, form.ServiceHost);
+                    Assert.Contains("127.0.0.1", form.Controls.OfType<StatusStrip>().Single().Items[0].Text);
+                    UserControlSearch search = form.GetUserControl;
+                    search.Controls["textBoxSender"].Text = "carol";
+                    Button button = (Button)search.Controls["buttonSearch"];
+                    button.PerformClick();
+                    WaitFor(() => button.Enabled && search.SearchResultList.Count > 0);
+                    Assert.Equal("<lunch42@example.org>", search.SearchResultList.Single().MessageId);
+                }
+                finally
+                {
+                    form.Close();
+                }
+            });
+        }
+
+        [Fact]
+        public void AboutOpensTheAdminFormOnCtrlAWhichSetsHostsAndTraceLevelAndHelpOpensTheHelpFile()
+        {
+            InOutlook((app, archive) =>
+            {
+                string opened = Path.Combine(Path.GetTempPath(), "est-help-" + Guid.NewGuid().ToString("N") + ".chm");
+                object oldProgId = Registry.ClassesRoot.CreateSubKey(".chm").GetValue(string.Empty);
+                Registry.ClassesRoot.CreateSubKey(".chm").SetValue(string.Empty, "ESTTest.chm");
+                Registry.ClassesRoot.CreateSubKey(@"ESTTest.chm\shell\open\command").SetValue(string.Empty, "/bin/cp \"%1\" \"" + opened + "\"");
+                try
+                {
+                    Button(app.Explorer, "Help").PerformClick();
+                    byte[] help = File.ReadAllBytes(Path.Combine(Programs.BinFolder, "add-in.chm"));
+                    WaitFor(() => File.Exists(opened) && new FileInfo(opened).Length == help.Length);
+                    Assert.Equal(help, File.ReadAllBytes(opened));
+                }
+                finally
+                {
+                    Registry.ClassesRoot.CreateSubKey(".chm").SetValue(string.Empty, oldProgId ?? string.Empty);
+                    Registry.ClassesRoot.DeleteSubKeyTree("ESTTest.chm", false);
+                    File.Delete(opened);
+                }
+
+                // The dialogs are modal: they are driven from another thread while this one runs them.
+                bool done = false;
+                Exception error = null;
+                AdminForm admin = null;
+                new Thread(() =>
+                {
+                    Form about = null;
+                    try
+                    {
+                        about = Programs.Retry(() => OpenForm("InformationForm") ?? throw new Exception());
+                        Rectangle bounds = (Rectangle)about.Invoke((Func<Rectangle>)(() => about.Bounds));
+                        admin = (AdminForm)Programs.Retry(() =>
+                        {
+                            Process.Start("xdotool", string.Format("mousemove {0} {1} click 1 sleep 0.5 key ctrl+a sleep 0.5", bounds.X + 20, bounds.Y + 20)).WaitForExit();
+                            return OpenForm("AdminForm") ?? throw new Exception();
+                        });
+                        admin.Invoke((Action)(() =>
+                        {
+                            admin.saWcfHostTextBox.Text = "spam.example.com";
+                            admin.Controls["comboBoxTraceLevel"].Text = "Info";
+                        }));
+                        admin.BeginInvoke((Action)((Button)admin.Controls["btnOk"]).PerformClick);
+                        Form restart = Programs.Retry(() => OpenForm("MessageBoxForm") ?? throw new Exception());
+                        restart.Invoke((Action)restart.Close);
+                    }
+                    catch (Exception ex)
+                    {
+                        error = ex;
+                    }
+                    if (about != null)
+                        about.Invoke((Action)about.Close);
+                    done = true;
+                }) { IsBackground = true }.Start();
+                Button(app.Explorer, "About").PerformClick();
+                WaitFor(() => done);
+                admin?.Dispose();
+                Assert.Null(error);
+                Assert.Equal("spam.example.com", Settings["saWcfHost"]);
+                Settings.Reload();
+                Assert.Equal("spam.example.com", Settings["saWcfHost"]);
+                Assert.Equal("Info", Settings["traceLevel"]);
+                Assert.Equal(TraceLogLevel.Info, Log.CurrentLogLevel);
+            });
+        }
+
+        [Fact]
+        public void ServiceHostsAreTheExchangeServerUnlessTheSettingsNameOthers()
+        {
+            string mailbox = Mailbox();
+            Settings["saWcfHost"] = string.Empty;
+            Settings["mailsafeWcfHost"] = "archive.example.com";
+            OutlookApplication app = Start(mailbox, "exchange.example.com");
+            Close(app);
+            Assert.Equal("exchange.example.com", CysarenSpamdHelper.HostInstance.Server);
+            Assert.Equal("archive.example.com", StorageHelper.HostInstance.Server);
+
+            Settings["mailsafeWcfHost"] = string.Empty;
+            app = Start(mailbox, string.Empty);
+            try
+            {
+                Assert.Equal(string.Empty, StorageHelper.HostInstance.Server + CysarenSpamdHelper.HostInstance.Server);
+                Assert.StartsWith("Could not connect to the Exchange Server Toolbox.", AddinNotifyIcon.BalloonTipText);
+            }
+            finally
+            {
+                Close(app);
                 Directory.Delete(mailbox, true);
             }
         }

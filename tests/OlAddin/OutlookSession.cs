@@ -106,7 +106,7 @@ namespace Cysaren.Tests.OlAddin
 
         public static Form OpenForm(string pTypeName)
         {
-            return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == pTypeName && f.Visible);
+            return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == pTypeName && f.Visible && f.IsHandleCreated);
         }
 
         static System.Collections.Generic.IEnumerable<Control> Descendants(Control pControl)

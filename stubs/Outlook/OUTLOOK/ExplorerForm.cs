@@ -94,6 +94,7 @@ namespace Outlook
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             m_Watcher.EnableRaisingEvents = false;
+            m_RefreshTimer.Dispose();
             m_App.UnloadAddins();
             base.OnFormClosed(e);
         }
