@@ -1,5 +1,7 @@
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using Microsoft.Win32;
 
 namespace Cysaren.Utils
 {
@@ -30,6 +32,31 @@ namespace Cysaren.Utils
         {
             Console.WriteLine("Press Enter to continue.");
             Console.ReadLine();
+        }
+
+        /// <summary>
+        /// Registers the COM classes of the assembly at pAssemblyPath as regasm does: for each public
+        /// COM-visible class with a default constructor HKEY_CLASSES_ROOT\&lt;ProgID&gt; (its type name,
+        /// CLSID) and, with pSetCodeBase, its value CodeBase, the assembly's full path.
+        /// </summary>
+        public static void RegisterAssembly(string pAssemblyPath, bool pSetCodeBase)
+        {
+            string path = System.IO.Path.GetFullPath(pAssemblyPath);
+            Assembly assembly = Assembly.LoadFrom(path);
+            foreach (Type type in assembly.GetExportedTypes())
+            {
+                ComVisibleAttribute visible = (ComVisibleAttribute)(Attribute.GetCustomAttribute(type, typeof(ComVisibleAttribute)) ?? Attribute.GetCustomAttribute(assembly, typeof(ComVisibleAttribute)));
+                if (!type.IsClass || type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null || (visible != null && !visible.Value))
+                    continue;
+                ProgIdAttribute progId = (ProgIdAttribute)Attribute.GetCustomAttribute(type, typeof(ProgIdAttribute));
+                using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(progId != null ? progId.Value : type.FullName))
+                {
+                    key.SetValue(string.Empty, type.FullName);
+                    key.CreateSubKey("CLSID").SetValue(string.Empty, type.GUID.ToString("B").ToUpperInvariant());
+                    if (pSetCodeBase)
+                        key.SetValue("CodeBase", path);
+                }
+            }
         }
     }
 }

@@ -115,13 +115,20 @@ namespace Cysaren.ExchangeServerToolbox.MailSafe.GUI
                 string error = null;
                 try
                 {
-                    found = StorageHelper.Instance.Search(conditions, cMaxResults + 1);
+                    found = StorageHelper.Call(s => s.Search(conditions, cMaxResults + 1));
                 }
                 catch (Exception ex)
                 {
                     error = ex.Message;
                 }
-                BeginInvoke((MethodInvoker)(() => ShowResults(number, found, error)));
+                try
+                {
+                    BeginInvoke((MethodInvoker)(() => ShowResults(number, found, error)));
+                }
+                catch (InvalidOperationException)
+                {
+                    // The control is gone: nobody waits for the results.
+                }
             }) { IsBackground = true }.Start();
         }
 
