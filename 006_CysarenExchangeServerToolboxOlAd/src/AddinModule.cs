@@ -28,6 +28,9 @@ using Cysaren.ExtensionMethods;
 
 namespace Cysaren.ExchangeServerToolbox.OlAddin
 {
+	// The add-in's own settings, not the product's Cysaren.ExchangeServerToolbox.Settings.
+	using Settings = Properties.Settings;
+
 	/// <summary>
 	/// Add-in Express Outlook Add-in
 	/// </summary>

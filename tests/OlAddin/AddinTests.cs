@@ -12,6 +12,8 @@ using Cysaren.ExchangeServerToolbox.MailSafe.GUI;
 using Cysaren.ExchangeServerToolbox.MailSafe.Storages;
 using Cysaren.ExchangeServerToolbox.OlAddin;
 using Cysaren.Forms;
+using Cysaren.Tests.Engine;
+using Cysaren.Tests.MailSafe;
 using Cysaren.IO;
 using Cysaren.WcfSpamd;
 using Microsoft.Win32;
@@ -25,33 +27,38 @@ namespace Cysaren.Tests.OlAddin
     /// The Outlook add-in in the Outlook window stand-in, with the spam service (Cysaren.WcfSpamd.exe)
     /// and the archive service on this machine.
     /// </summary>
-    [Collection("MailSafe")]
+    [Collection("Engine")]
     public class AddinTests
     {
         /// <summary>
-        /// Runs pTest with the spam service and the archive service running, the add-in's settings
-        /// naming this machine for both; pArchive is the archive folder.
+        /// Runs pTest with the spam service and ESTService.exe (the archive service) running, the
+        /// add-in's settings naming this machine for both; pArchive is the archive folder.
         /// </summary>
         static void WithServices(Action<string> pTest)
         {
             string archive = Path.Combine(Path.GetTempPath(), "est-archive-" + Guid.NewGuid().ToString("N"));
-            ESTCommonUtils.SetRegistrySetting("JAMbackup_path", archive);
-            MailSafeEngine.Settings.BackupType = MailSafeBackupType.FileSystemFolder;
-            Settings["saWcfHost"] = Settings["mailsafeWcfHost"] = "127.0.0.1";
+            ArchiveMails.SetOptions(MailSafeBackupType.FileSystemFolder, archive);
+            Settings.Default.Save(false);
+            AddinSettings["saWcfHost"] = AddinSettings["mailsafeWcfHost"] = "127.0.0.1";
+            StorageHelper.HostInstance.Server = CysarenSpamdHelper.HostInstance.Server = "127.0.0.1";
+            StorageHelper.IsRemoteClient = true;
             using (Process spamService = Programs.Start("Cysaren.WcfSpamd.exe"))
+            using (Process archiveService = Programs.Start("ESTService.exe", "/noservice"))
             try
             {
-                StorageHelper.HostInstance.Server = CysarenSpamdHelper.HostInstance.Server = "127.0.0.1";
-                Programs.Retry(() => { StorageHelper.StartServiceHost(); return 0; });
                 Programs.Retry(() => { ICysarenSpamdHelper channel = CysarenSpamdHelper.Instance; channel.TestChannel(); ((IClientChannel)channel).Close(); return 0; });
+                Programs.Retry(() => { IStorageHelper channel = StorageHelper.Instance; channel.TestChannel(); ((IClientChannel)channel).Close(); return 0; });
                 pTest(archive);
             }
             finally
             {
-                StorageHelper.StopServiceHost();
-                try { CysarenSpamdHelper.HostInstance.Server = "127.0.0.1"; CysarenSpamdHelper.Instance.ShutdownApplication(); } catch (Exception) { }
+                ServiceTests.CloseDialog(archiveService);
+                try { CysarenSpamdHelper.Instance.ShutdownApplication(); } catch (Exception) { }
                 if (!spamService.WaitForExit(10000))
                     spamService.Kill();
+                StorageHelper.IsRemoteClient = false;
+                ArchiveMails.ResetOptions();
+                Settings.Default.Save(false);
                 if (Directory.Exists(archive))
                     Directory.Delete(archive, true);
             }
@@ -255,10 +262,10 @@ namespace Cysaren.Tests.OlAddin
                 WaitFor(() => done);
                 admin?.Dispose();
                 Assert.Null(error);
-                Assert.Equal("spam.example.com", Settings["saWcfHost"]);
-                Settings.Reload();
-                Assert.Equal("spam.example.com", Settings["saWcfHost"]);
-                Assert.Equal("Info", Settings["traceLevel"]);
+                Assert.Equal("spam.example.com", AddinSettings["saWcfHost"]);
+                AddinSettings.Reload();
+                Assert.Equal("spam.example.com", AddinSettings["saWcfHost"]);
+                Assert.Equal("Info", AddinSettings["traceLevel"]);
                 Assert.Equal(TraceLogLevel.Info, Log.CurrentLogLevel);
             });
         }
@@ -267,14 +274,14 @@ namespace Cysaren.Tests.OlAddin
         public void ServiceHostsAreTheExchangeServerUnlessTheSettingsNameOthers()
         {
             string mailbox = Mailbox();
-            Settings["saWcfHost"] = string.Empty;
-            Settings["mailsafeWcfHost"] = "archive.example.com";
+            AddinSettings["saWcfHost"] = string.Empty;
+            AddinSettings["mailsafeWcfHost"] = "archive.example.com";
             OutlookApplication app = Start(mailbox, "exchange.example.com");
             Close(app);
             Assert.Equal("exchange.example.com", CysarenSpamdHelper.HostInstance.Server);
             Assert.Equal("archive.example.com", StorageHelper.HostInstance.Server);
 
-            Settings["mailsafeWcfHost"] = string.Empty;
+            AddinSettings["mailsafeWcfHost"] = string.Empty;
             app = Start(mailbox, string.Empty);
             try
             {

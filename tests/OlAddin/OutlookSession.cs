@@ -26,7 +26,7 @@ namespace Cysaren.Tests.OlAddin
         /// <summary>
         /// The add-in's user settings (Properties.Settings.Default).
         /// </summary>
-        public static ApplicationSettingsBase Settings
+        public static ApplicationSettingsBase AddinSettings
         {
             get { return (ApplicationSettingsBase)typeof(AddinModule).Assembly.GetType("Cysaren.ExchangeServerToolbox.OlAddin.Properties.Settings").GetProperty("Default").GetValue(null); }
         }
