@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.ServiceModel;
@@ -225,37 +224,36 @@ namespace Cysaren.Tests.OlAddin
                     File.Delete(opened);
                 }
 
-                // The dialogs are modal: they are driven from another thread while this one runs them.
+                // The dialogs are modal: another thread drives them while this one runs them.
                 bool done = false;
                 Exception error = null;
                 AdminForm admin = null;
                 new Thread(() =>
                 {
-                    Form about = null;
                     try
                     {
-                        about = Programs.Retry(() => OpenForm("InformationForm") ?? throw new Exception());
-                        Rectangle bounds = (Rectangle)about.Invoke((Func<Rectangle>)(() => about.Bounds));
                         admin = (AdminForm)Programs.Retry(() =>
                         {
-                            Process.Start("xdotool", string.Format("mousemove {0} {1} click 1 sleep 0.5 key ctrl+a sleep 0.5", bounds.X + 20, bounds.Y + 20)).WaitForExit();
-                            return OpenForm("AdminForm") ?? throw new Exception();
+                            using (Process xdotool = Process.Start("xdotool", "search --name \"About Exchange Server Toolbox\" windowfocus --sync key ctrl+a sleep 0.5"))
+                                xdotool.WaitForExit();
+                            return OpenForm("AdminForm") ?? throw new Exception("no admin form");
                         });
-                        admin.Invoke((Action)(() =>
+                        admin.BeginInvoke((Action)(() =>
                         {
                             admin.saWcfHostTextBox.Text = "spam.example.com";
                             admin.Controls["comboBoxTraceLevel"].Text = "Info";
+                            ((Button)admin.Controls["btnOk"]).PerformClick();
                         }));
-                        admin.BeginInvoke((Action)((Button)admin.Controls["btnOk"]).PerformClick);
-                        Form restart = Programs.Retry(() => OpenForm("MessageBoxForm") ?? throw new Exception());
-                        restart.Invoke((Action)restart.Close);
+                        Form restart = Programs.Retry(() => OpenForm("MessageBoxForm") ?? throw new Exception("no message"));
+                        restart.BeginInvoke((Action)(() => restart.DialogResult = DialogResult.OK));
                     }
                     catch (Exception ex)
                     {
                         error = ex;
                     }
+                    Form about = OpenForm("InformationForm");
                     if (about != null)
-                        about.Invoke((Action)about.Close);
+                        about.BeginInvoke((Action)(() => about.DialogResult = DialogResult.OK));
                     done = true;
                 }) { IsBackground = true }.Start();
                 Button(app.Explorer, "About").PerformClick();

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Cysaren.ExchangeServerToolbox.OlAddin;
+using Cysaren.Forms;
 using Outlook;
 using Xunit;
 
@@ -63,7 +64,10 @@ namespace Cysaren.Tests.OlAddin
 
         public static void Close(OutlookApplication pApp)
         {
+            // As Outlook's process ends: the module's balloon icon and its Ctrl+A hook on the About
+            // dialog, which all modules of this process share, go.
             AddinNotifyIcon.Dispose();
+            InformationForm.Instance.KeyDown -= (KeyEventHandler)Delegate.CreateDelegate(typeof(KeyEventHandler), Addin, typeof(AddinModule).GetMethod("Form_KeyDown", BindingFlags.NonPublic | BindingFlags.Instance));
             pApp.Explorer.Close();
         }
 

@@ -59,7 +59,8 @@ namespace Outlook
             m_Watcher.Deleted += changed;
             m_Watcher.Changed += changed;
             m_Watcher.Renamed += delegate { m_RefreshTimer.Start(); };
-            m_RefreshTimer.Tick += delegate { m_RefreshTimer.Stop(); RefreshFolders(); RefreshMails(); };
+            // A change seen while the window closes refreshes nothing.
+            m_RefreshTimer.Tick += delegate { m_RefreshTimer.Stop(); if (!IsDisposed) { RefreshFolders(); RefreshMails(); } };
             RefreshFolders();
         }
 
@@ -94,7 +95,6 @@ namespace Outlook
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             m_Watcher.EnableRaisingEvents = false;
-            m_RefreshTimer.Dispose();
             m_App.UnloadAddins();
             base.OnFormClosed(e);
         }
