@@ -13,9 +13,18 @@ namespace Cysaren.Forms
         private readonly Control m_Control;
 
         public CursorSwitch()
+            : this(true)
+        {
+        }
+
+        /// <summary>
+        /// pWaitCursor false keeps the current cursor.
+        /// </summary>
+        public CursorSwitch(bool pWaitCursor)
         {
             m_PreviousCursor = Cursor.Current;
-            Cursor.Current = Cursors.WaitCursor;
+            if (pWaitCursor)
+                Cursor.Current = Cursors.WaitCursor;
         }
 
         public CursorSwitch(Control pControl)
