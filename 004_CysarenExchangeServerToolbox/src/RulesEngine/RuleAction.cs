@@ -55,6 +55,11 @@ namespace Cysaren.ExchangeServerToolbox.RulesEngine
     /// </summary>
     public class AutoReplyAction : RuleAction
     {
+        public AutoReplyAction()
+        {
+            Subject = Text = string.Empty;
+        }
+
         public string Subject { get; set; }
 
         public string Text { get; set; }

@@ -139,7 +139,7 @@ namespace Cysaren.ExchangeServerToolbox.RulesEngine
 
         protected override void OnDrawItem(DrawListViewItemEventArgs e)
         {
-            if (UseAlternatingBackColors && e.ItemIndex % 2 == 1 && !e.Item.Selected)
+            if (UseAlternatingBackColors && e.ItemIndex % 2 == 1 && !e.Item.Selected && e.Item.BackColor != AlternateRowBackColor)
                 e.Item.BackColor = AlternateRowBackColor;
             e.DrawDefault = true;
         }

@@ -50,10 +50,13 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                 m_ScopeNode.ESTControl = this;
         }
 
-        protected override void OnVisibleChanged(EventArgs e)
+        /// <summary>
+        /// The page is first shown (Mono raises no VisibleChanged for a page added to the shown console).
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
         {
-            base.OnVisibleChanged(e);
-            if (Visible && !m_Shown)
+            base.OnLoad(e);
+            if (!m_Shown)
             {
                 m_Shown = true;
                 if (ShownfirstTime != null)
