@@ -87,6 +87,20 @@ namespace Cysaren.ExchangeServerToolbox
             set { m_InternalRules = value; }
         }
 
+        /// <summary>
+        /// A setting; storing the value it already has is no change (a bound control writes back
+        /// what it has just read).
+        /// </summary>
+        public override object this[string propertyName]
+        {
+            get { return base[propertyName]; }
+            set
+            {
+                if (!Equals(base[propertyName], value))
+                    base[propertyName] = value;
+            }
+        }
+
         protected override void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(sender, e);

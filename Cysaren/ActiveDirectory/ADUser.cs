@@ -86,7 +86,7 @@ namespace Cysaren.ActiveDirectory
             {
                 return DomainDirectory.Call(() =>
                 {
-                    using (DirectoryEntry user = new DirectoryEntry(pLdapPath, DomainDirectory.DistinguishedNameOf(pLdapPath), pPassword))
+                    using (DirectoryEntry user = DomainDirectory.OpenEntry(pLdapPath, DomainDirectory.DistinguishedNameOf(pLdapPath), pPassword))
                         user.RefreshCache();
                     return true;
                 });
@@ -106,8 +106,9 @@ namespace Cysaren.ActiveDirectory
             return DomainDirectory.Call(() =>
             {
                 using (DirectoryEntry container = DomainDirectory.GetEntry(pContainer))
-                using (DirectoryEntry entry = container.Children.Add("CN=" + pName, pClass))
                 {
+                    // The new entry shares the container's connection, which the container closes.
+                    DirectoryEntry entry = container.Children.Add("CN=" + pName, pClass);
                     // Mono's Children.Add leaves the class out of the new entry.
                     entry.Properties["objectClass"].Value = pClass;
                     entry.Properties["sAMAccountName"].Value = pName;

@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.DirectoryServices;
 using System.Reflection;
+using System.Threading.Tasks;
 
 namespace Cysaren.Utils.Domain
 {
@@ -16,6 +17,13 @@ namespace Cysaren.Utils.Domain
         /// LDAP's result code for insufficient access rights.
         /// </summary>
         private const int cInsufficientAccessRights = 50;
+
+        /// <summary>
+        /// Milliseconds that an entry or searcher keeps its connection after it is disposed: Mono's
+        /// LDAP library ends its reader thread with an unhandled exception when the connection closes
+        /// while an answer is read, so it closes once the reader waits for data again.
+        /// </summary>
+        private const int cCloseDelay = 1000;
 
         private static readonly KeyValueConfigurationCollection sSettings =
             ConfigurationManager.OpenExeConfiguration(typeof(DomainDirectory).Assembly.Location).AppSettings.Settings;
@@ -54,7 +62,15 @@ namespace Cysaren.Utils.Domain
         /// </summary>
         public static DirectoryEntry GetEntry(string pDistinguishedName)
         {
-            return new DirectoryEntry(PathOf(pDistinguishedName), sSettings["DirectoryUser"].Value, sSettings["DirectoryPassword"].Value);
+            return OpenEntry(PathOf(pDistinguishedName), sSettings["DirectoryUser"].Value, sSettings["DirectoryPassword"].Value);
+        }
+
+        /// <summary>
+        /// The entry at pLdapPath, bound as pUser.
+        /// </summary>
+        public static DirectoryEntry OpenEntry(string pLdapPath, string pUser, string pPassword)
+        {
+            return new Entry(pLdapPath, pUser, pPassword);
         }
 
         /// <summary>
@@ -62,7 +78,7 @@ namespace Cysaren.Utils.Domain
         /// </summary>
         public static DirectorySearcher CreateSearcher(string pFilter, params string[] pPropertiesToLoad)
         {
-            return new DirectorySearcher(GetEntry(BaseDN), pFilter, pPropertiesToLoad);
+            return new Searcher(GetEntry(BaseDN), pFilter, pPropertiesToLoad);
         }
 
         /// <summary>
@@ -82,6 +98,32 @@ namespace Cysaren.Utils.Domain
                 if (resultCode == cInsufficientAccessRights)
                     throw new UnauthorizedAccessException(ex.Message, ex);
                 throw new DirectoryServicesCOMException(ex.Message, ex);
+            }
+        }
+    
+        private sealed class Entry : DirectoryEntry
+        {
+            public Entry(string pLdapPath, string pUser, string pPassword)
+                : base(pLdapPath, pUser, pPassword)
+            {
+            }
+
+            protected override void Dispose(bool disposing)
+            {
+                Task.Delay(cCloseDelay).ContinueWith(t => base.Dispose(disposing));
+            }
+        }
+
+        private sealed class Searcher : DirectorySearcher
+        {
+            public Searcher(DirectoryEntry pSearchRoot, string pFilter, string[] pPropertiesToLoad)
+                : base(pSearchRoot, pFilter, pPropertiesToLoad)
+            {
+            }
+
+            protected override void Dispose(bool disposing)
+            {
+                Task.Delay(cCloseDelay).ContinueWith(t => base.Dispose(disposing));
             }
         }
     }
