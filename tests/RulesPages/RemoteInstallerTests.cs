@@ -62,6 +62,7 @@ namespace Cysaren.Tests.RulesPages
             }
             finally
             {
+                Cysaren.Tests.Console.ConsolePages.EndNodes();
                 File.Delete(setup);
                 Directory.Delete(root, true);
             }
