@@ -28,9 +28,9 @@ namespace Cysaren.Tests.Console
 
         /// <summary>
         /// Runs pAction on this thread and closes each dialog it opens; gives their texts (a message
-        /// box's message, else the form's caption).
+        /// box's message, else the form's caption). A dialog that pAnswer handles (true) stays to it.
         /// </summary>
-        public static List<string> Answering(Action pAction)
+        public static List<string> Answering(Action pAction, Func<Form, bool> pAnswer = null)
         {
             List<string> texts = new List<string>();
             using (Timer timer = new Timer())
@@ -38,7 +38,7 @@ namespace Cysaren.Tests.Console
                 timer.Interval = 300;
                 timer.Tick += delegate
                 {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && (pAnswer == null || !pAnswer(f))).ToArray())
                     {
                         FieldInfo message = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                         texts.Add(message != null ? (string)message.GetValue(form) : form.Text);
