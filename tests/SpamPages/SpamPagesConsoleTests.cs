@@ -22,6 +22,7 @@ namespace Cysaren.Tests.SpamPages
     [Collection("Engine")]
     public class SpamPagesConsoleTests : IDisposable
     {
+        const string cMirror = "/tmp/est-clamav/mirror/est.ndb";
         readonly string m_Folder = Path.Combine(Path.GetTempPath(), "est-spampages-" + Guid.NewGuid().ToString("N"));
         readonly Dictionary<string, string> m_Kept = new Dictionary<string, string>();
         readonly int m_Multiply = Settings.Default.JAMWWLMultiply;
@@ -37,7 +38,7 @@ namespace Cysaren.Tests.SpamPages
         }
 
         /// <summary>
-        /// Closes the pages, restores the settings and spamd's configuration (spamd rereads it).
+        /// Closes the pages, restores the settings and spamd's configuration (read again, and by spamd).
         /// </summary>
         public void Dispose()
         {
@@ -53,6 +54,7 @@ namespace Cysaren.Tests.SpamPages
                 else
                     File.WriteAllText(kept.Key, kept.Value);
             }
+            Settings.Default.Reload();
             SpamD.StoppService();
             SpamD.StartService();
             Directory.Delete(m_Folder, true);
@@ -225,11 +227,24 @@ namespace Cysaren.Tests.SpamPages
 
             Assert.Equal(new[] { ControlsResourcesText("testVirusWasFound") }, ConsolePages.Answering(() => ConsolePages.Call(page, "TestVirusScanner_Click", null, null)));
 
+            // The update loads a signature that the local mirror (tests/servers.sh) got since.
             Label update = ConsolePages.Field<Label>(page, "lLastClamAVUpdateValue");
             update.Text = string.Empty;
-            Assert.Empty(ConsolePages.Answering(() => ConsolePages.Call(page, "UpdateVirusSigButtonLinkControl_LinkClicked", null, null)));
-            Assert.Equal(CYSARENClamAVHelper.Instance.GetLastDailyUpdate(), update.Text);
-            Assert.NotEmpty(update.Text);
+            string signatures = File.ReadAllText(cMirror);
+            byte[] sample = System.Text.Encoding.ASCII.GetBytes("EST signature update sample " + Guid.NewGuid());
+            try
+            {
+                File.AppendAllText(cMirror, "Est-Update-Sample:0:*:" + string.Concat(sample.Select(b => b.ToString("x2"))) + "\n");
+                Assert.Empty(ConsolePages.Answering(() => ConsolePages.Call(page, "UpdateVirusSigButtonLinkControl_LinkClicked", null, null)));
+                Assert.Equal(CYSARENClamAVHelper.Instance.GetLastDailyUpdate(), update.Text);
+                Assert.NotEmpty(update.Text);
+                Assert.StartsWith("Est-Update-Sample", Programs.Retry(() => CYSARENClamAVHelper.Instance.Scan(new MemoryStream(sample)) ?? throw new IOException("not found yet")));
+            }
+            finally
+            {
+                File.WriteAllText(cMirror, signatures);
+                CYSARENClamAVHelper.Instance.UpdateClamAVDialog(false);
+            }
         }
     }
 }
