@@ -194,6 +194,8 @@ namespace Cysaren.Tests.SpamPages
             Assert.Equal(new[] { "grace@autowl.example" }, list.Items.Cast<string>().Where(a => a.EndsWith("@autowl.example")));
             Assert.Contains("unwhitelist_from frank@autowl.example", File.ReadAllLines(SpamAssassinSettingsProvider.GetSettingsFile(SpamAssassinConstants.CYSARENUnWhiteList)));
             SpamAssassinSettingsProvider.UnWhiteList.Remove("frank@autowl.example");
+            // The closed page stops following the unwhitelist.
+            ConsolePages.Field<BindingSource>(page, "unwhiteListbindingSource").DataSource = null;
         }
 
         [Fact]
