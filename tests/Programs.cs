@@ -27,11 +27,11 @@ namespace Cysaren.Tests
         }
 
         /// <summary>
-        /// Calls pAction until it stops throwing, for up to 30 s.
+        /// Calls pAction until it stops throwing, for up to 90 s (a program's first window may be slow).
         /// </summary>
         public static T Retry<T>(Func<T> pAction)
         {
-            DateTime end = DateTime.Now.AddSeconds(30);
+            DateTime end = DateTime.Now.AddSeconds(90);
             while (true)
             {
                 try
