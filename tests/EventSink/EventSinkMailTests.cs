@@ -45,6 +45,7 @@ namespace Cysaren.Tests.EventSink
         {
             EventSinkProgramTests.Run("ESTEventSink.exe", "/uninstall");
             Service.StopService("IISADMIN");
+            EventSinkProgramTests.Run("smtpsvc.exe", "/uninstall");
             Settings.Default.JAMIPsFromInsideAsExternal = string.Empty;
             Settings.Default.IncomingRules.Remove(m_Forward);
             Settings.Default.Save(false);

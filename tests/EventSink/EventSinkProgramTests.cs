@@ -57,6 +57,7 @@ namespace Cysaren.Tests.EventSink
             Assert.DoesNotContain("ExchangeServerToolbox", Run("ESTEventSink.exe", "/list"));
             Assert.Contains("Failed to enable the EST event sink: ", Run("ESTEventSink.exe", "/enable"));
             Service.StopService("IISADMIN");
+            Run("smtpsvc.exe", "/uninstall");
         }
     }
 }
