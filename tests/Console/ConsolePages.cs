@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Cysaren.ExchangeServerToolbox;
 
 namespace Cysaren.Tests.Console
 {
@@ -15,12 +16,18 @@ namespace Cysaren.Tests.Console
         static readonly List<Form> m_Shown = new List<Form>();
 
         /// <summary>
-        /// Closes the forms that Show opened and the admin dialog, as the console's end does.
+        /// Closes the forms that Show opened and the admin dialog, as the console's end does; the
+        /// closed pages stop following the settings' reloads.
         /// </summary>
         public static void CloseForms()
         {
             m_Shown.ForEach(form => form.Dispose());
             m_Shown.Clear();
+            Settings settings = Settings.Default;
+            Delegate loaded = (Delegate)typeof(System.Configuration.ApplicationSettingsBase).GetField("SettingsLoaded", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(settings);
+            foreach (Delegate handler in loaded == null ? new Delegate[0] : loaded.GetInvocationList())
+                if ((handler.Target as Control)?.IsDisposed == true)
+                    settings.SettingsLoaded -= (System.Configuration.SettingsLoadedEventHandler)handler;
             FieldInfo admin = typeof(Cysaren.ExchangeServerToolbox.Controls.AdminOpt).GetField("adminOpt", BindingFlags.NonPublic | BindingFlags.Static);
             ((Form)admin.GetValue(null))?.Dispose();
             admin.SetValue(null, null);

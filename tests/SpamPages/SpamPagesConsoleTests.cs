@@ -43,12 +43,6 @@ namespace Cysaren.Tests.SpamPages
         public void Dispose()
         {
             ConsolePages.CloseForms();
-            // The closed spam and antivirus pages stop following the settings' reloads.
-            System.Reflection.FieldInfo loaded = typeof(System.Configuration.ApplicationSettingsBase).GetField("SettingsLoaded", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            Delegate handlers = (Delegate)loaded.GetValue(Settings.Default);
-            foreach (Delegate handler in handlers == null ? new Delegate[0] : handlers.GetInvocationList())
-                if ((handler.Target as Control)?.IsDisposed == true)
-                    Settings.Default.SettingsLoaded -= (System.Configuration.SettingsLoadedEventHandler)handler;
             Settings.Default.Reload();
             Settings.Default.IncomingRules.Clear();
             Settings.Default.JAMWWLMultiply = m_Multiply;
