@@ -314,6 +314,8 @@ public static class SpamD
         // Start failures are not reported. If the start fails and the service is disabled, it is
         // switched to Manual and started once more, and the result of that second start is
         // ignored.
+        // The settings are written out first, since the service reads them at its start.
+        spamDSettingsKey.Flush();
         if (!Service.SimpleStartService(cSpamDServiceName))
         {
             if (Service.IsServiceDisabled(cSpamDServiceName))

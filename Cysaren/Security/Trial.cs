@@ -44,7 +44,7 @@ namespace Cysaren.Security
                     string start = key == null ? null : key.GetValue(cTrialStartValue) as string;
                     if (start == null)
                         return cTrialDays;
-                    return Math.Max(0, cTrialDays - (int)(DateTime.Today - DateTime.ParseExact(start, "yyyy-MM-dd", CultureInfo.InvariantCulture)).TotalDays);
+                    return Math.Min(cTrialDays, Math.Max(0, cTrialDays - (int)(DateTime.Today - DateTime.ParseExact(start, "yyyy-MM-dd", CultureInfo.InvariantCulture)).TotalDays));
                 }
             }
         }

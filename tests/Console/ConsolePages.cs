@@ -94,6 +94,14 @@ namespace Cysaren.Tests.Console
         }
 
         /// <summary>
+        /// A control of the file dialog that Mono shows.
+        /// </summary>
+        public static object DialogField(FileDialog pDialog, string pName)
+        {
+            return typeof(FileDialog).GetField(pName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pDialog);
+        }
+
+        /// <summary>
         /// Calls the handler or method pName of pObject, as its event does.
         /// </summary>
         public static object Call(object pObject, string pName, params object[] pArguments)

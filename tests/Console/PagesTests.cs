@@ -73,19 +73,36 @@ namespace Cysaren.Tests.Console
             string file = Path.Combine(Path.GetTempPath(), "est-settings-" + Guid.NewGuid() + ".zip");
             Settings settings = Settings.Default;
             string ips = settings.JAMIPsFromInsideAsExternal;
+            int level = settings.CYSARENLogLevel;
             settings.JAMIPsFromInsideAsExternal = "192.0.2.10";
+            settings.CYSARENLogLevel = (int)LogLevel.Detailed;
             settings.IncomingRules.Clear();
             settings.IncomingRules.CreateDefaultSpamRules(settings);
             settings.Save(false);
             Assert.Empty(settings.DoBackup(file));
 
             settings.JAMIPsFromInsideAsExternal = "192.0.2.20";
+            settings.CYSARENLogLevel = (int)LogLevel.MailFlow;
             settings.IncomingRules.Clear();
             settings.Save(false);
-            settings.RestoreSettingsBackup(file);
+
+            // Imported through the common options page's file dialog, which then shows the imported log level.
+            CommonOpt page = ConsolePages.Show(new CommonOpt());
+            OpenFileDialog dialog = ConsolePages.Field<OpenFileDialog>(page, "openFileDialog");
+            ConsolePages.Answering(() => ConsolePages.Call(page, "OnImportSettings", null, null), form =>
+            {
+                if (form != ConsolePages.DialogField(dialog, "form"))
+                    return false;
+                ((ComboBox)ConsolePages.DialogField(dialog, "fileNameComboBox")).Text = file;
+                form.BeginInvoke(new MethodInvoker(((Button)ConsolePages.DialogField(dialog, "openSaveButton")).PerformClick));
+                return true;
+            });
             Assert.Equal("192.0.2.10", settings.JAMIPsFromInsideAsExternal);
+            Assert.Equal((int)LogLevel.Detailed, settings.CYSARENLogLevel);
+            Assert.True(ConsolePages.Field<RadioButton>(page, "rBDetailed").Checked);
             Assert.NotNull(settings.IncomingRules.FirstSpamCondition);
             Assert.False(settings.SaveUndoEnable);
+            settings.CYSARENLogLevel = level;
             settings.JAMIPsFromInsideAsExternal = ips;
             settings.Save(false);
             File.Delete(file);

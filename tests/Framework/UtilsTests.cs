@@ -5,7 +5,9 @@ using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using Cysaren.IO;
+using Cysaren.Security;
 using Cysaren.Utils;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Cysaren.Tests.Framework
@@ -119,6 +121,25 @@ namespace Cysaren.Tests.Framework
             Assert.Contains("error at info", text);
             Assert.DoesNotContain("detail at info", text);
             Assert.Contains("detail at detailed", text);
+        }
+
+        [Fact]
+        public void TrialCountsItsDaysFromItsStartAndAnEarlierDateAddsNone()
+        {
+            using (Trial trial = new Trial { PathToEncSerialKey = @"Software\CYSAREN Software\TrialTest" })
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(trial.PathToEncSerialKey, false);
+                trial.Install();
+                Assert.Equal(Trial.cTrialDays, trial.DaysLeft);
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(trial.PathToEncSerialKey))
+                {
+                    key.SetValue("TrialStart", System.DateTime.Today.AddDays(-10).ToString("yyyy-MM-dd"));
+                    Assert.Equal(Trial.cTrialDays - 10, trial.DaysLeft);
+                    key.SetValue("TrialStart", System.DateTime.Today.AddDays(5).ToString("yyyy-MM-dd"));
+                    Assert.Equal(Trial.cTrialDays, trial.DaysLeft);
+                }
+                Registry.CurrentUser.DeleteSubKeyTree(trial.PathToEncSerialKey);
+            }
         }
     }
 }

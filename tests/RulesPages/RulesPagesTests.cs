@@ -58,6 +58,41 @@ namespace Cysaren.Tests.RulesPages
             }
             Assert.Null(rule.Name);
             Assert.Empty(rule.Actions);
+
+            // OK on a rule without a name shows why and leaves the dialog open with what was entered.
+            using (RuleDialogForm form = new RuleDialogForm(rule, false))
+            using (Timer timer = new Timer { Interval = 100 })
+            {
+                bool warned = false;
+                timer.Tick += delegate
+                {
+                    if (!form.Visible)
+                        return;
+                    timer.Stop();
+                    if (!warned)
+                    {
+                        Check<AddHeaderAction>(form, "actionsList");
+                        new System.Threading.Thread(() => Programs.Retry(() =>
+                        {
+                            Form box = Application.OpenForms.Cast<Form>().First(f => f.GetType().Name == "MessageBoxForm");
+                            return box.Invoke((Func<bool>)(() => { box.Close(); return true; }));
+                        })).Start();
+                        ((Button)form.Controls["buttonOK"]).PerformClick();
+                        warned = true;
+                        timer.Start();
+                        return;
+                    }
+                    form.Controls["textBoxName"].Text = "Tag";
+                    AddHeaderAction header = (AddHeaderAction)((RuleDialogActionsList)form.Controls["actionsList"]).Rule.Actions.Single();
+                    header.Name = "X-Tag";
+                    header.Value = "1";
+                    ((Button)form.Controls["buttonOK"]).PerformClick();
+                };
+                timer.Start();
+                Assert.Equal(DialogResult.OK, form.ShowDialog());
+            }
+            Assert.Equal("Tag", rule.Name);
+            Assert.Equal("X-Tag", ((AddHeaderAction)rule.Actions.Single()).Name);
         }
 
         /// <summary>

@@ -121,13 +121,13 @@ namespace Cysaren.Tests.SpamPages
             string progress = null;
             List<string> texts = ConsolePages.Answering(() => ConsolePages.Call(page, "TrainBayes", true), form =>
             {
-                if (form == DialogField(dialog, "form"))
+                if (form == ConsolePages.DialogField(dialog, "form"))
                 {
                     if (progress == null)
                     {
                         progress = string.Empty;
-                        ((ComboBox)DialogField(dialog, "fileNameComboBox")).Text = string.Join(" ", files.Select(f => "\"" + f + "\""));
-                        form.BeginInvoke(new MethodInvoker(((Button)DialogField(dialog, "openSaveButton")).PerformClick));
+                        ((ComboBox)ConsolePages.DialogField(dialog, "fileNameComboBox")).Text = string.Join(" ", files.Select(f => "\"" + f + "\""));
+                        form.BeginInvoke(new MethodInvoker(((Button)ConsolePages.DialogField(dialog, "openSaveButton")).PerformClick));
                     }
                     return true;
                 }
@@ -142,14 +142,6 @@ namespace Cysaren.Tests.SpamPages
             // The empty file is reported and still handed to spamd, which learns it too.
             Assert.Contains(string.Format(ControlsResourcesText("bayesLearnedFrom"), 3, "Spam"), texts);
             Assert.Contains(string.Format(ConsolePages.Text(typeof(SpamOpt).Assembly, "Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources", "notValidEMLorMSGFile"), files[0]), progress);
-        }
-
-        /// <summary>
-        /// A control of the file dialog that Mono shows.
-        /// </summary>
-        static object DialogField(FileDialog pDialog, string pName)
-        {
-            return typeof(FileDialog).GetField(pName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pDialog);
         }
 
         static string ControlsResourcesText(string pName)

@@ -1,3 +1,5 @@
+using System.IO;
+using System.Linq;
 using Cysaren.SpamUtils;
 using Xunit;
 
@@ -18,10 +20,18 @@ namespace Cysaren.Tests.SpamUtils
                 SpamD.MaxSpareValue = 5;
                 Assert.Equal("--allow-tell --syslog=\"spamdLog.txt\" --max-spare=5 --max-children=25", SpamD.Parameters);
                 Assert.Equal(SpamD.DefaultPort, SpamD.ListeningPort);
+
+                // spamd restarted at once runs with the changed parameters.
+                SpamD.StoppService();
+                SpamD.StartService();
+                Programs.Retry(() => Assert.Single(Directory.GetDirectories("/proc").Select(p => { try { return File.ReadAllText(p + "/cmdline"); } catch (IOException) { return ""; } }),
+                    c => c.Contains("/usr/sbin/spamd") && c.Contains("--max-spare=5\0--max-children=25")));
             }
             finally
             {
                 SpamD.Parameters = old;
+                SpamD.StoppService();
+                SpamD.StartService();
             }
         }
     }

@@ -226,6 +226,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                     using (new CursorSwitch())
                     {
                         Settings.Default.RestoreSettingsBackup(openFileDialog.FileName);
+                        LoadLogLevel();
                         // After an import the settings no longer match any earlier saved state, so
                         // undo of saving is switched off.
                         Settings.Default.SaveUndoEnable = false;

@@ -72,7 +72,6 @@ namespace Cysaren.ExchangeServerToolbox.RulesEngine
             if (error != null)
             {
                 MessageBox.Show(this, error, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                DialogResult = DialogResult.None;
                 return;
             }
             m_Rule.Name = m_Edited.Name;
@@ -80,6 +79,7 @@ namespace Cysaren.ExchangeServerToolbox.RulesEngine
             m_Rule.Conditions = m_Edited.Conditions;
             m_Rule.Conditions.ForEach(condition => condition.Rule = m_Rule);
             m_Rule.Actions = m_Edited.Actions;
+            DialogResult = DialogResult.OK;
         }
 
         protected override void Dispose(bool disposing)
@@ -117,7 +117,6 @@ namespace Cysaren.ExchangeServerToolbox.RulesEngine
             conditionsList.SummaryList = summaryList;
             actionsList.SummaryList = summaryList;
             summaryList.BorderStyle = BorderStyle.FixedSingle;
-            buttonOK.DialogResult = DialogResult.OK;
             buttonOK.Click += buttonOK_Click;
             buttonCancel.DialogResult = DialogResult.Cancel;
             Control[] controls = { labelName, textBoxName, checkBoxEnabled, labelConditions, conditionsList, labelActions, actionsList, labelSummary, summaryList, buttonOK, buttonCancel };
