@@ -27,6 +27,22 @@ namespace Cysaren.Tests
         }
 
         /// <summary>
+        /// Runs xdotool (the X display's mouse and keys) and gives what it printed.
+        /// </summary>
+        public static string XDoTool(string pArguments)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("xdotool", pArguments);
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            using (Process xdotool = Process.Start(info))
+            {
+                string output = xdotool.StandardOutput.ReadToEnd();
+                xdotool.WaitForExit();
+                return output;
+            }
+        }
+
+        /// <summary>
         /// Calls pAction until it stops throwing, for up to 90 s (a program's first window may be slow).
         /// </summary>
         public static T Retry<T>(Func<T> pAction)

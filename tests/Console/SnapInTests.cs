@@ -67,11 +67,16 @@ namespace Cysaren.Tests.Console
                 int console = Programs.Retry(() => ProcessesWith(Path.Combine(Programs.BinFolder, "mmc.exe"), Path.Combine(Programs.BinFolder, "ExchangeServerToolbox.msc")).Single());
                 try
                 {
-                    Programs.Retry(() =>
+                    int window = Programs.Retry(() => int.Parse(Programs.XDoTool("search --name \"ExchangeServerToolbox - \\[Exchange Server Toolbox\\]\"").Split('\n')[0]));
+
+                    // J34: Ctrl+Shift+A in the event log's list opens the admin dialog, again once Escape closed it.
+                    Programs.XDoTool("mousemove --window " + window + " 87 134 click 1");
+                    for (int round = 0; round < 2; round++)
                     {
-                        using (Process search = Process.Start(new ProcessStartInfo("xdotool", "search --name \"ExchangeServerToolbox - \\[Exchange Server Toolbox\\]\"") { UseShellExecute = false, RedirectStandardOutput = true }))
-                            return int.Parse(search.StandardOutput.ReadToEnd().Split('\n')[0]);
-                    });
+                        Programs.Retry(() => int.Parse(Programs.XDoTool("mousemove --window " + window + " 500 300 click 1 sleep 0.5 key ctrl+shift+a sleep 2 search --name \"^Admin options$\"").Split('\n')[0]));
+                        Programs.XDoTool("key Escape");
+                        Programs.Retry(() => Programs.XDoTool("search --name \"^Admin options$\"").Length == 0 ? round : throw new Exception("Admin options still open"));
+                    }
                 }
                 finally
                 {

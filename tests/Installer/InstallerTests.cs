@@ -141,19 +141,6 @@ namespace Cysaren.Tests.Installer
         private const string cServiceName = "ExchangeServerToolboxService";
         private const string cServicePassword = "Serv1ce!";
 
-        static string XDoTool(string pArguments)
-        {
-            ProcessStartInfo info = new ProcessStartInfo("xdotool", pArguments);
-            info.UseShellExecute = false;
-            info.RedirectStandardOutput = true;
-            using (Process xdotool = Process.Start(info))
-            {
-                string output = xdotool.StandardOutput.ReadToEnd();
-                xdotool.WaitForExit();
-                return output;
-            }
-        }
-
         /// <summary>
         /// The top left corner of the setup window on the screen.
         /// </summary>
@@ -161,7 +148,7 @@ namespace Cysaren.Tests.Installer
         {
             return Programs.Retry(() =>
             {
-                string geometry = XDoTool("search --name \"^Exchange Server Toolbox Setup$\" getwindowgeometry --shell");
+                string geometry = Programs.XDoTool("search --name \"^Exchange Server Toolbox Setup$\" getwindowgeometry --shell");
                 return new Point(int.Parse(Regex.Match(geometry, "X=(\\d+)").Groups[1].Value), int.Parse(Regex.Match(geometry, "Y=(\\d+)").Groups[1].Value));
             });
         }
@@ -171,7 +158,7 @@ namespace Cysaren.Tests.Installer
         /// </summary>
         static void Click(Point pWindow, int pX, int pY, int pWait)
         {
-            XDoTool("mousemove --sync " + (pWindow.X + pX) + " " + (pWindow.Y + pY) + " click 1");
+            Programs.XDoTool("mousemove --sync " + (pWindow.X + pX) + " " + (pWindow.Y + pY) + " click 1");
             Thread.Sleep(pWait);
         }
 
@@ -232,7 +219,7 @@ namespace Cysaren.Tests.Installer
                     Next(window, 5000);             // to the Exchange settings
                     Next(window, 3000);             // applied; to the service account
                     Click(window, 434, 63, 500);
-                    XDoTool("type --delay 50 '" + cServicePassword + "'");
+                    Programs.XDoTool("type --delay 50 '" + cServicePassword + "'");
                     Next(window, 0);                // registering, then the Outlook add-in page
                     SetupFolder.WaitUntil(() => Agents(setup).Contains("ESTRoutingAgentFactory"), 180);
                     Thread.Sleep(3000);

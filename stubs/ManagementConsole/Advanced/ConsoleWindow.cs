@@ -258,6 +258,21 @@ namespace Microsoft.ManagementConsole.Advanced
             });
         }
 
+        /// <summary>
+        /// A modal dialog disables the console while it shows; once it has closed, the keyboard goes
+        /// back to the control that had it, as Windows does when it activates the console again
+        /// (Mono leaves that to a window manager, which a bare X display lacks).
+        /// </summary>
+        protected override void OnEnabledChanged(EventArgs e)
+        {
+            base.OnEnabledChanged(e);
+            Control focused = this;
+            while (focused is ContainerControl && ((ContainerControl)focused).ActiveControl != null)
+                focused = ((ContainerControl)focused).ActiveControl;
+            if (Enabled && focused != this)
+                focused.Focus();
+        }
+
         /// <summary>Offers to save a modified console, then shuts the snap-in down.</summary>
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
