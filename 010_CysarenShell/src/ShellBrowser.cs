@@ -956,10 +956,11 @@ namespace Cysaren.Shell
 		{
 			BeginUpdate();
 			int oldSelection = SelectedIndex;
+			refreshing = true;
 			RemoveNonPersistentItems();
 			AddDesktopContent();
 			AddIdListToCombo(CurrentFolderIdList);
-			refreshing = true;
+			ShellBrowser.FolderIdList = CurrentFolderIdList;
 			if (oldSelection >= 0 && oldSelection < Items.Count)
 				SelectedIndex = oldSelection;
 			refreshing = false;
@@ -1154,8 +1155,11 @@ namespace Cysaren.Shell
 			get { return _CurrentFolderIdList; }
 			set
 			{
+				bool wasRefreshing = refreshing;
+				refreshing = true;
 				RemoveNonPersistentItems();
 				AddDesktopContent();
+				refreshing = wasRefreshing;
 				if (value == null)
 					throw new System.ArgumentNullException("CurrentFolderIdList");
 				_CurrentFolderIdList = value;

@@ -53,6 +53,11 @@ namespace Cysaren.Tests.Shell
                 Assert.Equal(folder["sub"], combo.OverlayTextBox.Text);
                 Assert.Equal("Desktop", combo.Items[0].ToString());
 
+                // Refreshing the list, as opening it does, keeps the folder.
+                combo.SmartRefresh();
+                Assert.Equal(folder["sub"], combo.SelectedPath);
+                Assert.Equal("sub", combo.SelectedItem.ToString());
+
                 Assert.True(combo.GoUp());
                 Assert.Equal(folder.Path, combo.SelectedPath);
 
