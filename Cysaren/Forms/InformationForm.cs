@@ -34,6 +34,21 @@ namespace Cysaren.Forms
             get { return s_Instance ?? (s_Instance = new InformationForm()); }
         }
 
+        /// <summary>
+        /// A window destroyed from outside while it shows ends the dialog as its close box does, so
+        /// that the windows it disabled work on: Mono's modal loop ends only on a form with a window.
+        /// </summary>
+        protected override void WndProc(ref Message m)
+        {
+            base.WndProc(ref m);
+            if (m.Msg == 2 /* WM_DESTROY */ && Modal && !RecreatingHandle)
+            {
+                DialogResult = DialogResult.Cancel;
+                Hide();
+                CreateHandle();
+            }
+        }
+
         protected override void OnLoad(System.EventArgs e)
         {
             base.OnLoad(e);

@@ -265,6 +265,11 @@ namespace Cysaren.Tests.OlAddin
                 Assert.Equal("spam.example.com", AddinSettings["saWcfHost"]);
                 Assert.Equal("Info", AddinSettings["traceLevel"]);
                 Assert.Equal(TraceLogLevel.Info, Log.CurrentLogLevel);
+
+                // About's window destroyed from outside (xdotool's close) ends it, and Outlook works on.
+                new Thread(() => Programs.XDoTool("search --sync --name \"About Exchange Server Toolbox\" windowclose")) { IsBackground = true }.Start();
+                Button(app.Explorer, "About").PerformClick();
+                Assert.True(app.Explorer.Enabled);
             });
         }
 
