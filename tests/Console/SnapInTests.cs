@@ -69,8 +69,9 @@ namespace Cysaren.Tests.Console
                 {
                     int window = Programs.Retry(() => int.Parse(Programs.XDoTool("search --name \"ExchangeServerToolbox - \\[Exchange Server Toolbox\\]\"").Split('\n')[0]));
 
-                    // J34: Ctrl+Shift+A in the event log's list opens the admin dialog, again once Escape closed it.
-                    Programs.XDoTool("mousemove --window " + window + " 87 134 click 1");
+                    // J34: Ctrl+Shift+A in the event log's list opens the admin dialog, again once Escape closed it
+                    // (the keys go to the console's window, which the dialog does not take them from).
+                    Programs.Retry(() => int.Parse(Programs.XDoTool("windowfocus --sync " + window + " mousemove --window " + window + " 87 134 click 1 sleep 1 search --name \"\\[Event log\\]\"").Split('\n')[0]));
                     for (int round = 0; round < 2; round++)
                     {
                         Programs.Retry(() => int.Parse(Programs.XDoTool("mousemove --window " + window + " 500 300 click 1 sleep 0.5 key ctrl+shift+a sleep 2 search --name \"^Admin options$\"").Split('\n')[0]));
