@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 
 namespace Cysaren.Tests
@@ -24,6 +25,16 @@ namespace Cysaren.Tests
             info.RedirectStandardInput = true;
             info.WorkingDirectory = BinFolder;
             return Process.Start(info);
+        }
+
+        /// <summary>
+        /// The processes whose command line holds all of pParts.
+        /// </summary>
+        public static int[] ProcessesWith(params string[] pParts)
+        {
+            return Directory.GetDirectories("/proc").Select(d => Path.GetFileName(d)).Where(d => d.All(char.IsDigit))
+                .Where(id => { try { string line = File.ReadAllText("/proc/" + id + "/cmdline"); return pParts.All(line.Contains); } catch (IOException) { return false; } })
+                .Select(int.Parse).ToArray();
         }
 
         /// <summary>

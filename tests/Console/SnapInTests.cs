@@ -31,16 +31,6 @@ namespace Cysaren.Tests.Console
             }
         }
 
-        /// <summary>
-        /// The processes whose command line holds all of pParts.
-        /// </summary>
-        static int[] ProcessesWith(params string[] pParts)
-        {
-            return Directory.GetDirectories("/proc").Select(d => Path.GetFileName(d)).Where(d => d.All(char.IsDigit))
-                .Where(id => { try { string line = File.ReadAllText("/proc/" + id + "/cmdline"); return pParts.All(line.Contains); } catch (IOException) { return false; } })
-                .Select(int.Parse).ToArray();
-        }
-
         [Fact]
         public void InstallOpensTheConsoleAndUninstall()
         {
@@ -64,7 +54,7 @@ namespace Cysaren.Tests.Console
                     Assert.Contains("ExchangeServerToolbox.msc", start.StandardOutput.ReadLine());
                     start.WaitForExit();
                 }
-                int console = Programs.Retry(() => ProcessesWith(Path.Combine(Programs.BinFolder, "mmc.exe"), Path.Combine(Programs.BinFolder, "ExchangeServerToolbox.msc")).Single());
+                int console = Programs.Retry(() => Programs.ProcessesWith(Path.Combine(Programs.BinFolder, "mmc.exe"), Path.Combine(Programs.BinFolder, "ExchangeServerToolbox.msc")).Single());
                 try
                 {
                     int window = Programs.Retry(() => int.Parse(Programs.XDoTool("search --name \"ExchangeServerToolbox - \\[Exchange Server Toolbox\\]\"").Split('\n')[0]));
@@ -81,7 +71,7 @@ namespace Cysaren.Tests.Console
                 }
                 finally
                 {
-                    foreach (int id in ProcessesWith(Path.Combine(Programs.BinFolder, "EST32BITHost.exe")).Concat(new[] { console }))
+                    foreach (int id in Programs.ProcessesWith(Path.Combine(Programs.BinFolder, "EST32BITHost.exe")).Concat(new[] { console }))
                     {
                         try
                         {

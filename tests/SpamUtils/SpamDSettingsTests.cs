@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Cysaren.SpamUtils;
 using Xunit;
@@ -24,8 +23,7 @@ namespace Cysaren.Tests.SpamUtils
                 // spamd restarted at once runs with the changed parameters.
                 SpamD.StoppService();
                 SpamD.StartService();
-                Programs.Retry(() => Assert.Single(Directory.GetDirectories("/proc").Select(p => { try { return File.ReadAllText(p + "/cmdline"); } catch (IOException) { return ""; } }),
-                    c => c.Contains("/usr/sbin/spamd") && c.Contains("--max-spare=5\0--max-children=25")));
+                Programs.Retry(() => Programs.ProcessesWith("/usr/sbin/spamd", "--max-spare=5\0--max-children=25").Single());
             }
             finally
             {
