@@ -41,16 +41,21 @@ namespace Cysaren.Tests.OlAddin
             AddinSettings["saWcfHost"] = AddinSettings["mailsafeWcfHost"] = "127.0.0.1";
             StorageHelper.HostInstance.Server = CysarenSpamdHelper.HostInstance.Server = "127.0.0.1";
             StorageHelper.IsRemoteClient = true;
+            IClientChannel[] probes = new IClientChannel[2];
             using (Process spamService = Programs.Start("Cysaren.WcfSpamd.exe"))
             using (Process archiveService = Programs.Start("ESTService.exe", "/noservice"))
             try
             {
-                Programs.Retry(() => { ICysarenSpamdHelper channel = CysarenSpamdHelper.Instance; channel.TestChannel(); ((IClientChannel)channel).Close(); return 0; });
-                Programs.Retry(() => { IStorageHelper channel = StorageHelper.Instance; channel.TestChannel(); ((IClientChannel)channel).Close(); return 0; });
+                // The probes stay open while the test runs: Mono's service host can drop a connection
+                // that arrives while it closes another session, such as the add-in's connection test.
+                probes[0] = Programs.Retry(() => { ICysarenSpamdHelper channel = CysarenSpamdHelper.Instance; channel.TestChannel(); return (IClientChannel)channel; });
+                probes[1] = Programs.Retry(() => { IStorageHelper channel = StorageHelper.Instance; channel.TestChannel(); return (IClientChannel)channel; });
                 pTest(archive);
             }
             finally
             {
+                foreach (IClientChannel probe in probes)
+                    probe?.Abort();
                 ServiceTests.CloseDialog(archiveService);
                 try { CysarenSpamdHelper.Instance.ShutdownApplication(); } catch (Exception) { }
                 if (!spamService.WaitForExit(10000))
