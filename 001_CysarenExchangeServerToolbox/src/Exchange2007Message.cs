@@ -235,7 +235,10 @@ namespace Cysaren.ExchangeServerToolbox
 
                 using (Stream readStream = m_MailItem.GetMimeReadStream())
                 {
-                    readStream.Read(content, index, count);
+                    // A stream may give fewer bytes than asked for in one call.
+                    int read;
+                    while (index < count && (read = readStream.Read(content, index, count - index)) > 0)
+                        index += read;
                 }
 
                 return content;
@@ -451,8 +454,8 @@ namespace Cysaren.ExchangeServerToolbox
             try
             {
                 // Any failure is logged and swallowed, so the caller cannot tell from this method
-                // whether the property was set.
-                this.MailItem.Properties.Add(pName, pValue);
+                // whether the property was set. An existing value of the name is replaced.
+                this.MailItem.Properties[pName] = pValue;
             }
             catch (Exception e2)
             {

@@ -73,6 +73,20 @@ namespace Cysaren.Tests.Agents
                 Assert.Contains("transport agent ExchangeServerToolbox SMTP Agent could not be installed properly", message);
                 Assert.Contains("Please try installing manually", message);
                 Assert.False(ExchangePowerShellCommands.AreExchange2007AgentsInstalled());
+
+                // The programs' failures end with exit code 1 (the transport service left alone), the
+                // install's once its dialog is closed.
+                string enable = Run("ESTAgent.exe", "/enable");
+                Assert.EndsWith("Done1", enable);
+                Assert.DoesNotContain("Stopping the transport service", enable);
+                Assert.EndsWith("Done1", Run("ESTAgent.exe", "/disable"));
+                using (Process install = Programs.Start("ESTAgent.exe", "/install /silent"))
+                {
+                    int dialog = Programs.Retry(() => int.Parse(Programs.XDoTool("search --name \"^Error$\"").Split('\n')[0]));
+                    Programs.XDoTool("windowfocus --sync " + dialog + " key Return");
+                    Assert.True(install.WaitForExit(60000));
+                    Assert.Equal(1, install.ExitCode);
+                }
             }
             finally
             {

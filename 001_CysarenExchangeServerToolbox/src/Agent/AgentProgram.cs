@@ -62,9 +62,9 @@ namespace Cysaren.ExchangeServerToolbox.Agent
                         return 0;
                     }
 
-                    // After a failed install there is no return, so later options are still
-                    // checked and usage help is printed at the end.
+                    // A failed install ends with exit code 1 once its dialog is closed.
                     MessageBox.Show(String.Format(CultureInfo.CurrentCulture, Resx.InstallAgentsFailed, tmp), Resx.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return 1;
                 }
 
                 ////
@@ -80,8 +80,12 @@ namespace Cysaren.ExchangeServerToolbox.Agent
                 ////
                 if (CommandLineParser.ContainsParam("/enable"))
                 {
-                    // The returned text is stored but never checked, so /enable always returns 0.
+                    // A failure (its text, already printed) ends with exit code 1 and no restart.
                     tmp = ExchangePowerShellCommands.EnableExchange2007Agents();
+                    if (!String.IsNullOrEmpty(tmp))
+                    {
+                        return 1;
+                    }
                     // The transport service is restarted after enabling or disabling; stop comes
                     // before start.
                     AngentsShared.StopMSExchangeTransportService();
@@ -94,7 +98,10 @@ namespace Cysaren.ExchangeServerToolbox.Agent
                 ////
                 if (CommandLineParser.ContainsParam("/disable"))
                 {
-                    ExchangePowerShellCommands.DisableExchange2007Agents();
+                    if (!String.IsNullOrEmpty(ExchangePowerShellCommands.DisableExchange2007Agents()))
+                    {
+                        return 1;
+                    }
                     AngentsShared.StopMSExchangeTransportService();
                     AngentsShared.StartMSExchangeTransportService();
                     return 0;
@@ -115,7 +122,7 @@ namespace Cysaren.ExchangeServerToolbox.Agent
                 Console.Write(Resx.Done);
             }
 
-            // Reached when no option matched or after a failed install.
+            // Reached when no option matched.
             PrintUsage();
             return 0;
         }
