@@ -167,18 +167,6 @@ namespace Cysaren.ExchangeServerToolbox
         }
 
         /// <summary>
-        /// Restores the default of every setting and stores it; with onlyUserSettings false the
-        /// rule collections are also read from their files again.
-        /// </summary>
-        public void Reset(bool onlyUserSettings)
-        {
-            File.Delete(SettingsFile);
-            if (!onlyUserSettings)
-                m_IncomingRules = m_OutgoingRules = m_InternalRules = null;
-            Reload();
-        }
-
-        /// <summary>
         /// Exports the stored settings and rule files into the zip file pFile, compressed as
         /// CYSARENSettingsBackupCompression (0-9) says; gives the files that failed with their error.
         /// </summary>

@@ -5,10 +5,12 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Cysaren.ActiveDirectory;
+using Cysaren.ExchangePowershellCommands;
 using Cysaren.ExchangeServerToolbox;
 using Cysaren.ExchangeServerToolbox.RulesEngine;
 using Gui.Wizard;
 using Xunit;
+using ExchangeSettingsUserControl = installer::Cysaren.ExchangeServerToolbox.Install.ExchangeSettingsUserControl;
 using InstallForm = installer::Cysaren.ExchangeServerToolbox.InstallForm;
 
 namespace Cysaren.Tests.Installer
@@ -118,6 +120,52 @@ namespace Cysaren.Tests.Installer
         }
 
         [Fact]
+        public void AFailedInstallIsShownAndKeepsTheWizardOnItsPage()
+        {
+            using (InstallForm form = new InstallForm())
+            {
+                Wizard wizard = Field<Wizard>(form, "wizard");
+                wizard.CancelEnabled = false;
+                MethodInfo completed = typeof(InstallForm).GetMethod("backgroundRegisterAssemblyCompleted", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.Equal(new[] { "Installation error: the service did not start" }, Cysaren.Tests.Console.ConsolePages.Answering(() =>
+                    completed.Invoke(form, new object[] { null, new RunWorkerCompletedEventArgs(null, new InvalidOperationException("the service did not start"), false) })));
+                Assert.True(wizard.CancelEnabled);
+            }
+        }
+
+        [Fact]
+        public void ExchangeSettingsCorrectOnlyTheLimitsOutOfRange()
+        {
+            int connections = ExchangePowerShellCommands.MaxInboundConnection, perSource = ExchangePowerShellCommands.MaxInboundConnectionPerSource;
+            try
+            {
+                ExchangePowerShellCommands.SetMaxInboundConnection(30);
+                ExchangePowerShellCommands.SetMaxInboundConnectionPerSource(100);
+                foreach (string cached in new[] { "currentMaxInboundConnection", "currentMaxInboundConnectionPerSource" })
+                    typeof(ExchangeSettingsUserControl).GetField(cached, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+                using (ExchangeSettingsUserControl page = new ExchangeSettingsUserControl())
+                {
+                    Assert.True(page.SettingsToChange());
+                    NumericUpDown locked = (NumericUpDown)page.Controls["MaxInConnections"];
+                    Assert.False(locked.Enabled);
+                    Assert.Equal("30", locked.Text);
+                    Assert.Equal("Maximum inbound connections (recommended: 20):", page.Controls["MaxConnections"].Text);
+
+                    // The locked limit, changed on the server meanwhile, is left as it is.
+                    ExchangePowerShellCommands.SetMaxInboundConnection(40);
+                    page.ApplySettings();
+                    Assert.Equal(40, ExchangePowerShellCommands.MaxInboundConnection);
+                    Assert.Equal(10, ExchangePowerShellCommands.MaxInboundConnectionPerSource);
+                }
+            }
+            finally
+            {
+                ExchangePowerShellCommands.SetMaxInboundConnection(connections);
+                ExchangePowerShellCommands.SetMaxInboundConnectionPerSource(perSource);
+            }
+        }
+
+        [Fact]
         public void UpgradeMovesOldRuleFilesAndAddsTheDefaultRules()
         {
             using (SetupFolder setup = new SetupFolder())
@@ -142,9 +190,12 @@ namespace Cysaren.Tests.Installer
             {
                 File.WriteAllText(setup.PathOf("Settings/ExchangeServerToolbox.config"), "<Settings><Setting name=\"CYSARENVersion\">4.0</Setting>" +
                     "<Setting name=\"JAMIPsFromInsideAsExternal\">192.0.2.7</Setting><Setting name=\"CYSARENUserDeletedDefaultSpamRules\">True</Setting></Settings>");
+                // A rule file left by a version before 4.0 is moved into the settings, which keep their values.
+                File.WriteAllText(setup.PathOf("IncomingRules.config"), "<ArrayOfRule><Rule><Name>Rule left behind</Name><Enabled>true</Enabled><Conditions /><Actions /></Rule></ArrayOfRule>");
                 setup.RunStandardSetup();
                 Assert.Equal("192.0.2.7", setup.Setting("JAMIPsFromInsideAsExternal"));
                 string rules = File.ReadAllText(setup.PathOf("Settings/IncomingRules.config"));
+                Assert.Contains("Rule left behind", rules);
                 Assert.Contains("HasVirusCondition", rules);
                 Assert.DoesNotContain("IsSpamCondition", rules);
             }

@@ -71,10 +71,10 @@ namespace Installation
                 string oldRulesConfig = Files.GetFileNameIfFileExists(oldRulesConfigFile + ".old");
                 File.Move(oldRulesConfigFile, oldRulesConfig);
             }
-            // Resets every setting, not just user settings, so that the copied rule files are
-            // loaded on the next read. Without a copied file the settings stay.
+            // Reads the settings again, so that the copied rule files are loaded on the next read;
+            // the other settings keep their stored values.
             if (migrated)
-                Settings.Default.Reset(onlyUserSettings: false);
+                Settings.Default.Reload();
         }
 
 
@@ -97,8 +97,8 @@ namespace Installation
             // SetCurrentVersionToSettingsVer overwrites it.
             IsFreshInstall = Settings.Default.CYSARENVersion == 0;
             SetStatus(InstallResources.ConfiguringUpgradingExchangeServerToolboxSettings);
-            // Rule files are migrated before the version checks because MigrateRulesConfigs resets
-            // the settings afterwards.
+            // Rule files are migrated before the version checks because MigrateRulesConfigs reads
+            // the settings again afterwards.
             MigrateRulesConfigs();
             SpamAssassinSettingsProvider.UpgradeSpamAssassinConfig();
             // Only upgrades from versions below 4.0 offer to clear the event log, and only when it
@@ -295,10 +295,12 @@ namespace Installation
 
         static bool IsInstalled()
         {
-            Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\CYSAREN Software\\ExchangeServerToolbox");
-            // The Installed value counts only when it equals 1; a missing key or a missing value
-            // means the product is not installed.
-            return rk != null && (int)rk.GetValue("Installed", 0) == 1;
+            using (Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\CYSAREN Software\\ExchangeServerToolbox"))
+            {
+                // The Installed value counts only when it equals 1; a missing key or a missing value
+                // means the product is not installed.
+                return rk != null && (int)rk.GetValue("Installed", 0) == 1;
+            }
         }
 
         internal static void RemoveEncryptedSerial()

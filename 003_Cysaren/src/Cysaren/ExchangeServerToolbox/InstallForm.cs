@@ -427,18 +427,18 @@ namespace Cysaren.ExchangeServerToolbox
 			try
 			{
                 // Only a 64-bit process shuts down the 32-bit host. The short sleep gives it time
-                // to exit before any remaining process is killed.
+                // to exit before any remaining process is killed, also when the shutdown fails.
                 if (Processes.Is64BitProcess)
                 {
                     try
                     {
                         ApplicationControl.InstanceWCF.ShutdownApplication();
 			            Thread.Sleep(10); 
-                        Processes.Kill(Path.GetFileNameWithoutExtension("EST32BITHost.exe"));
                     }
 			        catch 
 			        {
 			        }
+                    Processes.Kill(Path.GetFileNameWithoutExtension("EST32BITHost.exe"));
                 }
    			}
 			finally
@@ -547,6 +547,14 @@ namespace Cysaren.ExchangeServerToolbox
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void backgroundRegisterAssemblyCompleted(Object sender, RunWorkerCompletedEventArgs e)
 		{
+			// A failed install is shown and keeps the wizard on this page, where Back and Cancel
+			// are enabled again.
+			if (e.Error != null)
+			{
+				MessageBox.Show(InstallResources.Installationerror + e.Error.Message, InstallResources.error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				wizard.BackEnabled = wizard.CancelEnabled = true;
+				return;
+			}
 			// Move on to the next page.
 			wizard.Next();
 		}
@@ -760,7 +768,7 @@ namespace Cysaren.ExchangeServerToolbox
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void linkLabelMsGpoHint_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
-			Files.Exec("open", cKBUrlEnableRemoteScripting);
+			Files.Exec(cKBUrlEnableRemoteScripting, String.Empty);
 		}
 
 		/// <summary>

@@ -29,9 +29,9 @@ namespace Cysaren.ExchangeServerToolbox.Install
 					Cysaren.ExchangePowershellCommands.ExchangePowerShellCommands.EnableAntispamAgent(this.EnableRecipientFilter.Enabled && this.EnableRecipientFilter.Checked);
 				if (this.CorrectMaxConnections.Checked)
 				{
-					if (this.MaxConnections.Enabled)
+					if (this.MaxInConnections.Enabled)
 						Cysaren.ExchangePowershellCommands.ExchangePowerShellCommands.SetMaxInboundConnection(Convert.ToInt32(this.MaxInConnections.Text, CultureInfo.InvariantCulture));
-					if (this.MaxConnectionsPerSource.Enabled)
+					if (this.MaxInConnectionsPerSource.Enabled)
 						Cysaren.ExchangePowershellCommands.ExchangePowerShellCommands.SetMaxInboundConnectionPerSource(Convert.ToInt32(this.MaxInConnectionsPerSource.Text, CultureInfo.InvariantCulture));
 				}
 			}
@@ -77,12 +77,12 @@ namespace Cysaren.ExchangeServerToolbox.Install
 				this.CorrectMaxConnections.Checked = true;
 				if (Math.Abs(currentMaxInboundConnection - cMaxInboundConnections) < cMaxInboundConnectionsTollerance)
 				{
-					this.MaxConnections.Text = currentMaxInboundConnection.ToString(CultureInfo.InvariantCulture);
+					this.MaxInConnections.Text = currentMaxInboundConnection.ToString(CultureInfo.InvariantCulture);
 					this.MaxInConnections.Enabled = false;
 				}
 				if (Math.Abs(currentMaxInboundConnectionPerSource - cMaxInboundConnectionsPerSource) < cMaxInboundConnectionsPerSourceTollerance)
 				{
-					this.MaxConnectionsPerSource.Text = currentMaxInboundConnectionPerSource.ToString(CultureInfo.InvariantCulture);
+					this.MaxInConnectionsPerSource.Text = currentMaxInboundConnectionPerSource.ToString(CultureInfo.InvariantCulture);
 					this.MaxInConnectionsPerSource.Enabled = false;
 				}
 			}
