@@ -160,12 +160,14 @@ namespace Cysaren.ExchangeServerToolbox
             if (!ESTCommonUtils.SettingsRead.TryGetValue(pSettingName, out returnValue))
             {
                 string regkey = ESTCommonUtils.GetSettingsRegKeyString();
-                RegistryKey rootKey = Registry.LocalMachine.OpenSubKey(regkey);
                 string settingsValueString = null;
-                if (rootKey != null)
-                    settingsValueString = rootKey.GetValue(pSettingName, pDefaultValue.ToString()).ToString();
-                else
-                    return (T)pDefaultValue;
+                using (RegistryKey rootKey = Registry.LocalMachine.OpenSubKey(regkey))
+                {
+                    if (rootKey != null)
+                        settingsValueString = rootKey.GetValue(pSettingName, pDefaultValue.ToString()).ToString();
+                    else
+                        return (T)pDefaultValue;
+                }
 
                 Type valueType = typeof(T);
                 // Only bool, int and string are converted. Parse throws on stored text that does
@@ -182,20 +184,20 @@ namespace Cysaren.ExchangeServerToolbox
             return (T)returnValue;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
+        [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
         public static void ClearRegistrySettingsRead()
         {
             ESTCommonUtils.SettingsRead.Clear();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
+        [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
         public static void SetRegistrySetting(string pSettingName, object pSettingsValue)
         {
             string regkey = ESTCommonUtils.GetSettingsRegKeyString();
-            RegistryKey rootKey = Registry.LocalMachine.CreateSubKey(regkey);
             // Everything is stored as REG_SZ text, which is the form GetRegistrySetting parses
             // back.
-            rootKey.SetValue(pSettingName, pSettingsValue.ToString(), RegistryValueKind.String);
+            using (RegistryKey rootKey = Registry.LocalMachine.CreateSubKey(regkey))
+                rootKey.SetValue(pSettingName, pSettingsValue.ToString(), RegistryValueKind.String);
             // Keeps the cache consistent with what was just written, so reads do not hit the
             // registry again.
             if (ESTCommonUtils.SettingsRead.ContainsKey(pSettingName))
@@ -326,7 +328,7 @@ namespace Cysaren.ExchangeServerToolbox
 
             string mailText =
                 string.Format(Cysaren.ExchangeServerToolbox.Interfaces.Properties.Resources.ResendMailBody,
-                    msg.From.ToString(), msg.To.ToString(), msg.Date.ToString());
+                    msg.From.ToString(), msg.To?.ToString(), msg.Date.ToString());
 
             MIME_Entity withMessageEntity = new MIME_Entity();
             // Parts are added in order, so the explanatory text comes before the attached

@@ -15,6 +15,9 @@ namespace Cysaren.Tests.Core
             Assert.True(state.IsInsertInProgress && state.IsDeletionInProgress);
             state.SetStatus(BackupStatus.InsertDone);
             Assert.Equal(BackupStatus.DeletionInProgress | BackupStatus.InsertDone, state.Status);
+            state.SetStatus(BackupStatus.InsertInProgress);
+            state.SetStatus(BackupStatus.DeletionDone);
+            Assert.Equal(BackupStatus.InsertInProgress | BackupStatus.InsertDone | BackupStatus.DeletionDone, state.Status);
             state.SetStatus(BackupStatus.Error);
             Assert.Equal(BackupStatus.Error, state.Status);
         }

@@ -39,6 +39,14 @@ namespace Cysaren.Tests.Core
             MessagePart original = outer.BodyParts.OfType<MessagePart>().Single();
             Assert.Equal("lunch42@example.org", original.Message.MessageId);
             Assert.Contains("shall we meet for lunch", original.Message.TextBody);
+
+            // A mail without To (its recipients in Bcc) is resent as an attachment too.
+            string bccOnly = Path.GetTempFileName();
+            File.WriteAllText(bccOnly, TestData.Read("plain.eml").Replace("\nTo:", "\nBcc:"));
+            recipient = NewRecipient();
+            ESTCommonUtils.ResendMessageAsAttachment(bccOnly, recipient);
+            Assert.Equal("lunch42@example.org", Programs.Retry(() => ReceivedBy(recipient)).BodyParts.OfType<MessagePart>().Single().Message.MessageId);
+            File.Delete(bccOnly);
         }
 
         [Fact]

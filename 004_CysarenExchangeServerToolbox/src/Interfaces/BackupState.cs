@@ -59,9 +59,9 @@ namespace Cysaren.ExchangeServerToolbox.Interfaces
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SetStatus(BackupStatus pStatus)
 		{
-			// Progress flags are added to the current state, and InsertDone also clears
-			// InsertInProgress. Every other value, including Error, replaces the whole state and
-			// drops all flags.
+			// Progress flags are added to the current state, and InsertDone and DeletionDone also
+			// clear their progress flag. Every other value, including Error, replaces the whole
+			// state and drops all flags.
 			switch (pStatus)
 			{
 				case BackupStatus.InsertDone:
@@ -69,12 +69,15 @@ namespace Cysaren.ExchangeServerToolbox.Interfaces
 					// Clearing this flag is what lets WaitForBackupCompletion return.
 					m_BackupStatus &= ~BackupStatus.InsertInProgress;
 					break;
+				case BackupStatus.DeletionDone:
+					m_BackupStatus |= BackupStatus.DeletionDone;
+					m_BackupStatus &= ~BackupStatus.DeletionInProgress;
+					break;
 				case BackupStatus.InsertInProgress:
 				case BackupStatus.DeletionInProgress:
 					m_BackupStatus |= pStatus;
 					break;
 				case BackupStatus.NoBackup:
-				case BackupStatus.DeletionDone:
 				case BackupStatus.Error:
 				default:
 					// Replacing the state ends any wait, because no progress flag is left set.

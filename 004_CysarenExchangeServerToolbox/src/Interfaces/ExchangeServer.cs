@@ -44,7 +44,10 @@ namespace Cysaren.ExchangeServerToolbox
 			{
 				// Only the existence of the service is tested. Reading Status throws when the
 				// service is absent.
-				ServiceControllerStatus status = new ServiceController("MSExchangeIS").Status;
+				using (ServiceController service = new ServiceController("MSExchangeIS"))
+				{
+					ServiceControllerStatus status = service.Status;
+				}
 				returnValue = ExchangeServerVersion.Exchange2003;
 			}
 			catch (Exception)
@@ -52,7 +55,10 @@ namespace Cysaren.ExchangeServerToolbox
 			}
 			try
 			{
-				ServiceControllerStatus status = new ServiceController("MSExchangeTransport").Status;
+				using (ServiceController service = new ServiceController("MSExchangeTransport"))
+				{
+					ServiceControllerStatus status = service.Status;
+				}
 				// Checked second, so this result wins when both services exist.
 				returnValue = ExchangeServerVersion.Exchange2007_2010;
 			}
