@@ -23,14 +23,21 @@ namespace Cysaren.Tests.Console
         {
             m_Shown.ForEach(form => form.Dispose());
             m_Shown.Clear();
-            Settings settings = Settings.Default;
-            Delegate loaded = (Delegate)typeof(System.Configuration.ApplicationSettingsBase).GetField("SettingsLoaded", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(settings);
-            foreach (Delegate handler in loaded == null ? new Delegate[0] : loaded.GetInvocationList())
+            foreach (Delegate handler in SettingsLoadedHandlers())
                 if ((handler.Target as Control)?.IsDisposed == true)
-                    settings.SettingsLoaded -= (System.Configuration.SettingsLoadedEventHandler)handler;
+                    Settings.Default.SettingsLoaded -= (System.Configuration.SettingsLoadedEventHandler)handler;
             FieldInfo admin = typeof(Cysaren.ExchangeServerToolbox.Controls.AdminOpt).GetField("adminOpt", BindingFlags.NonPublic | BindingFlags.Static);
             ((Form)admin.GetValue(null))?.Dispose();
             admin.SetValue(null, null);
+        }
+
+        /// <summary>
+        /// The handlers that follow the settings' reloads.
+        /// </summary>
+        public static Delegate[] SettingsLoadedHandlers()
+        {
+            Delegate loaded = (Delegate)typeof(System.Configuration.ApplicationSettingsBase).GetField("SettingsLoaded", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Settings.Default);
+            return loaded == null ? new Delegate[0] : loaded.GetInvocationList();
         }
 
         /// <summary>

@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Cysaren.ComponentModel;
 using Cysaren.ExchangeServerToolbox;
@@ -149,14 +151,24 @@ namespace Cysaren.Tests.Console
             {
                 // To the user running the console (root@corp.local is root's address in the directory).
                 ESTMailMessage mail = ArchiveMails.Process(ArchiveMails.Write("carol@example.com", Environment.UserName + "@corp.local", "archived"));
+                ESTMailMessage other = ArchiveMails.Process(ArchiveMails.Write("carol@example.com", "jdoe@corp.local", "archived for another user"));
                 ShowLog();
-                using (LogItemPropsForm form = new LogItemPropsForm(LogList.Instance.ToList().FindIndex(m => m.MessageID == mail.MessageID && m.BackupPath != null)))
+                int row = LogList.Instance.ToList().FindIndex(m => m.MessageID == mail.MessageID && m.BackupPath != null);
+                using (LogItemPropsForm form = new LogItemPropsForm(row))
                 {
                     form.Show();
                     LinkLabel link = ConsolePages.Field<LinkLabel>(form, "lLBackupPath");
                     Programs.Retry(() => { ConsolePages.Pump(200); return link.Enabled && link.Links[0].LinkData != null ? 0 : int.Parse("checking"); });
                     ConsolePages.Call(form, "linkLabel1_LinkClicked", link, new LinkLabelLinkClickedEventArgs(link.Links[0], MouseButtons.Left));
                     Assert.Equal(File.ReadAllText(mail.BackupPath), Programs.Retry(() => File.ReadAllText(opened)));
+
+                    // The other user's mail: a grey link that opens nothing; back on the user's mail the link is as before.
+                    Select(form, LogList.Instance.ToList().FindIndex(m => m.MessageID == other.MessageID && m.BackupPath != null));
+                    Programs.Retry(() => { ConsolePages.Pump(200); return link.LinkColor == Color.Gray ? 0 : int.Parse("checking"); });
+                    Assert.Null(link.Links[0].LinkData);
+                    Select(form, row);
+                    Programs.Retry(() => { ConsolePages.Pump(200); return link.Links[0].LinkData != null ? 0 : int.Parse("checking"); });
+                    Assert.NotEqual(Color.Gray, link.LinkColor);
                 }
             }
             finally
@@ -174,6 +186,12 @@ namespace Cysaren.Tests.Console
                 if (Directory.Exists(folder))
                     Directory.Delete(folder, true);
             }
+        }
+
+        static void Select(LogItemPropsForm pForm, int pRow)
+        {
+            typeof(LogItemPropsForm).GetField("_SelectedRow", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(pForm, pRow);
+            ConsolePages.Call(pForm, "LogList_RowSelect");
         }
 
         static void ProcessMail(string pFile)

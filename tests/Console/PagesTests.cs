@@ -43,6 +43,10 @@ namespace Cysaren.Tests.Console
             ConsolePages.Field<CheckBox>(root, "cBDoMailBackup").Checked = !backup;
             Assert.Equal(!backup, Settings.Default.JAMdoMailBackup);
             Settings.Default.Reload();
+
+            // A closed page stops following the settings.
+            root.Dispose();
+            Assert.DoesNotContain(ConsolePages.SettingsLoadedHandlers(), handler => handler.Target == root);
         }
 
         [Fact]

@@ -140,6 +140,9 @@ namespace Cysaren.Tests.Console
                 using (Process uninstall = Programs.Start("ESTService.exe", "/uninstall /silent"))
                     uninstall.WaitForExit();
             }
+
+            // The channel test to the helper, which the shutdown ended, shows its failure (on its thread of its own).
+            Assert.Single(ConsolePages.Answering(() => typeof(ESTMMC3SnapIn).GetMethod("TestService", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null)));
         }
     }
 }

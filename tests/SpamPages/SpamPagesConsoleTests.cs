@@ -142,6 +142,10 @@ namespace Cysaren.Tests.SpamPages
             // The empty file is reported and still handed to spamd, which learns it too.
             Assert.Contains(string.Format(ControlsResourcesText("bayesLearnedFrom"), 3, "Spam"), texts);
             Assert.Contains(string.Format(ConsolePages.Text(typeof(SpamOpt).Assembly, "Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources", "notValidEMLorMSGFile"), files[0]), progress);
+
+            // A closed page stops following the settings.
+            page.Dispose();
+            Assert.DoesNotContain(ConsolePages.SettingsLoadedHandlers(), handler => handler.Target == page);
         }
 
         static string ControlsResourcesText(string pName)
@@ -168,9 +172,14 @@ namespace Cysaren.Tests.SpamPages
         public void AutoWhitelistPageListsAndMovesEntriesToTheUnwhitelist()
         {
             SpamAssassinSettingsProvider.AddToAutoWhitelist(new[] { "frank@autowl.example", "grace@autowl.example" });
-            AutoWL page = ConsolePages.Show(new AutoWL());
+            AutoWL page = new AutoWL();
+            // The list, read in the background, is handed to the page's list box on the console's thread.
+            List<int> threads = new List<int>();
+            ConsolePages.Field<BindingSource>(page, "autoWhitelistbindingSource").DataSourceChanged += delegate { threads.Add(System.Threading.Thread.CurrentThread.ManagedThreadId); };
+            ConsolePages.Show(page);
             ListBox list = ConsolePages.Field<ListBox>(page, "autoWhitelistSearchableListBox");
             Programs.Retry(() => { ConsolePages.Pump(100); return list.Items.Cast<string>().Single(a => a == "frank@autowl.example"); });
+            Assert.Equal(new[] { System.Threading.Thread.CurrentThread.ManagedThreadId }, threads.Distinct());
             list.SelectedItem = "frank@autowl.example";
             ((Cysaren.Forms.SearchableControls.SearchableListBox)list).ContextMenuItemDelete.PerformClick();
             Assert.Contains("frank@autowl.example", ConsolePages.Field<ListBox>(page, "unwhiteListsearchableListBox").Items.Cast<string>());

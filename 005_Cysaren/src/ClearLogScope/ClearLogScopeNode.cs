@@ -64,17 +64,18 @@ namespace ClearLogScope
       switch ((string)action.Tag)
       {
         case CLEAR_LOG:
-          // The in-memory list is cleared first, so the view empties even if the next step fails.
+          // The in-memory list is cleared first, so the view empties at once.
           LogListBaseWindowsEventLog<ESTMailMessage>.Instance.Clear();
-          // Any exception from clearing the Windows event log is swallowed. The list stays cleared
-          // while the log entries may remain.
+          // When clearing the Windows event log fails, the error is shown and the list is read
+          // again with the entries that remain.
           try
           {
             LogListBaseWindowsEventLog<ESTMailMessage>.Instance.EventLog.Clear();
           }
-          catch (Exception)
+          catch (Exception ex)
           {
-            
+            LogListBaseWindowsEventLog<ESTMailMessage>.Instance.Refresh();
+            MessageBox.Show(ex.Message, Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
           }
           break;
         default:

@@ -35,6 +35,12 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                // The settings outlive the page, which stops following them.
+                Settings.Default.IncomingRules.ListChanged -= this.Settings_Default_SettingChanging;
+                Settings.Default.SettingsLoaded -= this.Settings_Default_SettingsLoaded;
+            }
             base.Dispose(disposing);
         }
 

@@ -51,7 +51,10 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 
         private void Settings_Default_SettingsLoaded(object sender, System.Configuration.SettingsLoadedEventArgs e)
         {
+            // As in the constructor, showing the loaded settings is no unsaved edit.
+            bool savetUndoEnablesetting = Settings.Default.SaveUndoEnable;
             this.Settings_Default_SettingChanging(sender, null);
+            Settings.Default.SaveUndoEnable = savetUndoEnablesetting;
         }
 
         private void Settings_Default_SettingChanging(object sender, ListChangedEventArgs e)

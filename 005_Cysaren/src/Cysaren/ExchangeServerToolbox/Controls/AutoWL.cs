@@ -106,38 +106,40 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             Cysaren.Forms.CursorSwitch cs = new Cysaren.Forms.CursorSwitch();
             try
             {
-                // Events and binding stay off while the data source is swapped, so the list box
-                // does not redraw against a half-replaced list. Both are restored in the finally
-                // block, even if the reload throws.
-                this.autoWhitelistbindingSource.RaiseListChangedEvents = false;
-                this.autoWhitelistbindingSource.SuspendBinding();
-                try
-                {
+                TextBindingList autoWL = SpamAssassinSettingsProvider.ReloadAutoWhitelistMerged();
+                // Deleting an entry from the auto-whitelist first copies it into the
+                // un-whitelist through this handler. The handler is attached to each newly
+                // loaded list.
+                autoWL.OnBeforeRemove += new EventHandler<Cysaren.Data.EventArgs<string>>(autoWL_OnBeforeRemove);
 
-                    TextBindingList autoWL = SpamAssassinSettingsProvider.ReloadAutoWhitelistMerged();
-                    // Deleting an entry from the auto-whitelist first copies it into the
-                    // un-whitelist through this handler. The handler is attached to each newly
-                    // loaded list.
-                    autoWL.OnBeforeRemove += new EventHandler<Cysaren.Data.EventArgs<string>>(autoWL_OnBeforeRemove);
-                    autoWhitelistbindingSource.DataSource = autoWL;
-
-                }
-                finally
+                // The binding source belongs to the UI thread: when started from the
+                // ShownfirstTime thread, the list is handed over there; from the refresh link it
+                // already runs on the UI thread.
+                MethodInvoker bind = delegate
                 {
-                    this.autoWhitelistbindingSource.RaiseListChangedEvents = true;
-                    this.autoWhitelistbindingSource.ResumeBinding();
-                    // When started from the ShownfirstTime thread, the reset is marshalled to the
-                    // UI thread. When started from the refresh link, it already runs on the UI
-                    // thread and is called directly.
-                    if (this.InvokeRequired)
+                    // Events and binding stay off while the data source is swapped, so the list
+                    // box does not redraw against a half-replaced list. Both are restored in the
+                    // finally block.
+                    this.autoWhitelistbindingSource.RaiseListChangedEvents = false;
+                    this.autoWhitelistbindingSource.SuspendBinding();
+                    try
                     {
-                        this.Invoke(new MethodInvoker(() => this.autoWhitelistbindingSource.ResetBindings(true)));
+                        autoWhitelistbindingSource.DataSource = autoWL;
                     }
-                    else
+                    finally
                     {
+                        this.autoWhitelistbindingSource.RaiseListChangedEvents = true;
+                        this.autoWhitelistbindingSource.ResumeBinding();
                         this.autoWhitelistbindingSource.ResetBindings(true);
                     }
-
+                };
+                if (this.InvokeRequired)
+                {
+                    this.Invoke(bind);
+                }
+                else
+                {
+                    bind();
                 }
             }
             finally

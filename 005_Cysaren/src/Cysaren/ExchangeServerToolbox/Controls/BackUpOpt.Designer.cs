@@ -17,6 +17,11 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                // The settings outlive the page, which stops following them.
+                MailSafe.MailSafeEngine.Settings.SettingsLoaded -= this.Settings_SettingsLoaded;
+            }
             base.Dispose(disposing);
         }
 

@@ -292,8 +292,8 @@ namespace Cysaren.ExchangeServerToolbox.Controls
         // Adds the image to ComboBox object for backupTypeComboBox.
         private void backupTypeComboBox_DrawItem(object sender, System.Windows.Forms.DrawItemEventArgs e)
         {
-			// Items that are not ImageComboBoxItem are not drawn.
-			ImageComboBoxItem item = backupTypeComboBox.Items[e.Index] as ImageComboBoxItem;
+			// Items that are not ImageComboBoxItem are not drawn, nor is the box without a selection (-1).
+			ImageComboBoxItem item = e.Index < 0 ? null : backupTypeComboBox.Items[e.Index] as ImageComboBoxItem;
             if (item != null)
                 item.DrawItem(this.backupTypeComboBox, e);
         }

@@ -98,8 +98,8 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 
             // Cancel the running archive check and wait briefly so that a fresh check can start
             // for the newly selected row. If the worker is still busy after the wait, no new check
-            // starts, and the pending completion applies SetBackupPath to whatever entry is
-            // current by then.
+            // starts here: the pending completion, whose entry is no longer the current one,
+            // starts the check of the current entry.
             if (backgroundWorker1.IsBusy)
             {
                 backgroundWorker1.CancelAsync();
@@ -107,10 +107,10 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             }
             if (!backgroundWorker1.IsBusy)
             {
-                // DoWork runs IsMailinStore off the UI thread. RunWorkerCompleted then calls
-                // SetBackupPath, which touches the controls, on the thread that started the
-                // worker.
-                backgroundWorker1.RunWorkerAsync();
+                // DoWork runs IsMailinStore off the UI thread for the entry it is given.
+                // RunWorkerCompleted then calls SetBackupPath, which touches the controls, on the
+                // thread that started the worker.
+                backgroundWorker1.RunWorkerAsync(_LogItemProperties);
             }
 
             if (_LogItemProperties != null)
@@ -404,16 +404,18 @@ namespace Cysaren.ExchangeServerToolbox.Controls
         /// <summary>
         /// Determines whether the selected message is stored in the archive.
         /// </summary>
-        void IsMailinStore()
+        void IsMailinStore(ESTMailMessage pLogItemProperties)
         {
             try
             {
                 // The archive is looked up by message ID and received time.
                 isBackupPathValid = MailSafeEngine.Instance.
-                    Storage.IsMailinStore(_LogItemProperties.MessageID, _LogItemProperties.ReceivedTime);
+                    Storage.IsMailinStore(pLogItemProperties.MessageID, pLogItemProperties.ReceivedTime);
             }
             catch (DatabaseConnectionException dbe)
             {
+                // An unchecked message counts as not archived.
+                isBackupPathValid = false;
                 MessageBox.Show(
                     Resources.FailedToLocateMessageInArchive0.FormatString(
                         dbe.Message), Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -476,6 +478,8 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                 if (correctAddress)
                 {
                     lLBackupPath.Enabled = true;
+                    // The link colour of a link label, after a grey entry before.
+                    lLBackupPath.LinkColor = Color.Blue;
 
                     // The same path serves as the link data, which linkLabel1_LinkClicked checks,
                     // and as the file the backup context menu opens.
@@ -489,8 +493,9 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                 else
                 {
                     // Without access the link stays visible but grey, and the tooltip explains
-                    // why.
+                    // why; it opens nothing, neither by a click nor through its menu.
                     lLBackupPath.LinkColor = Color.Gray;
+                    lLBackupPath.Links[0].LinkData = contextMenuBackup1.EMLFile = null;
                     toolTip1.SetToolTip(lLBackupPath,
                         String.Format(CultureInfo.CurrentCulture, Resources.YouDonTHaveThePriviledgesForAccessingThisEMailForFull, "ESTMailArchive"));
                 }
@@ -505,12 +510,17 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 
         private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
         {
-            IsMailinStore();
+            IsMailinStore((ESTMailMessage)e.Argument);
+            e.Result = e.Argument;
         }
 
         private void backgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            SetBackupPath();
+            // The check of an entry that is no longer shown is run again for the shown one.
+            if (e.Error == null && e.Result != _LogItemProperties)
+                backgroundWorker1.RunWorkerAsync(_LogItemProperties);
+            else
+                SetBackupPath();
         }
     }
 }

@@ -256,6 +256,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             _LogItemDetailsForm = new LogItemPropsForm(row);
             _LogItemDetailsForm.PropertyChangedEvent += PropertiesDialog_PropertyChangedEvent;
             _LogItemDetailsForm.ShowDialog(this);
+            _LogItemDetailsForm.Dispose();
         }
 
         /// <summary>
@@ -488,6 +489,13 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                // The list outlives the view, which stops following it.
+                LogList.Instance.InitBgThreadFinished -= Instance_PopulateFinished;
+                LogList.Instance.InitBgThreadBegin -= Instance_PopulateBegin;
+                LogList.Instance.InitBgThreadStep -= Instance_PopulateProgress;
             }
             base.Dispose(disposing);
         }

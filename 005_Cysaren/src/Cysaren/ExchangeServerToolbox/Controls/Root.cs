@@ -220,6 +220,12 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 			{
 				this.components.Dispose();
 			}
+			if (disposing)
+			{
+				// The settings outlive the page, which stops following them.
+				Settings.Default.IncomingRules.ListChanged -= this.Root_CollectionChanged;
+				Settings.Default.SettingsLoaded -= this.Root_SettingsLoaded;
+			}
 			base.Dispose(disposing);
 		}
 

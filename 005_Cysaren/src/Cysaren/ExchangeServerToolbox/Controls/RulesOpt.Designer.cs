@@ -17,6 +17,14 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                // The settings outlive the page, which stops following them.
+                Settings.Default.SettingsLoaded -= Changed;
+                Settings.Default.IncomingRules.ListChanged -= Changed;
+                Settings.Default.OutgoingRules.ListChanged -= Changed;
+                Settings.Default.InternalRules.ListChanged -= Changed;
+            }
             base.Dispose(disposing);
         }
 

@@ -36,8 +36,8 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                 if (ExchangeServer.Version == ExchangeServerVersion.Exchange2007_2010)
                     InternRulesSingleLineGroupBox.Visible = false;
                 // Subscriptions are made after the first refresh, so the labels are filled once
-                // even if no event fires. Nothing in this file removes them, and each handler
-                // writes to this control's labels.
+                // even if no event fires. Dispose removes them; each handler writes to this
+                // control's labels.
                 Settings.Default.SettingsLoaded += Changed;
                 Settings.Default.IncomingRules.ListChanged += Changed;
                 Settings.Default.OutgoingRules.ListChanged += Changed;

@@ -72,7 +72,10 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 
         private void SettingsNewDefaultSettingsLoaded(object sender, SettingsLoadedEventArgs e)
         {
+            // As in the constructor, showing the loaded settings is no unsaved edit.
+            bool save = Settings.Default.SaveUndoEnable;
             SettingsbindNoTailChanged(sender, null);
+            Settings.Default.SaveUndoEnable = save;
         }
 
         /// <summary>
@@ -179,6 +182,8 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                    
                         using (CursorSwitch cs = new CursorSwitch(this))
                         {
+                            // A run that learns no file reports none.
+                            _trainBayesLearnedFrom = 0;
                             using (ProgressWindow progressWindow = new ProgressWindow())
                             {
                                 progressWindow.Text = MMC3.Properties.Resources.TrainBayesFilter;
@@ -202,8 +207,6 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                             }
 
                             Cursor.Current = Cursors.Default;
-                            // _trainBayesLearnedFrom is not reset between runs; a run that reports
-                            // no count shows the previous run's number.
                             MessageBox.Show(string.Format(CultureInfo.CurrentCulture, ControlsResources.bayesLearnedFrom, _trainBayesLearnedFrom, spamOrHam), spamOrHam, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 
                         }
@@ -262,15 +265,14 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                     {
                         string data = null;
                         string extension = Path.GetExtension(filename);
-                        // The extension comparison is case-sensitive, so ".MSG" files are read as
-                        // plain text.
-                        if (extension.Equals(".msg"))
+                        // ".MSG" files are message files too.
+                        if (extension.Equals(".msg", StringComparison.OrdinalIgnoreCase))
                         {
                             // On this Exchange version the .msg file is converted to RFC 822 text
                             // locally instead of through the Redemption helper.
                             if (ExchangeServer.Version == ExchangeServerVersion.Exchange2007_2010)
                             {
-                                using (FileStream fileStream = new FileStream(filename, FileMode.Open))
+                                using (FileStream fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read))
                                 {
                                     data = ESTCommonUtils.GetEncoding().GetString(ESTUtils.ConvertToRFC822(fileStream).ToArray());
                                 }
@@ -369,6 +371,12 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             if (disposing && components != null)
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                // The settings outlive the page, which stops following them.
+                Settings.Default.IncomingRules.ListChanged -= SettingsbindNoTailChanged;
+                Settings.Default.SettingsLoaded -= SettingsNewDefaultSettingsLoaded;
             }
             base.Dispose(disposing);
         }

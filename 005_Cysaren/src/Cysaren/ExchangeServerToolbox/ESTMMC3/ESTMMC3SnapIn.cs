@@ -83,8 +83,7 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                     }
 
                     // The channel test runs on its own thread so the static constructor does not
-                    // wait for it. An exception thrown there is not caught by the surrounding try,
-                    // because it happens on the other thread.
+                    // wait for it. TestService shows its own failure, as the surrounding try would.
                     new Thread(ts).Start();
                 }
             }
@@ -369,18 +368,19 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
             {
                 try
                 {
-                    // Asks the helper to exit over WCF, then kills any remaining process by name.
-                    // All errors are ignored so base.OnShutdown is always reached.
+                    // Asks the helper to exit over WCF, then kills any remaining process by name,
+                    // also when the request fails. All errors are ignored so base.OnShutdown is
+                    // always reached.
                     ApplicationControl.InstanceWCF.ShutdownApplication();
                     Thread.Sleep(10);
-
-                    // GetFileNameWithoutExtension gives "EST32BITHost", the process name. Killing
-                    // by name also hits a helper started by another console instance.
-                    Cysaren.IO.Processes.Kill(System.IO.Path.GetFileNameWithoutExtension("EST32BITHost.exe"));
                 }
                 catch
                 {
                 }
+
+                // GetFileNameWithoutExtension gives "EST32BITHost", the process name. Killing
+                // by name also hits a helper started by another console instance.
+                Cysaren.IO.Processes.Kill(System.IO.Path.GetFileNameWithoutExtension("EST32BITHost.exe"));
             }
             base.OnShutdown(status);
         }
@@ -388,7 +388,14 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
         [MethodImpl(MethodImplOptions.NoInlining)]
         static void TestService()
         {
-            ((ITestChannel)ApplicationControl.InstanceWCF).TestChannel();
+            try
+            {
+                ((ITestChannel)ApplicationControl.InstanceWCF).TestChannel();
+            }
+            catch (Exception e)
+            {
+                System.Windows.Forms.MessageBox.Show(e.ToString(), "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+            }
         }
     }
 }

@@ -115,12 +115,18 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
                         // this assembly.
                         ESTCommonUtils.HostInstance.RemoteEndPointExe = System.IO.Path.Combine(ESTCommonUtils.AssemblyFolder, "EST32BITHost.exe");
                         ESTUtils.StartEST32BitHost();
-                        ApplicationControl.InstanceWCF.InvokeMethod(
-                            System.IO.Path.Combine(ESTCommonUtils.AssemblyFolder, Assembly.GetExecutingAssembly().Location),
-                            typeof(EstMMCProgram).FullName,
-                            "UninstallFor32Bit");
-                        // Helper host is shut down once the remote call returns.
-                        ApplicationControl.InstanceWCF.ShutdownApplication();
+                        try
+                        {
+                            ApplicationControl.InstanceWCF.InvokeMethod(
+                                System.IO.Path.Combine(ESTCommonUtils.AssemblyFolder, Assembly.GetExecutingAssembly().Location),
+                                typeof(EstMMCProgram).FullName,
+                                "UninstallFor32Bit");
+                        }
+                        finally
+                        {
+                            // Helper host is shut down once the remote call returns or fails.
+                            ApplicationControl.InstanceWCF.ShutdownApplication();
+                        }
                     }
                     //no 64 bit process
                     else
@@ -136,8 +142,9 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
             catch (Exception ex)
             {
                 // Errors are printed and the process waits for Enter so the message stays visible;
-                // the exception is not rethrown.
+                // the exception is not rethrown, the program ends with exit code 1.
                 System.Console.WriteLine(ex.ToString());
+                Environment.ExitCode = 1;
                 System.Console.ReadLine();
             }
         }
@@ -216,11 +223,17 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
 
                         ESTCommonUtils.HostInstance.RemoteEndPointExe = System.IO.Path.Combine(ESTCommonUtils.AssemblyFolder, "EST32BITHost.exe");
                         ESTUtils.StartEST32BitHost();
-                        ApplicationControl.InstanceWCF.InvokeMethod(
-                            System.IO.Path.Combine(ESTCommonUtils.AssemblyFolder, Assembly.GetExecutingAssembly().Location),
-                            typeof(EstMMCProgram).FullName,
-                            "InstallFor32Bit");
-                        ApplicationControl.InstanceWCF.ShutdownApplication();
+                        try
+                        {
+                            ApplicationControl.InstanceWCF.InvokeMethod(
+                                System.IO.Path.Combine(ESTCommonUtils.AssemblyFolder, Assembly.GetExecutingAssembly().Location),
+                                typeof(EstMMCProgram).FullName,
+                                "InstallFor32Bit");
+                        }
+                        finally
+                        {
+                            ApplicationControl.InstanceWCF.ShutdownApplication();
+                        }
                     }
                     //no 64 bit process
                     else
@@ -236,6 +249,7 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.ToString());
+                Environment.ExitCode = 1;
                 System.Console.ReadLine();
             }
         }
