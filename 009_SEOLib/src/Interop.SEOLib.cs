@@ -207,10 +207,10 @@ namespace SEOLib
     }
 
     /// <summary>
-    /// Dispatch-only (TypeLibType 0x1000 with no InterfaceType), so calls go through IDispatch by
-    /// DispId rather than the vtable.
+    /// Dispatch-only (TypeLibType 0x1000, InterfaceType IDispatch), so calls go through IDispatch
+    /// by DispId rather than the vtable.
     /// </summary>
-    [DefaultMember("OnEvent"), TypeLibType((short)0x1000), Guid("33A79660-F347-11D0-AA14-00AA006BC80B"), ComImport]
+    [InterfaceType((short)2), DefaultMember("OnEvent"), TypeLibType((short)0x1000), Guid("33A79660-F347-11D0-AA14-00AA006BC80B"), ComImport]
     public interface IEventSinkNotifyDisp
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
