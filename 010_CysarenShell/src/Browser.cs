@@ -137,11 +137,13 @@ namespace Cysaren.Shell
 			return GetName(StyleOptions.TextStyle.SIGDN_NORMALDISPLAY);
 		}
 
-		/// <summary>A detail column (IShellFolder.GetDetailsOf) of the current object: 1 Size, 2 Type, 3 Date modified.</summary>
+		/// <summary>A detail column (GetDetailsOf: the shell's folders' IShellFolder2, the stand-in's IShellDetails) of the current object: 1 Size, 2 Type, 3 Date modified.</summary>
 		internal string GetDetails(int p_Column)
 		{
-			ColumnDetails details;
-			if (m_CurrentParent == null || !NativeMethods.Succeeded(m_CurrentParent.GetDetailsOf(m_CurrentChild.GetHandle(), p_Column, out details)))
+			ColumnDetails details = new ColumnDetails();
+			IShellFolder2 folder2 = m_CurrentParent as IShellFolder2;
+			if (m_CurrentParent == null || !NativeMethods.Succeeded(folder2 != null ? folder2.GetDetailsOf(m_CurrentChild.GetHandle(), p_Column, out details)
+				: ((IShellDetails)m_CurrentParent).GetDetailsOf(m_CurrentChild.GetHandle(), (uint)p_Column, ref details)))
 				return string.Empty;
 			return NativeMethods.StrRetToString(m_CurrentChild, details.str);
 		}

@@ -89,12 +89,6 @@ namespace Cysaren.Shell
 		/// </summary>
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		int SetNameOf(IntPtr hwnd, IntPtr pidl, [In, MarshalAs(UnmanagedType.LPWStr)] string pszName, StyleOptions.TextStyle uFlags, out IntPtr ppidlOut);
-		/// <summary>
-		/// Asking for a column index past the last one returns a failure code, which is how callers
-		/// find out how many columns there are.
-		/// </summary>
-		[MethodImpl(MethodImplOptions.PreserveSig)]
-		int GetDetailsOf(IntPtr pidl, Int32 iColumn, out ColumnDetails sd);
 	} // IShellFolder
 
 	/// <summary>
@@ -143,7 +137,7 @@ namespace Cysaren.Shell
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		int EnumSearches(IntPtr pEnum);
 		[MethodImpl(MethodImplOptions.PreserveSig)]
-		int GetDefaultColumn(Int32 dwReserved, UInt32 pSort, ref UInt32 pDisplay);
+		int GetDefaultColumn(Int32 dwReserved, ref UInt32 pSort, ref UInt32 pDisplay);
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		int GetDefaultColumnState(Int32 iColumn, out ColumnFlags pcsFlags);
 		/// <summary>
@@ -152,6 +146,10 @@ namespace Cysaren.Shell
 		/// </summary>
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		int GetDetailsEx(IntPtr pidl, ref SHCOLUMNID pscid, out object pv);
+		/// <summary>
+		/// Asking for a column index past the last one returns a failure code, which is how callers
+		/// find out how many columns there are.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		int GetDetailsOf(IntPtr pidl, Int32 iColumn, out ColumnDetails sd);
 		/// <summary>
@@ -307,6 +305,9 @@ namespace Cysaren.Shell
 		int LoadLibraryFromKnownFolder(Guid kfidLibrary, int grfMode);
 
 		[MethodImpl(MethodImplOptions.PreserveSig)]
+		int AddFolder(IShellItemNative psiLocation);
+
+		[MethodImpl(MethodImplOptions.PreserveSig)]
 		int RemoveFolder(IShellItemNative psiLocation);
 
 		[MethodImpl(MethodImplOptions.PreserveSig)]
@@ -318,12 +319,8 @@ namespace Cysaren.Shell
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		int GetDefaultSaveFolder(SaveFolderType dsft, Guid riid, out object ppv);
 
-		/// <summary>
-		/// This is a second overload for the same native slot, so only one of the two
-		/// GetDefaultSaveFolder declarations can line up with the vtable.
-		/// </summary>
 		[MethodImpl(MethodImplOptions.PreserveSig)]
-		int GetDefaultSaveFolder(SaveFolderType dsft, out IShellItemNative ppv);
+		int SetDefaultSaveFolder(SaveFolderType dsft, IShellItemNative psi);
 
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		int GetOptions(out LibraryOptions plofOptions);
@@ -338,7 +335,7 @@ namespace Cysaren.Shell
 		int SetFolderType(Guid ftid);
 
 		[MethodImpl(MethodImplOptions.PreserveSig)]
-		int GetIcon(string icon);
+		int GetIcon([MarshalAs(UnmanagedType.LPWStr)] out string icon);
 
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		int SetIcon(string icon);

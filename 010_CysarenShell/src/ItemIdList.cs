@@ -102,9 +102,10 @@ namespace Cysaren.Shell
 				}
 
 				ItemIdList networkItemIdList = TryGetSpecialFolder(ShellFolder.Network);
-				var partialItemIdList = GetPart(0, 1);
-
-				return partialItemIdList.Equals(networkItemIdList);
+				using (var partialItemIdList = GetPart(0, 1))
+				{
+					return partialItemIdList.Equals(networkItemIdList);
+				}
 			}
 		}
 
@@ -440,7 +441,8 @@ namespace Cysaren.Shell
 
 		public bool Equals(ItemIdList other)
 		{
-			return CompareTo(other) == 0;
+			// A special folder that could not be loaded (null) equals no list.
+			return other != null && CompareTo(other) == 0;
 		}
 
 		public int CompareTo(ItemIdList other)
@@ -540,7 +542,8 @@ namespace Cysaren.Shell
 			}
 			int bSize1 = GetPidlSize(GetHandle());
 			var bSize2 = GetPidlSize(idList);
-			bSize1 -= 2; // cut end zero since we'll always be concatenating a relative ID (IdList)
+			if (!IsInvalid)
+				bSize1 -= 2; // cut end zero since we'll always be concatenating a relative ID (IdList)
 			var newListHandle = MemAlloc(bSize1 + bSize2);
 			var buffer = new byte[bSize1 + bSize2];
 			if (bSize1 > 0)

@@ -161,8 +161,8 @@ namespace Cysaren.Shell.FileSystemNative
 			internal static extern int WNetGetConnection(string lpLocalName, StringBuilder lpRemoteName, ref int lpnLength);
 		}
 
-		/// <summary>A folder of the shell stand-in seen through IShellFolder.</summary>
-		private sealed class StandInFolder : IShellFolder
+		/// <summary>A folder of the shell stand-in seen through IShellFolder and IShellDetails.</summary>
+		private sealed class StandInFolder : IShellFolder, IShellDetails
 		{
 			private const int E_NOTIMPL = unchecked((int)0x80004001);
 			private readonly ItemIdList m_IdList;
@@ -231,14 +231,19 @@ namespace Cysaren.Shell.FileSystemNative
 				return E_NOTIMPL;
 			}
 
-			public int GetDetailsOf(IntPtr pidl, int iColumn, out ColumnDetails sd)
+			public int GetDetailsOf(IntPtr pidl, uint iColumn, ref ColumnDetails sd)
 			{
-				string text = ShellNamespace.GetDetailsOf(m_IdList.GetHandle(), pidl, iColumn);
+				string text = ShellNamespace.GetDetailsOf(m_IdList.GetHandle(), pidl, (int)iColumn);
 				sd = new ColumnDetails();
 				if (text == null)
 					return ShellNamespace.E_FAIL;
 				sd.str.pOleStr = Marshal.StringToCoTaskMemUni(text);
 				return 0;
+			}
+
+			public int ColumnClick(uint col)
+			{
+				return E_NOTIMPL;
 			}
 		}
 

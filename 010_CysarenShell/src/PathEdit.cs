@@ -161,6 +161,7 @@ namespace Cysaren.Shell
 			// The dialog is opened at whatever is currently typed. The edit field is only changed
 			// when the user confirms with OK; cancelling leaves the typed text untouched.
 			folderBrowser.SelectedPath = pathEditorTextBox.Text;
+			folderBrowser.Description = dialogTitle;
 			System.Windows.Forms.DialogResult res = folderBrowser.ShowDialog();
 
 			if( res == System.Windows.Forms.DialogResult.OK )
@@ -185,6 +186,7 @@ namespace Cysaren.Shell
 			fileBrowser.Filter = fileFilter;
 			// Only one file name is taken back, so multiple selection is always switched off.
 			fileBrowser.Multiselect = false;
+			fileBrowser.Title = dialogTitle;
 
 			System.Windows.Forms.DialogResult res = fileBrowser.ShowDialog();
 

@@ -941,7 +941,9 @@ namespace Cysaren.Shell
 		{
 			BeginUpdate();
 			RefreshPersistent();
-			AddDesktopContent();
+			// RefreshPersistent adds the desktop's content itself unless it skipped the fill.
+			if (!IsInitialized && !fillOnStartup)
+				AddDesktopContent();
 			if (_CurrentFolderIdList != null)
 				SelectedIndex = AddIdListToCombo(_CurrentFolderIdList);
 			else if (Items.Count > 0)

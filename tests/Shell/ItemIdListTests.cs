@@ -64,6 +64,7 @@ namespace Cysaren.Tests.Shell
             Assert.True(new ItemIdList(personal.Path).IsSpecialFolder(ShellFolder.Personal));
             Assert.Equal(ShellFolder.Drives, new ItemIdList(ShellFolder.Drives).SpecialFolder);
             Assert.Equal(ShellFolder.Unknown, new ItemIdList(folder.Path).SpecialFolder);
+            Assert.False(new ItemIdList(folder.Path).IsSpecialFolder(ShellFolder.Printers)); // none here
             Assert.True(new ItemIdList(ShellFolder.Network).IsInNetwork);
             Assert.False(new ItemIdList(folder.Path).IsInNetwork);
             Assert.True(new ItemIdList(folder["missing"]).IsInvalid);

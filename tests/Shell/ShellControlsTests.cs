@@ -82,9 +82,17 @@ namespace Cysaren.Tests.Shell
         {
             using (var form = new Form())
             {
-                var pathEdit = new PathEdit { FolderMode = true };
+                var pathEdit = new PathEdit { FolderMode = true, DialogTitle = "Pick a place" };
                 form.Controls.Add(pathEdit);
                 form.Show();
+
+                // The browse dialogs carry the title.
+                Assert.Single(Cysaren.Tests.Console.ConsolePages.Answering(pathEdit.Button.PerformClick));
+                Assert.Equal("Pick a place", pathEdit.FolderBrowserDialog.Description);
+                pathEdit.FolderMode = false;
+                Assert.Single(Cysaren.Tests.Console.ConsolePages.Answering(pathEdit.Button.PerformClick));
+                Assert.Equal("Pick a place", pathEdit.FileBrowserDialog.Title);
+                pathEdit.FolderMode = true;
                 int changes = 0;
                 pathEdit.Change += (s, e) => changes++;
 
