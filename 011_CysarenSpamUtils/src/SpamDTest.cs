@@ -110,6 +110,8 @@ public partial class SpamDTest : ISpamTest
         // This is the first retry window. With the default 50000 ms it is 50000/2 - 1000 = 24000
         // ms after the start.
         DateTime endTime = startTime.AddMilliseconds(clientTimout / 2 - cSpamCTimeoutWait);
+        // Each scan has its second window.
+        retriedSecondTime = false;
         // A failure here ends in SpamdTimeoutException. Only SocketException is retried, and any
         // other exception passes straight to the caller.
         processResult = ExecuteProcessEx(spamDProtocol, clientArgs, endTime);
