@@ -49,22 +49,19 @@ namespace Cysaren.ExchangeServerToolbox
     [MethodImpl(MethodImplOptions.Synchronized)]
     private RDOMail GetRDOMail(Stream pMailStream)
     {
-      // Returns the cached item on later calls, so pMailStream is read and disposed only on the
-      // first call; later streams are ignored and left open.
-      if (m_RDOMail != null) return m_RDOMail;
+      // Each call reads its stream into a new item; the item of an earlier call is released.
+      if (m_RDOMail != null) ((IDisposable)m_RDOMail).Dispose();
 
       // The file name combines the managed thread id with this instance's hash code, so two
-      // wrappers on different threads get distinct names; the same instance always reuses one name
-      // because the result is cached in m_RDOMail.
+      // wrappers on different threads get distinct names; the same instance reuses one name.
       m_rdoTempFileName = "EST_RDO" + Thread.CurrentThread.ManagedThreadId + "_" + GetHashCode().ToString(CultureInfo.InvariantCulture) + ".tmp";
       m_RDOMail = RedemptionHelper.RDOSession.GetMessageFromMsgFile(
         m_rdoTempFileName,
         true);
 
       m_rdoTNEFTempFileName = m_rdoTempFileName + ".TNEF";
-      // OpenOrCreate does not truncate, so if the file is already longer than the new content, the
-      // old trailing bytes stay after the copy.
-      using (var fs = new FileStream(m_rdoTNEFTempFileName, FileMode.OpenOrCreate))
+      // Create truncates a file left from an earlier call.
+      using (var fs = new FileStream(m_rdoTNEFTempFileName, FileMode.Create))
       {
         // The caller's stream is disposed here, after the copy.
         using (Stream stream = pMailStream)

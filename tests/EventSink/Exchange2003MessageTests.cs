@@ -119,11 +119,15 @@ namespace Cysaren.Tests.EventSink
         public void TnefMailIsConvertedToRfc822()
         {
             byte[] tnef = File.ReadAllBytes(TestData.PathOf("tnef.eml"));
-            string converted;
+            string converted, again;
             using (Exchange2003Message msg = new Exchange2003Message(NewMailMsg(Latin1.GetString(tnef), "alice@example.org", "bob@example.com")))
             {
                 converted = Latin1.GetString(msg.ConvertToRFC822(msg.ContentByteArray, tnef.Length, MailDirection.Incoming));
+                // Converting other content, as after the content was replaced, converts that content.
+                byte[] plain = File.ReadAllBytes(TestData.PathOf("plain.eml"));
+                again = Latin1.GetString(msg.ConvertToRFC822(plain, plain.Length, MailDirection.Incoming));
             }
+            Assert.Contains("shall we meet for lunch", again);
             Assert.Contains("Hello from the TNEF body\r\n" + Cysaren.Tests.Engine.EngineMails.Gtube, converted);
             Assert.Contains("report.txt", converted);
             Assert.DoesNotContain("ms-tnef", converted);

@@ -131,9 +131,9 @@ namespace Cysaren.ExchangeServerToolbox.EventSinks
         Console.WriteLine(string.Format(CultureInfo.CurrentCulture,
                                    Properties.EventSinkResource.FailedToInstallESTEventsink0,
                                    ex.ToString()));
+        return;
       }
-      // The success message and the IIS restart run even when the try block failed, after the
-      // failure text has been printed.
+      // A failure is printed instead of the success message, and IIS is not restarted.
       Console.WriteLine(Properties.EventSinkResource.SuccessfullInstalled);
       RestartIIS();     
       Console.WriteLine(Properties.EventSinkResource.OK);
@@ -154,6 +154,7 @@ namespace Cysaren.ExchangeServerToolbox.EventSinks
         Console.WriteLine(string.Format(CultureInfo.CurrentCulture,
                             Properties.EventSinkResource.FailedToEnableESTEventsink0,
                             ex.ToString()));
+        return;
       }
       Console.WriteLine(Properties.EventSinkResource.SuccessfullEnabled);
     }
@@ -173,6 +174,7 @@ namespace Cysaren.ExchangeServerToolbox.EventSinks
         Console.WriteLine(string.Format(CultureInfo.CurrentCulture,
                                     Properties.EventSinkResource.FailedToDisableESTEventsink0,
                                     ex.ToString()));
+        return;
       }
       Console.WriteLine(Properties.EventSinkResource.SuccessfullDisabled);
     }
@@ -195,6 +197,7 @@ namespace Cysaren.ExchangeServerToolbox.EventSinks
         Console.WriteLine(string.Format(CultureInfo.CurrentCulture,
                                     Properties.EventSinkResource.FailedToUninstallESTEventsink0,
                                     ex.ToString()));
+        return;
       }
       Console.WriteLine(Properties.EventSinkResource.SuccessfullUninstalled);
       RestartIIS();
