@@ -468,10 +468,11 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 						// against this batch's total.
 						m_BayesProgressLabel = 0;
 						string storeID = Explorer.CurrentFolder.Store.StoreID;
+						string entryID = mail.EntryID;
 						// Each task opens its own message by entry ID and store ID, so only
 						// strings cross to the pool thread. The store ID comes from the explorer's
 						// current folder, not from the inspector's item.
-						this.m_BayesTrainThreadPool.QueueTask(r => AddMessageAsRDOMail(mail.EntryID, storeID, pIsSpam, 1));
+						this.m_BayesTrainThreadPool.QueueTask(r => AddMessageAsRDOMail(entryID, storeID, pIsSpam, 1));
 					}
 				}
 				else if (oInspector is Microsoft.Office.Interop.Outlook.Explorer)
@@ -552,7 +553,7 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 					// spam is moved to the junk folder.
 					if (CysarenSpamdHelper.Instance.TrainBayes(fileBytes, pIsSpam, true))
 					{
-						m_BayesProgressLabel++;
+						Interlocked.Increment(ref m_BayesProgressLabel);
 						if (pIsSpam)
 						{
 							// The move is marshalled back to the context captured at startup

@@ -27,6 +27,10 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin {
             if (disposing && (components != null)) {
                 components.Dispose();
             }
+            if (disposing) {
+                // The settings outlive the form, which stops following them.
+                Properties.Settings.Default.PropertyChanged -= this.OnSettingsPropertyChanged;
+            }
             base.Dispose(disposing);
         }
 

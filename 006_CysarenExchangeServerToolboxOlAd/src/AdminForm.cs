@@ -8,11 +8,13 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin {
         #region Fields 
 
         /// <summary>
-        /// Host values captured when the form is shown and after each save; cancel writes them back
-        /// to undo edits made through the bound text boxes.
+        /// Host values captured when the form is shown and after each save, and the trace level
+        /// captured when it is shown; cancel writes them back to undo edits made through the bound
+        /// controls.
         /// </summary>
         private string previousSaWcfHost;
         private string previousMailsafeWcfHost;
+        private string previousTraceLevel;
 
         /// <summary>
         /// Set once either host changes and never cleared, so later OK clicks keep showing the
@@ -36,9 +38,9 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin {
         #region Methods 
 
         private void OnCancel(object sender, EventArgs e) {
-            // Trace level is not restored here, so a cancelled trace level edit stays in memory.
             Properties.Settings.Default.saWcfHost = this.previousSaWcfHost;
             Properties.Settings.Default.mailsafeWcfHost = this.previousMailsafeWcfHost;
+            Properties.Settings.Default.traceLevel = this.previousTraceLevel;
 
             this.DialogResult = DialogResult.Cancel;
             this.Close();
@@ -68,6 +70,7 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin {
         private void OnShown(object sender, EventArgs e) {
             this.previousSaWcfHost = Properties.Settings.Default.saWcfHost;
             this.previousMailsafeWcfHost = Properties.Settings.Default.mailsafeWcfHost;
+            this.previousTraceLevel = Properties.Settings.Default.traceLevel;
         }
 
         #endregion Methods
