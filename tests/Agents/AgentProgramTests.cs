@@ -83,7 +83,7 @@ namespace Cysaren.Tests.Agents
                 using (Process install = Programs.Start("ESTAgent.exe", "/install /silent"))
                 {
                     int dialog = Programs.Retry(() => int.Parse(Programs.XDoTool("search --name \"^Error$\"").Split('\n')[0]));
-                    Programs.XDoTool("windowfocus --sync " + dialog + " key Return");
+                    Programs.XDoTool("key --window " + dialog + " Return");
                     Assert.True(install.WaitForExit(60000));
                     Assert.Equal(1, install.ExitCode);
                 }

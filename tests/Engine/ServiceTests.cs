@@ -34,7 +34,7 @@ namespace Cysaren.Tests.Engine
         {
             Programs.Retry(() =>
             {
-                using (Process xdotool = Process.Start("xdotool", "search --name \"Exchange Server Toolbox service started\" windowfocus --sync key Return"))
+                using (Process xdotool = Process.Start("xdotool", "search --name \"Exchange Server Toolbox service started\" key --window %1 Return"))
                     xdotool.WaitForExit();
                 if (!pService.WaitForExit(2000))
                     throw new InvalidOperationException("The dialog is still open.");

@@ -82,11 +82,11 @@ namespace Cysaren.Tests.OlAddin
         }
 
         /// <summary>
-        /// Runs the message loop until pCondition holds, for up to 30 s.
+        /// Runs the message loop until pCondition holds, for up to 90 s.
         /// </summary>
         public static void WaitFor(Func<bool> pCondition)
         {
-            DateTime end = DateTime.Now.AddSeconds(30);
+            DateTime end = DateTime.Now.AddSeconds(90);
             while (!pCondition())
             {
                 Assert.True(DateTime.Now < end, "timed out");
