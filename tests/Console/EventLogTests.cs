@@ -82,6 +82,7 @@ namespace Cysaren.Tests.Console
         static ReportNode ShowLog()
         {
             ReportNode page = ConsolePages.Show(new ReportNode());
+            ThreadContext.Install();
             LogList.Instance.Refresh();
             Programs.Retry(() => { ConsolePages.Pump(300); return LogList.Instance.Count == LogList.Instance.EventLog.Entries.Count ? 0 : int.Parse("loading"); });
             return page;
@@ -122,6 +123,7 @@ namespace Cysaren.Tests.Console
             // The node's Refresh reads the log again.
             ServiceTests.ProcessPlainMail();
             object node = Activator.CreateInstance(typeof(ReportNode).Assembly.GetType("ClearLogScope.ClearLogScopeNode"), true);
+            ThreadContext.Install();
             ConsolePages.Call(node, "OnRefresh", new Microsoft.ManagementConsole.AsyncStatus());
             ConsolePages.EndNodes();
             Programs.Retry(() => { ConsolePages.Pump(300); return LogList.Instance.Count == LogList.Instance.EventLog.Entries.Count ? 0 : int.Parse("loading"); });
@@ -154,9 +156,8 @@ namespace Cysaren.Tests.Console
                 ESTMailMessage other = ArchiveMails.Process(ArchiveMails.Write("carol@example.com", "jdoe@corp.local", "archived for another user"));
                 ShowLog();
                 int row = LogList.Instance.ToList().FindIndex(m => m.MessageID == mail.MessageID && m.BackupPath != null);
-                using (LogItemPropsForm form = new LogItemPropsForm(row))
+                using (LogItemPropsForm form = ThreadContext.Install(() => { LogItemPropsForm shown = new LogItemPropsForm(row); shown.Show(); return shown; }))
                 {
-                    form.Show();
                     LinkLabel link = ConsolePages.Field<LinkLabel>(form, "lLBackupPath");
                     Programs.Retry(() => { ConsolePages.Pump(200); return link.Enabled && link.Links[0].LinkData != null ? 0 : int.Parse("checking"); });
                     ConsolePages.Call(form, "linkLabel1_LinkClicked", link, new LinkLabelLinkClickedEventArgs(link.Links[0], MouseButtons.Left));

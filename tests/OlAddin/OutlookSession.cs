@@ -54,46 +54,16 @@ namespace Cysaren.Tests.OlAddin
 
         /// <summary>
         /// Outlook over pMailbox with the Exchange server pServer: its window shown, its add-ins loaded.
-        /// The add-ins start with a context of this thread, Outlook's UI thread (Mono's
-        /// WindowsFormsSynchronizationContext sends to the first thread of the process that made one).
+        /// The add-ins start with the context of this thread, Outlook's UI thread.
         /// </summary>
         public static OutlookApplication Start(string pMailbox, string pServer)
         {
-            WindowsFormsSynchronizationContext.AutoInstall = false;
-            SynchronizationContext.SetSynchronizationContext(new ThreadContext());
-            try
+            return ThreadContext.Install(() =>
             {
                 OutlookApplication app = new OutlookApplication(pMailbox, pServer, 14);
                 app.Explorer.Show();
                 return app;
-            }
-            finally
-            {
-                WindowsFormsSynchronizationContext.AutoInstall = true;
-            }
-        }
-
-        /// <summary>
-        /// Runs what is sent or posted to it in the message loop of the thread that made it.
-        /// </summary>
-        class ThreadContext : SynchronizationContext
-        {
-            readonly Control m_Control = new Control();
-
-            public ThreadContext()
-            {
-                GC.KeepAlive(m_Control.Handle);
-            }
-
-            public override void Send(SendOrPostCallback d, object state)
-            {
-                m_Control.Invoke(d, state);
-            }
-
-            public override void Post(SendOrPostCallback d, object state)
-            {
-                m_Control.BeginInvoke(d, state);
-            }
+            });
         }
 
         public static void Close(OutlookApplication pApp)
