@@ -72,14 +72,16 @@ namespace Cysaren.Tests.Console
         public static T Show<T>(T pControl) where T : Control
         {
             // The console's thread, where the log list hands its entries.
-            System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            Form form = new Form();
-            pControl.Dock = DockStyle.Fill;
-            form.Controls.Add(pControl);
-            m_Shown.Add(form);
-            form.Show();
-            Pump(200);
-            return pControl;
+            return ThreadContext.Install(() =>
+            {
+                Form form = new Form();
+                pControl.Dock = DockStyle.Fill;
+                form.Controls.Add(pControl);
+                m_Shown.Add(form);
+                form.Show();
+                Pump(200);
+                return pControl;
+            });
         }
 
         public static void Pump(int pMilliseconds)

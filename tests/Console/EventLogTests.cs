@@ -82,7 +82,6 @@ namespace Cysaren.Tests.Console
         static ReportNode ShowLog()
         {
             ReportNode page = ConsolePages.Show(new ReportNode());
-            ThreadContext.Install();
             LogList.Instance.Refresh();
             Programs.Retry(() => { ConsolePages.Pump(300); return LogList.Instance.Count == LogList.Instance.EventLog.Entries.Count ? 0 : int.Parse("loading"); });
             return page;
