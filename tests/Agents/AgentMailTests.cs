@@ -35,7 +35,7 @@ namespace Cysaren.Tests.Agents
     }
 
     /// <summary>
-    /// J15, J16: mails through the transport stand-in, its agents and the service.
+    /// Mails through the transport stand-in, its agents and the service.
     /// </summary>
     [Collection("Engine")]
     public class AgentMailTests : IClassFixture<Exchange2007Server>

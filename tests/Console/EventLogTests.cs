@@ -20,8 +20,8 @@ namespace Cysaren.Tests.Console
 {
     /// <summary>
     /// The event log node: LogList's icons and texts for the entries the service writes, the list,
-    /// its menu, the properties form, clearing and the size page (J33), and the admin dialog with
-    /// the replay of mails through the service (J34).
+    /// its menu, the properties form, clearing and the size page, and the admin dialog with
+    /// the replay of mails through the service.
     /// </summary>
     [Collection("Engine")]
     public class EventLogTests : IClassFixture<RunningService>, IDisposable

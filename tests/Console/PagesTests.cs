@@ -12,7 +12,7 @@ using Xunit;
 namespace Cysaren.Tests.Console
 {
     /// <summary>
-    /// The Root page (J23), the common options (J32) and the About page (J35).
+    /// The Root page, the common options and the About page.
     /// </summary>
     public class PagesTests : IDisposable
     {

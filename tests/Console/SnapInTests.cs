@@ -14,8 +14,8 @@ using Action = Microsoft.ManagementConsole.Action;
 namespace Cysaren.Tests.Console
 {
     /// <summary>
-    /// ESTMMC.exe and the snap-in in the MMC stand-in: registration and the console start (J21), the
-    /// tree and the actions of its nodes (J22).
+    /// ESTMMC.exe and the snap-in in the MMC stand-in: registration and the console start, the
+    /// tree and the actions of its nodes.
     /// </summary>
     public class SnapInTests
     {
@@ -59,7 +59,7 @@ namespace Cysaren.Tests.Console
                 {
                     int window = Programs.Retry(() => int.Parse(Programs.XDoTool("search --name \"ExchangeServerToolbox - \\[Exchange Server Toolbox\\]\"").Split('\n')[0]));
 
-                    // J34: Ctrl+Shift+A in the event log's list opens the admin dialog, again once Escape closed it
+                    // Ctrl+Shift+A in the event log's list opens the admin dialog, again once Escape closed it
                     // (the keys go to the console's window, which the dialog does not take them from).
                     Programs.Retry(() => int.Parse(Programs.XDoTool("windowfocus --sync " + window + " mousemove --window " + window + " 87 134 click 1 sleep 1 search --name \"\\[Event log\\]\"").Split('\n')[0]));
                     for (int round = 0; round < 2; round++)

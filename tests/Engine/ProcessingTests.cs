@@ -41,7 +41,7 @@ namespace Cysaren.Tests.Engine
     }
 
     /// <summary>
-    /// J12: mails handed to the running service through MessageFromFile, as the admin dialog replays
+    /// Mails handed to the running service through MessageFromFile, as the admin dialog replays
     /// them; each comes from outside, so the incoming rules apply.
     /// </summary>
     [Collection("Engine")]

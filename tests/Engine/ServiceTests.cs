@@ -8,8 +8,8 @@ using Xunit;
 namespace Cysaren.Tests.Engine
 {
     /// <summary>
-    /// ESTService.exe: installed and run by the service-control stand-in (J10), and with /noservice
-    /// (J11). Each test checks that the running service processes a mail.
+    /// ESTService.exe: installed and run by the service-control stand-in, and with /noservice.
+    /// Each test checks that the running service processes a mail.
     /// </summary>
     [Collection("Engine")]
     public class ServiceTests

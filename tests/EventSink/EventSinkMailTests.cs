@@ -54,7 +54,7 @@ namespace Cysaren.Tests.EventSink
     }
 
     /// <summary>
-    /// J18: mails sent to the SMTP stand-in go through the OnArrival sink into the service.
+    /// Mails sent to the SMTP stand-in go through the OnArrival sink into the service.
     /// </summary>
     [Collection("Engine")]
     public class EventSinkMailTests : IClassFixture<Exchange2003Server>

@@ -7,7 +7,7 @@ using Xunit;
 namespace Cysaren.Tests.EventSink
 {
     /// <summary>
-    /// ESTEventSink.exe's commands on the SEO bindings of the IIS SMTP stand-in (J17).
+    /// ESTEventSink.exe's commands on the SEO bindings of the IIS SMTP stand-in.
     /// </summary>
     [Collection("Engine")]
     public class EventSinkProgramTests

@@ -132,7 +132,7 @@ namespace Cysaren.Tests.Installer
     }
 
     /// <summary>
-    /// J19 setup wizard and J20 uninstall of Installer.exe, run from a copy of bin/ on the
+    /// The setup wizard and the uninstall of Installer.exe, run from a copy of bin/ on the
     /// Exchange 2007 stand-in (edgetransport) or the Exchange 2003 stand-in (smtpsvc).
     /// </summary>
     [Collection("Engine")]

@@ -16,7 +16,7 @@ using Xunit;
 namespace Cysaren.Tests.MailSafe
 {
     /// <summary>
-    /// J12's backup and J13: mails processed by the running service (ESTService.exe /noservice)
+    /// The backup and the archive access: mails processed by the running service (ESTService.exe /noservice)
     /// land in the archive, which a remote client on 127.0.0.1 searches with the search control on
     /// a form and opens a mail of, until the service stops.
     /// </summary>

@@ -17,7 +17,7 @@ using Xunit;
 namespace Cysaren.Tests.RulesPages
 {
     /// <summary>
-    /// J29 and J30: the backup options page decides whether and where processing archives a mail,
+    /// The backup options page decides whether and where processing archives a mail,
     /// and the archive search page finds and opens archived mails.
     /// </summary>
     [Collection("Engine")]

@@ -12,7 +12,7 @@ using Action = Microsoft.ManagementConsole.Action;
 namespace Cysaren.Tests.RulesPages
 {
     /// <summary>
-    /// J36: the remote installer form, opened from its action, over stand-in client computers.
+    /// The remote installer form, opened from its action, over stand-in client computers.
     /// </summary>
     public class RemoteInstallerTests
     {

@@ -11,7 +11,7 @@ using Xunit;
 namespace Cysaren.Tests.RulesPages
 {
     /// <summary>
-    /// J31: the rule dialog's checks, and the rule editors whose rules persist and change how a mail is processed.
+    /// The rule dialog's checks, and the rule editors whose rules persist and change how a mail is processed.
     /// </summary>
     [Collection("Engine")]
     public class RulesPagesTests

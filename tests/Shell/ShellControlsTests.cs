@@ -19,7 +19,6 @@ namespace Cysaren.Tests.Shell
             folder = pFolder;
         }
 
-        // J41
         [Fact]
         public void ShellChangeNotifierReportsAFileCreatedInAWatchedFolder()
         {
@@ -41,7 +40,6 @@ namespace Cysaren.Tests.Shell
             }
         }
 
-        // J42
         [Fact]
         public void ShellComboBoxNavigatesFoldersAndOpensATypedFile()
         {
@@ -76,7 +74,6 @@ namespace Cysaren.Tests.Shell
             }
         }
 
-        // J43
         [Fact]
         public void PathEditValidatesThePathAndCompletesItFromTheFileSystem()
         {
@@ -111,7 +108,6 @@ namespace Cysaren.Tests.Shell
             }
         }
 
-        // J44
         [Fact]
         public void ShellBrowserEnumeratesAFolderAndRunsTheDefaultVerb()
         {
@@ -133,7 +129,7 @@ namespace Cysaren.Tests.Shell
             Assert.Throws<FileNotFoundException>(() => new ShellBrowser(folder["missing.txt"]));
         }
 
-        // J44: the list-view base sorts by the clicked column and toggles the order
+        // The list-view base sorts by the clicked column and toggles the order
         [Fact]
         public void ShellListViewSortsByColumn()
         {

@@ -4,7 +4,7 @@ using Xunit;
 namespace Cysaren.Tests.SpamPages
 {
     /// <summary>
-    /// J28's scanner test without ClamAV, and the ClamAV registration, against clamd of tests/servers.sh.
+    /// The antivirus page's scanner test without ClamAV, and the ClamAV registration, against clamd of tests/servers.sh.
     /// </summary>
     public class ClamAVTests
     {

@@ -93,7 +93,7 @@ namespace Cysaren.Tests.SpamPages
         }
 
         /// <summary>
-        /// J24: the spam rule's actions as the page set them.
+        /// The spam rule's actions as the page set them.
         /// </summary>
         [Fact]
         public void SpamIsDroppedAsTheSpamRulesActionsSay()
@@ -104,7 +104,7 @@ namespace Cysaren.Tests.SpamPages
         }
 
         /// <summary>
-        /// J28: with the virus switch off an infected mail passes.
+        /// With the virus switch off an infected mail passes.
         /// </summary>
         [Fact]
         public void InfectedMailPassesWithTheVirusSwitchOff()
@@ -118,7 +118,7 @@ namespace Cysaren.Tests.SpamPages
         }
 
         /// <summary>
-        /// J26: the recipient of an outgoing mail is listed in the auto-whitelist; moved to the
+        /// The recipient of an outgoing mail is listed in the auto-whitelist; moved to the
         /// unwhitelist, it stays out of it.
         /// </summary>
         [Fact]

@@ -16,7 +16,7 @@ using Xunit;
 namespace Cysaren.Tests.SpamPages
 {
     /// <summary>
-    /// J24-J28: the spam filter, black/white list, auto-whitelist, word whitelist and antivirus
+    /// The spam filter, black/white list, auto-whitelist, word whitelist and antivirus
     /// pages, shown as the console shows them, change what processing does and what spamd reads.
     /// </summary>
     [Collection("Engine")]
