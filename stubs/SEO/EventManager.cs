@@ -1,7 +1,7 @@
 // Stand-in for seo.dll, the Server Extension Objects of IIS: the event manager with its source
 // types, sources and bindings, kept in MetaBase.xml beside this assembly in place of the IIS
 // metabase, and the creation of a binding's sink by its ProgID, in place of COM. The SEOLib
-// coclasses (009) create these classes by name. Written from the calls of the registering code
+// coclasses (Interop.SEOLib) create these classes by name. Written from the calls of the registering code
 // (the smtpreg.vbs way) and of stubs/SmtpService. Registering code walks it so:
 //   IEventSourceTypes types = new CEventManager().SourceTypes;
 //   object typeId = "{FB65C4DC-E468-11D1-AA67-00C04FA345F6}";   // the SMTP service
