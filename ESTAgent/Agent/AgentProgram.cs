@@ -17,7 +17,7 @@ namespace Cysaren.ExchangeServerToolbox.Agent
         public static Int32 Main()
         {
             ESTCommonUtils.InitializeCysarenUtilsCore();
-            string tmp;
+            string errorText;
 
             try
             {
@@ -34,7 +34,7 @@ namespace Cysaren.ExchangeServerToolbox.Agent
                 ////  ESTAgent /install /silent  => installs EST Agents in silent mode
                 ////  ESTAgent /uninstall /silent=>uninstalls EST Agents in silent mode
 
-                tmp = String.Empty;
+                errorText = String.Empty;
                 // Without /silent a console is attached so the Done text and usage help have
                 // somewhere to print.
                 if (!CommandLineParser.ContainsParam("/silent"))
@@ -46,24 +46,24 @@ namespace Cysaren.ExchangeServerToolbox.Agent
                 ////
                 if (CommandLineParser.IsInstallParam)
                 {
-                    tmp = ExchangePowerShellCommands.InstallExchange2007Agents();
+                    errorText = ExchangePowerShellCommands.InstallExchange2007Agents();
                     // The install is run a second time when the agents are not both installed and
-                    // enabled, and tmp then holds the second attempt's result.
+                    // enabled, and errorText then holds the second attempt's result.
                     if (!ExchangePowerShellCommands.AreExchange2007AgentsInstalled() ||
                         !ExchangePowerShellCommands.AreExchange2007AgentsEnabled())
                     {
-                        tmp = ExchangePowerShellCommands.InstallExchange2007Agents();
+                        errorText = ExchangePowerShellCommands.InstallExchange2007Agents();
                     }
 
                     // An empty result means success; any text is an error message shown in a
                     // dialog.
-                    if (String.IsNullOrEmpty(tmp))
+                    if (String.IsNullOrEmpty(errorText))
                     {
                         return 0;
                     }
 
                     // A failed install ends with exit code 1 once its dialog is closed.
-                    MessageBox.Show(String.Format(CultureInfo.CurrentCulture, Resx.InstallAgentsFailed, tmp), Resx.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(String.Format(CultureInfo.CurrentCulture, Resx.InstallAgentsFailed, errorText), Resx.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return 1;
                 }
 
@@ -81,8 +81,8 @@ namespace Cysaren.ExchangeServerToolbox.Agent
                 if (CommandLineParser.ContainsParam("/enable"))
                 {
                     // A failure (its text, already printed) ends with exit code 1 and no restart.
-                    tmp = ExchangePowerShellCommands.EnableExchange2007Agents();
-                    if (!String.IsNullOrEmpty(tmp))
+                    errorText = ExchangePowerShellCommands.EnableExchange2007Agents();
+                    if (!String.IsNullOrEmpty(errorText))
                     {
                         return 1;
                     }
