@@ -457,10 +457,10 @@ namespace Cysaren.ExchangeServerToolbox
                 // whether the property was set. An existing value of the name is replaced.
                 this.MailItem.Properties[pName] = pValue;
             }
-            catch (Exception e2)
+            catch (Exception e)
             {
                 LogObjectBaseWindowsEventLog<ESTMailMessage>.WriteSimpleEventLogEntry(
-                    String.Format("Error on setting CustomPorperty ('{0}','{1}') on mail: {2}", pName, pValue, e2.ToString()),
+                    String.Format("Error on setting CustomPorperty ('{0}','{1}') on mail: {2}", pName, pValue, e.ToString()),
                     System.Diagnostics.EventLogEntryType.Error, true);
             }
         }
@@ -473,10 +473,10 @@ namespace Cysaren.ExchangeServerToolbox
                 // value gives false, and so does any failure.
                 return this.MailItem.Properties.Contains(new KeyValuePair<string, object>(pName, pValue));
             }
-            catch (Exception e2)
+            catch (Exception e)
             {
                 LogObjectBaseWindowsEventLog<ESTMailMessage>.WriteSimpleEventLogEntry(
-                    String.Format("Error on checking for CustomPorperty ('{0}','{1}') on mail: {2}", pName, pValue, e2.ToString()),
+                    String.Format("Error on checking for CustomPorperty ('{0}','{1}') on mail: {2}", pName, pValue, e.ToString()),
                     System.Diagnostics.EventLogEntryType.Error, true);
             }
 
