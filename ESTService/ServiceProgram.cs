@@ -24,13 +24,13 @@ namespace Cysaren.ExchangeServerToolbox.Service
 			if (CommandLineParser.ContainsParam("/noservice"))
 			{
 				LogObjectBaseWindowsEventLog<ESTMailMessage>.WriteSimpleEventLogEntry("Running with /noservice parameter");
-				using (ESTService eSTService = new ESTService())
+				using (ESTService service = new ESTService())
 				{
-					eSTService.StartObjectExposingTread();
+					service.StartObjectExposingTread();
 					// The modal dialog keeps the process alive; closing it is the only way to stop
 					// the interactive run.
 					System.Windows.Forms.MessageBox.Show(Cysaren.ExchangeServerToolbox.Service.Properties.Resources.CloseToStopESTService, Cysaren.ExchangeServerToolbox.Service.Properties.Resources.ESTServiceStarted);
-					eSTService.StopObjectExposingTread();
+					service.StopObjectExposingTread();
 				}
 				return 0;
 			}
