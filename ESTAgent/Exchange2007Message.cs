@@ -245,13 +245,10 @@ namespace Cysaren.ExchangeServerToolbox
             }
             set
             {
-                int index = 0;
-                int count = value.Length;
-
                 using (Stream writeStream = m_MailItem.GetMimeWriteStream())
                 {
                     // The using block disposes the write stream as soon as the bytes are written.
-                    writeStream.Write(value, index, count);
+                    writeStream.Write(value, 0, value.Length);
                 }
             }
         }
@@ -263,12 +260,11 @@ namespace Cysaren.ExchangeServerToolbox
         /// <param name="pActualLength">Actual content length to be obtained from pMailContent parameter</param>
         public void SetContentByteArray(byte[] pMailContent, int pActualLength)
         {
-            int index = 0;
             using (Stream writeStream = m_MailItem.GetMimeWriteStream())
             {
                 // Only the first pActualLength bytes are written, so a reused buffer larger than
                 // the mail can be passed without trailing garbage.
-                writeStream.Write(pMailContent, index, pActualLength);
+                writeStream.Write(pMailContent, 0, pActualLength);
             }
         }
 

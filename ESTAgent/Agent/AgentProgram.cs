@@ -72,7 +72,7 @@ namespace Cysaren.ExchangeServerToolbox.Agent
                 ////
                 if (CommandLineParser.IsUninstallParam)
                 {
-                    return Convert.ToInt16(ExchangePowerShellCommands.UnInstallExchange2007Agents());
+                    return ExchangePowerShellCommands.UnInstallExchange2007Agents();
                 }
 
                 ////
