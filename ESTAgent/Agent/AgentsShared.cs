@@ -39,7 +39,7 @@ namespace Cysaren.ExchangeServerToolbox.Agent
           , true);
         // Stores the sender's address under the same key GetRemoteEndPoint reads, so the later
         // routing step can recover it for SMTP mail.
-        e.MailItem.Properties.Add("RemoteEndPoint", e.SmtpSession.RemoteEndPoint.Address.ToString());
+        e.MailItem.Properties.Add(AngentsShared.cRemoteEndPoint, e.SmtpSession.RemoteEndPoint.Address.ToString());
         // The wrapper is disposed as soon as processing returns.
         using (var iMail = new Exchange2007Message(e.MailItem, e.SmtpSession.RemoteEndPoint, source))
         {
@@ -151,9 +151,9 @@ string.Format(CultureInfo.CurrentCulture,
 
             //Set in OnEndOfData when mails come from SMTP
 
-            if (pMailItem.Properties.ContainsKey("RemoteEndPoint"))
+            if (pMailItem.Properties.ContainsKey(AngentsShared.cRemoteEndPoint))
             {
-              ipAddress = IPAddress.Parse(pMailItem.Properties["RemoteEndPoint"].ToString());
+              ipAddress = IPAddress.Parse(pMailItem.Properties[AngentsShared.cRemoteEndPoint].ToString());
             }
             else
             {
