@@ -661,9 +661,9 @@ namespace Cysaren.ExchangeServerToolbox
 			InstallActions.SetStatus(InstallResources.CreatingEMailArchiveAccessUserGroup);
 
 			// Build setting for EMailArchiveUsers group name
-			string archiveUsers = IPGlobalProperties.GetIPGlobalProperties().DomainName + "/Users";
+			string usersContainer = IPGlobalProperties.GetIPGlobalProperties().DomainName + "/Users";
 
-			InstallActions.CreateArchiveGroup(archiveUsers);
+			InstallActions.CreateArchiveGroup(usersContainer);
 		}
 
 		/// <summary>

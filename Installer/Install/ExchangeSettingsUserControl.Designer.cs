@@ -48,7 +48,7 @@ namespace Cysaren.ExchangeServerToolbox.Install
 
 		public bool SettingsToChange()
 		{
-			bool agentInstalled = false;
+			bool antispamConfigured = false;
 
 			if (currentMaxInboundConnection == 0)
 				currentMaxInboundConnection = Cysaren.ExchangePowershellCommands.ExchangePowerShellCommands.MaxInboundConnection;
@@ -57,11 +57,11 @@ namespace Cysaren.ExchangeServerToolbox.Install
 
 
 			this.Text = "Exchange Server Toolbox";
-			if (agentInstalled = Cysaren.ExchangePowershellCommands.ExchangePowerShellCommands.IsAntispamAgentInstalled())
+			if (antispamConfigured = Cysaren.ExchangePowershellCommands.ExchangePowerShellCommands.IsAntispamAgentInstalled())
 			{
 				EnableMSAntispam.Checked = true;
 				EnableMSAntispam.Enabled = false;
-				if (agentInstalled = Cysaren.ExchangePowershellCommands.ExchangePowerShellCommands.IsRecipientFilterEnabled())
+				if (antispamConfigured = Cysaren.ExchangePowershellCommands.ExchangePowerShellCommands.IsRecipientFilterEnabled())
 				{
 					EnableRecipientFilter.Checked = true;
 					EnableRecipientFilter.Enabled = false;
@@ -89,7 +89,7 @@ namespace Cysaren.ExchangeServerToolbox.Install
 			else
 			{
 				this.CorrectMaxConnections.Checked = false;
-				if (agentInstalled)
+				if (antispamConfigured)
 					return false;
 			}
 			this.MaxConnections.Text = String.Format(CultureInfo.InvariantCulture, MaxConnections.Text, cMaxInboundConnections);

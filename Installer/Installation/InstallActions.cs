@@ -78,16 +78,16 @@ namespace Installation
         }
 
 
-        static Boolean ignoreSameSettingsVersion;
+        static Boolean isFreshInstall;
         internal static bool IsFreshInstall
         {
             get
             {
-                return ignoreSameSettingsVersion;
+                return isFreshInstall;
             }
             set
             {
-                ignoreSameSettingsVersion = value;
+                isFreshInstall = value;
             }
         }
 
@@ -276,13 +276,13 @@ namespace Installation
         /// Creates the group and adds the current user to it. Directory errors such as an existing
         /// group are ignored, and a lack of rights only shows a message, so setup is never halted.
         /// </summary>
-        internal static void CreateArchiveGroup(String usergroup)
+        internal static void CreateArchiveGroup(String container)
         {
             try
             {
-                ADObjectInfo auGroup = ADUser.CreateDomainGroup(usergroup, "ESTMailArchive");
+                ADObjectInfo archiveGroup = ADUser.CreateDomainGroup(container, "ESTMailArchive");
                 ADObjectInfo currentUser = ADUser.Find(Environment.UserName);
-                ADUser.AddToGroup(currentUser.LdapPath, auGroup.LdapPath);
+                ADUser.AddToGroup(currentUser.LdapPath, archiveGroup.LdapPath);
             }
             catch (DirectoryServicesCOMException)
             {
