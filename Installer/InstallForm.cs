@@ -502,7 +502,7 @@ namespace Cysaren.ExchangeServerToolbox
 		{
 			// This TCP port is opened for the Outlook add-in. The rule is limited to the domain
 			// profile on Vista and later.
-			int rulePort = 8072;
+			int rulePort = WCFServiceHosts.cDefaultPort;
 
 			string description = String.Format(Resources.AllowsClientsOfTheServersDomainToConnectToTheExchange,
 				rulePort, "Exchange Server Toolbox", "Exchange Server Toolbox Outlook Add-in");
@@ -614,7 +614,7 @@ namespace Cysaren.ExchangeServerToolbox
 			}
 
 			// Install the service
-			string servicePath = Path.Combine(ESTCommonUtils.AssemblyFolder, "ESTService.exe");
+			string servicePath = Path.Combine(ESTCommonUtils.AssemblyFolder, InstallActions.ServiceExeName);
 			// Int32.MaxValue is passed as the last argument, so the call waits for the service
 			// installer without a practical limit.
 			Files.Exec(servicePath, "/install /silent " + username + " " + password, Int32.MaxValue);
