@@ -756,8 +756,7 @@ namespace Cysaren.ExchangeServerToolbox
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void linkLabelOpenAddinSetupFolder_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
-			string path = Files.GetAssemblyRelativePath(remoteInstallerControl.InstallerPath);
-			Files.Exec("explorer.exe", "/select," + path);
+			Files.Exec("explorer.exe", "/select," + Files.GetAssemblyRelativePath(remoteInstallerControl.InstallerPath));
 		}
 
 		/// <summary>

@@ -23,7 +23,7 @@ namespace Cysaren.ExchangeServerToolbox.Install
 
 		public void ApplySettings()
 		{
-			using (Cysaren.Forms.CursorSwitch cs = new Cysaren.Forms.CursorSwitch())
+			using (new Cysaren.Forms.CursorSwitch())
 			{
 				if (this.EnableMSAntispam.Checked)
 					Cysaren.ExchangePowershellCommands.ExchangePowerShellCommands.EnableAntispamAgent(this.EnableRecipientFilter.Enabled && this.EnableRecipientFilter.Checked);

@@ -59,8 +59,7 @@ namespace Installation
                 // ".old" name that GetFileNameIfFileExists chooses so that it does not collide
                 // with an existing file.
                 File.Copy(oldRulesConfigFile, Settings.Default.IncomingRules.SavePath, true);
-                string oldRulesConfig = Files.GetFileNameIfFileExists(oldRulesConfigFile + ".old");
-                File.Move(oldRulesConfigFile, oldRulesConfig);
+                File.Move(oldRulesConfigFile, Files.GetFileNameIfFileExists(oldRulesConfigFile + ".old"));
             }
             oldRulesConfigFile = Path.Combine(ESTCommonUtils.AssemblyFolder, "OutgoingRules.config");
             if (File.Exists(oldRulesConfigFile))
@@ -68,8 +67,7 @@ namespace Installation
                 migrated = true;
                 SetStatus(InstallResources.UpgradingRulesSettings);
                 File.Copy(oldRulesConfigFile, Settings.Default.OutgoingRules.SavePath, true);
-                string oldRulesConfig = Files.GetFileNameIfFileExists(oldRulesConfigFile + ".old");
-                File.Move(oldRulesConfigFile, oldRulesConfig);
+                File.Move(oldRulesConfigFile, Files.GetFileNameIfFileExists(oldRulesConfigFile + ".old"));
             }
             // Reads the settings again, so that the copied rule files are loaded on the next read;
             // the other settings keep their stored values.
