@@ -101,7 +101,7 @@ namespace Installation
             SpamAssassinSettingsProvider.UpgradeSpamAssassinConfig();
             // Only upgrades from versions below 4.0 offer to clear the event log, and only when it
             // already holds entries.
-            if (Settings.Default.CYSARENVersion < (decimal)4.0)
+            if (Settings.Default.CYSARENVersion < 4.0M)
             {
                 if (ESTMailMessage.WindowsEventLog.Entries.Count > 0 && MessageBox.Show(Cysaren.ExchangeServerToolbox.Install.Properties.Resources.TheNewVersionV4OfTheExchangeServerToolboxIsNotAbleTo, Cysaren.ExchangeServerToolbox.Install.Properties.Resources.ClearOldLog, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
