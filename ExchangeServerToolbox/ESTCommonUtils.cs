@@ -173,11 +173,11 @@ namespace Cysaren.ExchangeServerToolbox
                 // Only bool, int and string are converted. Parse throws on stored text that does
                 // not match the type.
                 if (valueType.Equals(typeof(bool)))
-                    returnValue = (T)(object)Boolean.Parse(settingsValueString);
+                    returnValue = Boolean.Parse(settingsValueString);
                 else if (valueType.Equals(typeof(int)))
-                    returnValue = (T)(object)Int32.Parse(settingsValueString);
+                    returnValue = Int32.Parse(settingsValueString);
                 else if (valueType.Equals(typeof(string)))
-                    returnValue = (T)(object)settingsValueString;
+                    returnValue = settingsValueString;
                 // Safe against concurrent adds because the method is Synchronized.
                 ESTCommonUtils.SettingsRead.Add(pSettingName, returnValue);
             }
