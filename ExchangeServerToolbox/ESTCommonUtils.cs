@@ -128,8 +128,7 @@ namespace Cysaren.ExchangeServerToolbox
             get
             {
                 // Defaults to false when neither the key nor the value exists.
-                bool returnValue = ESTCommonUtils.GetRegistrySetting<bool>(cDebugModeRegKey, false);
-                return returnValue;
+                return ESTCommonUtils.GetRegistrySetting<bool>(cDebugModeRegKey, false);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
@@ -416,7 +415,6 @@ namespace Cysaren.ExchangeServerToolbox
         private static string ReplaceContentIds(LumiSoft.Net.Mail.Mail_Message pMail, string pHtml)
         {
             #region Replace content-ids
-            var attachments = pMail.Attachments;
             foreach (MIME_Entity entity in pMail.AllEntities)
             {
                 if (string.IsNullOrEmpty(entity.ContentID) == false)

@@ -140,8 +140,7 @@ namespace Cysaren.ExchangeServerToolbox.Interfaces
         {
             // The same encoding is used to produce the bytes and to decode the headers, so
             // pEncoding must not be null.
-            byte[] lContentBytes = pEncoding.GetBytes(pContent);
-            return MimeMailMessage.ParseFromByte(lContentBytes, pExchangeMessageRef, pEncoding);
+            return MimeMailMessage.ParseFromByte(pEncoding.GetBytes(pContent), pExchangeMessageRef, pEncoding);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
