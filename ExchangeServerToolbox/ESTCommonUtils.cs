@@ -456,7 +456,7 @@ namespace Cysaren.ExchangeServerToolbox
             CysarenUtilsCore.CoreObject.Product = "Exchange Server Toolbox";
             CysarenUtilsCore.CoreObject.Image = Cysaren.ExchangeServerToolbox.Interfaces.Properties.Resources.ExchangeServerToolbox_Icon.ToBitmap();
             CysarenUtilsCore.CoreObject.ProductVarName = "ExchangeServerToolbox";
-            CysarenUtilsCore.CoreObject.Version = new System.Version("4.0.3.497");
+            CysarenUtilsCore.CoreObject.Version = new System.Version(ESTAssembly.Version);
             CysarenUtilsCore.Initialize();
         }
 

@@ -22,9 +22,9 @@ namespace Cysaren.ExchangeServerToolbox
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				// 0 means not yet detected. A result of NotDetected is recomputed on every access
-				// unless it also equals 0.
-				if (m_Version == 0)
+				// NotDetected also means not yet detected, so a NotDetected result is detected
+				// again on every access.
+				if (m_Version == ExchangeServerVersion.NotDetected)
 				{
 					m_Version = DetectVersion();
 				}
@@ -36,7 +36,7 @@ namespace Cysaren.ExchangeServerToolbox
 		private static ExchangeServerVersion DetectVersion()
 		{
 			ExchangeServerVersion returnValue = ExchangeServerVersion.NotDetected;
-			if (m_Version != 0)
+			if (m_Version != ExchangeServerVersion.NotDetected)
 			{
 				return m_Version;
 			}
