@@ -185,8 +185,8 @@ namespace Cysaren.ExchangeServerToolbox.Interfaces
         /// <summary>
         /// Gets text/plain body text.
         /// </summary>
-        /// <param name="pBodyHtml">Returns text/plain body text.</param>
-        void GetBodyPlainText(ref string pBodyHtml);
+        /// <param name="pBodyText">Returns text/plain body text.</param>
+        void GetBodyPlainText(ref string pBodyText);
 
         /// <summary>
         /// Gets or sets message subject.
