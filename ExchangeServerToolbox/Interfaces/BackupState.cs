@@ -125,12 +125,12 @@ namespace Cysaren.ExchangeServerToolbox.Interfaces
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static void WaitForBackupStatus(BackupState pbstate, BackupStatus pDesiredStatus)
+		private static void WaitForBackupStatus(BackupState pbstate, BackupStatus pProgressStatus)
 		{
 			DateTime starttime = DateTime.Now;
 			// Polls until the watched progress flag clears. It returns at once if the flag was
 			// never set.
-			while ((pbstate.Status & pDesiredStatus) > 0)
+			while ((pbstate.Status & pProgressStatus) > 0)
 			{
 				// With the default of 30000 ms, a job still running after about 30 s stops the
 				// wait. The result is then an Error state rather than an exception.
@@ -144,11 +144,11 @@ namespace Cysaren.ExchangeServerToolbox.Interfaces
 			}
 			// Checked again after the loop, so a flag that clears right at the timeout does not
 			// count as a failure.
-			if ((pbstate.Status & pDesiredStatus) > 0)
+			if ((pbstate.Status & pProgressStatus) > 0)
 			{
 				// Error replaces all flags, so the job is no longer reported as in progress.
 				pbstate.SetStatus(BackupStatus.Error);
-				pbstate.LogMessage = string.Format(Cysaren.ExchangeServerToolbox.Interfaces.Properties.Resources.WaitingTimeForMessageToGetBackupStatus0Exceeded, pDesiredStatus);
+				pbstate.LogMessage = string.Format(Cysaren.ExchangeServerToolbox.Interfaces.Properties.Resources.WaitingTimeForMessageToGetBackupStatus0Exceeded, pProgressStatus);
 			}
 		}
 
