@@ -112,7 +112,7 @@ namespace Cysaren.ExchangeServerToolbox.Interfaces
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static MimeMailMessage ParseFromByte(byte[] pNewContent, IESTMailMessage pExchangeMessageRef, Encoding pEncoding)
+        public static MimeMailMessage ParseFromByte(byte[] pNewContent, IESTMailMessage pMailMessageRef, Encoding pEncoding)
         {
             MimeMailMessage lMessage = new MimeMailMessage();
             lMessage.Encoding = pEncoding;
@@ -120,27 +120,27 @@ namespace Cysaren.ExchangeServerToolbox.Interfaces
             lMessage.Parse(new SmartStream(new MemoryStream(pNewContent), true), lMessage.Encoding, new MIME_h_ContentType(MIME_MediaTypes.Text.plain));
             // The reference is set only after Parse returns, so it is unset while parsing and
             // never set if Parse throws.
-            lMessage.mMailMessageRef = pExchangeMessageRef;
+            lMessage.mMailMessageRef = pMailMessageRef;
             return lMessage;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static MimeMailMessage ParseFromStream(Stream pNewContent, IESTMailMessage pExchangeMessageRef, Encoding pEncoding)
+        public static MimeMailMessage ParseFromStream(Stream pNewContent, IESTMailMessage pMailMessageRef, Encoding pEncoding)
         {
             MimeMailMessage lMessage = new MimeMailMessage();
             lMessage.Encoding = pEncoding;
             // As in ParseFromByte, content without a Content-Type header is text/plain.
             lMessage.Parse(new SmartStream(pNewContent, true), lMessage.Encoding, new MIME_h_ContentType(MIME_MediaTypes.Text.plain));
-            lMessage.mMailMessageRef = pExchangeMessageRef;
+            lMessage.mMailMessageRef = pMailMessageRef;
             return lMessage;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static MimeMailMessage ParseFromString(string pContent, IESTMailMessage pExchangeMessageRef, Encoding pEncoding)
+        public static MimeMailMessage ParseFromString(string pContent, IESTMailMessage pMailMessageRef, Encoding pEncoding)
         {
             // The same encoding is used to produce the bytes and to decode the headers, so
             // pEncoding must not be null.
-            return MimeMailMessage.ParseFromByte(pEncoding.GetBytes(pContent), pExchangeMessageRef, pEncoding);
+            return MimeMailMessage.ParseFromByte(pEncoding.GetBytes(pContent), pMailMessageRef, pEncoding);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
