@@ -31,9 +31,9 @@ namespace Cysaren.ExchangeServerToolbox.Interfaces
         {
             RemotingServices.Disconnect(this);
 
-            foreach (var objToDispose in this.NestedMarshalByRefObjects)
+            foreach (var nestedObject in this.NestedMarshalByRefObjects)
             {
-                RemotingServices.Disconnect(objToDispose);
+                RemotingServices.Disconnect(nestedObject);
             }
         }
 
