@@ -159,8 +159,7 @@ namespace Cysaren.ExchangeServerToolbox
       {
         // Writes of the Custom value are dropped silently; every other value is stored and
         // committed.
-        var eums = (ExchangeMessageStatus)value;
-        if (eums != ExchangeMessageStatus.Custom)
+        if ((ExchangeMessageStatus)value != ExchangeMessageStatus.Custom)
           InternalMessageStatus = value;
 
       }
@@ -222,14 +221,13 @@ namespace Cysaren.ExchangeServerToolbox
       set
       {
         uint bWritten;
-        uint offset = 0;
         // MemoryStream.ToArray copies the whole stream no matter where its position is, so the
         // position does not matter here.
         uint newSize = (uint)value.Length;
         // The size is set before writing so that content longer than the new data is cut off
         // instead of left at the end.
         SetContentSize(newSize);
-        WriteContent(offset, newSize, out bWritten, value.ToArray());
+        WriteContent(0, newSize, out bWritten, value.ToArray());
         Commit();
       }
     }
@@ -247,10 +245,9 @@ namespace Cysaren.ExchangeServerToolbox
       set
       {
         uint bWritten;
-        uint offset = 0;
         uint newSize = (uint)value.Length;
         SetContentSize(newSize);
-        WriteContent(offset, newSize, out bWritten, value);
+        WriteContent(0, newSize, out bWritten, value);
         Commit();
       }
     }
@@ -262,10 +259,9 @@ namespace Cysaren.ExchangeServerToolbox
     public void SetContentByteArray(byte[] pMailContent, int pActualLength)
     {
       uint bWritten;
-      uint offset = 0;
       uint newSize = (uint)pActualLength;
       SetContentSize(newSize);
-      WriteContent(offset, newSize, out bWritten, pMailContent);
+      WriteContent(0, newSize, out bWritten, pMailContent);
       Commit();
     }
 
@@ -509,8 +505,7 @@ namespace Cysaren.ExchangeServerToolbox
     {
       get
       {
-        string value = GetStringA(4140u);
-        return value;
+        return GetStringA(4140u);
       }
     }
 
@@ -747,8 +742,7 @@ namespace Cysaren.ExchangeServerToolbox
 
     private Recip GetRecip(uint idx)
     {
-      uint count = this.RecipCount;
-      if (idx >= count)
+      if (idx >= this.RecipCount)
         return null;
       else
         return this.CreateRecip((IMailMsgRecipientsBase)this.MailMsg, idx);
@@ -855,9 +849,7 @@ namespace Cysaren.ExchangeServerToolbox
             stream.SetLength(pActualLength);
             GetRDOMail(stream).SaveAs(tmpFile.FilePath, RedemptionSaveAsType.olRFC822);
             
-            byte[] rfc822Content = System.IO.File.ReadAllBytes(tmpFile.FilePath);
-
-            return rfc822Content;
+            return System.IO.File.ReadAllBytes(tmpFile.FilePath);
           }
         }
       }
