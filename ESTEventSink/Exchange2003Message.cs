@@ -686,9 +686,9 @@ namespace Cysaren.ExchangeServerToolbox
 
     protected uint AllocPropIDRange(Guid guidProps, uint dwNumProps)
     {
-      uint count;
-      ((IMailMsgPropertyManagement)this.Msg).AllocPropIDRange(ref guidProps, dwNumProps, out count);
-      return count;
+      uint start;
+      ((IMailMsgPropertyManagement)this.Msg).AllocPropIDRange(ref guidProps, dwNumProps, out start);
+      return start;
     }
     #endregion
 

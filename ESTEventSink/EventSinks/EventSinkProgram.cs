@@ -73,11 +73,11 @@ namespace Cysaren.ExchangeServerToolbox.EventSinks
     /// </summary>
     private static void PrintUsage()
     {
-      var fileName = Assembly.GetExecutingAssembly().Location;
+      var assemblyPath = Assembly.GetExecutingAssembly().Location;
       var sb = new StringBuilder();
       sb.AppendLine(" Usage:");
       sb.AppendLine(" The following options are available:");
-      sb.AppendLine(" \"" + System.IO.Path.GetFileName(fileName) + "\" [option]");
+      sb.AppendLine(" \"" + System.IO.Path.GetFileName(assemblyPath) + "\" [option]");
       sb.AppendLine();
       sb.AppendLine("  options:");
       sb.AppendLine();
@@ -90,7 +90,7 @@ namespace Cysaren.ExchangeServerToolbox.EventSinks
       sb.AppendLine();
       sb.AppendLine("Example:");
       sb.AppendLine();
-      sb.AppendLine(" \"" + System.IO.Path.GetFileName(fileName) + "\" " + "/disable");
+      sb.AppendLine(" \"" + System.IO.Path.GetFileName(assemblyPath) + "\" " + "/disable");
 
       Console.Write(sb.ToString());
       Installation.ConsoleAskForOption();
@@ -102,11 +102,11 @@ namespace Cysaren.ExchangeServerToolbox.EventSinks
     private static void ListExchange2003EventSinks()
     {
       var regEventSink = new RegEventSink();
-      var str = regEventSink.DisplaySinks();
+      var sinkList = regEventSink.DisplaySinks();
       // Clipboard access requires the STA thread that Main sets up with STAThread.
-      Clipboard.SetText(str);
+      Clipboard.SetText(sinkList);
 
-      Console.WriteLine(str);
+      Console.WriteLine(sinkList);
       Console.WriteLine(Properties.EventSinkResource.CopiedOutputToClipboardToo);
       // Waits for Enter so the console window stays open.
       Console.ReadLine();
@@ -215,15 +215,15 @@ namespace Cysaren.ExchangeServerToolbox.EventSinks
 
         // Returns the services that were restarted along with their states. Any left in
         // StartPending are started explicitly.
-        var restartServices = Service.RestartServices("IISADMIN");
+        var restartedServices = Service.RestartServices("IISADMIN");
 
-        if (restartServices.Count > 0)
+        if (restartedServices.Count > 0)
         {
-          foreach (var restartedServices in restartServices)
+          foreach (var restartedService in restartedServices)
           {
-            if (restartedServices.Value == ServiceControllerStatus.StartPending)
+            if (restartedService.Value == ServiceControllerStatus.StartPending)
             {
-              Service.StartService(restartedServices.Key);
+              Service.StartService(restartedService.Key);
             }
           }
         }
