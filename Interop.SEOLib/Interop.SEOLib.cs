@@ -7,10 +7,10 @@ namespace SEOLib
     using System.Collections;
 
     /// <summary>
-    /// COM vtable interface (InterfaceType 1 is IUnknown-only), so method order here must match the
+    /// COM vtable interface (InterfaceIsIUnknown), so method order here must match the
     /// native vtable exactly; reordering or inserting members breaks every call after the change.
     /// </summary>
-    [Guid("4915FB10-AF97-11D0-A9EB-00AA00685C74"), ComImport, InterfaceType((short)1), TypeLibType((short)0x110)]
+    [Guid("4915FB10-AF97-11D0-A9EB-00AA00685C74"), ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FOleAutomation)]
     public interface IEventDatabasePlugin
     {
         /// <summary>
@@ -37,7 +37,7 @@ namespace SEOLib
         void set_Parent([In, MarshalAs(UnmanagedType.Interface)] ref IEventPropertyBag ppParent);
     }
 
-    [TypeLibType((short)0x10), Guid("C980F550-ED9E-11D0-AA10-00AA006BC80B"), ComImport, InterfaceType((short)1)]
+    [TypeLibType(TypeLibTypeFlags.FHidden), Guid("C980F550-ED9E-11D0-AA10-00AA006BC80B"), ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IEventDispatcher
     {
         /// <summary>
@@ -48,14 +48,14 @@ namespace SEOLib
         void SetContext([In] ref Guid guidEventType, [In, MarshalAs(UnmanagedType.Interface)] CEventRouter piRouter, [In, MarshalAs(UnmanagedType.Interface)] IEventBindings pBindings);
     }
 
-    [InterfaceType((short)1), TypeLibType((short)0x10), Guid("58A90754-FB15-11D1-A00C-00C04FA37348"), ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeLibType(TypeLibTypeFlags.FHidden), Guid("58A90754-FB15-11D1-A00C-00C04FA37348"), ComImport]
     public interface IEventDispatcherChain
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
         void SetPrevious([In, MarshalAs(UnmanagedType.IUnknown)] object pUnkPrevious, [MarshalAs(UnmanagedType.IUnknown)] out object ppUnkPreload);
     }
 
-    [Guid("22E0F830-1E81-11D1-AA29-00AA006BC80B"), ComImport, InterfaceType((short)1)]
+    [Guid("22E0F830-1E81-11D1-AA29-00AA006BC80B"), ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IEventIsCacheable
     {
         /// <summary>
@@ -67,10 +67,10 @@ namespace SEOLib
     }
 
     /// <summary>
-    /// Dual interface (flag 0x1000 set), so the DispIds must stay in step with the type library for
+    /// Dual interface (FDual set), so the DispIds must stay in step with the type library for
     /// late-bound callers as well as for vtable order.
     /// </summary>
-    [Guid("1B7058F0-AF88-11D0-A9EB-00AA00685C74"), ComImport, TypeLibType((short)0x1050)]
+    [Guid("1B7058F0-AF88-11D0-A9EB-00AA00685C74"), ComImport, TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface IEventLock
     {
         /// <summary>
@@ -90,7 +90,7 @@ namespace SEOLib
         void UnlockWrite();
     }
 
-    [Guid("5F6012B0-A651-11D0-A9EA-00AA00685C74"), ComImport, TypeLibType((short)0x1040)]
+    [Guid("5F6012B0-A651-11D0-A9EA-00AA00685C74"), ComImport, TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface IEventManager
     {
         [DispId(0x60010000)]
@@ -103,14 +103,14 @@ namespace SEOLib
         object CreateSink([In, MarshalAs(UnmanagedType.Interface)] IEventBinding pBinding, [In, MarshalAs(UnmanagedType.Interface)] IEventDeliveryOptions pDeliveryOptions);
     }
 
-    [Guid("08F4F2A0-DC5B-11D0-AA0F-00AA006BC80B"), TypeLibType((short)0x10), InterfaceType((short)1), ComImport]
+    [Guid("08F4F2A0-DC5B-11D0-AA0F-00AA006BC80B"), TypeLibType(TypeLibTypeFlags.FHidden), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), ComImport]
     public interface IEventNotifyBindingChange
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
         void OnChange();
     }
 
-    [Guid("DC3D83B0-E99F-11D0-AA10-00AA006BC80B"), TypeLibType((short)0x1050), ComImport]
+    [Guid("DC3D83B0-E99F-11D0-AA10-00AA006BC80B"), TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable), ComImport]
     public interface IEventNotifyBindingChangeDisp
     {
         [DispId(1), MethodImpl(MethodImplOptions.InternalCall)]
@@ -131,7 +131,7 @@ namespace SEOLib
     /// Redeclares GetClassID from IPersist at the head of the vtable, because an interop interface
     /// does not inherit its base's slots; removing it would shift Load and Save by one.
     /// </summary>
-    [Guid("E9311660-1A98-11D1-AA26-00AA006BC80B"), ComImport, InterfaceType((short)1)]
+    [Guid("E9311660-1A98-11D1-AA26-00AA006BC80B"), ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IEventPersistBinding : IPersist
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -152,7 +152,7 @@ namespace SEOLib
     /// DefaultMember Item lets the bag be indexed by name or position; the key and value travel as
     /// VARIANTs.
     /// </summary>
-    [DefaultMember("Item"), TypeLibType((short)0x1040), ComImport, Guid("AABB23E0-A705-11D0-A9EA-00AA00685C74")]
+    [DefaultMember("Item"), TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable), ComImport, Guid("AABB23E0-A705-11D0-A9EA-00AA00685C74")]
     public interface IEventPropertyBag : IEnumerable
     {
         [return: MarshalAs(UnmanagedType.Struct)]
@@ -168,11 +168,11 @@ namespace SEOLib
         /// The custom marshaler turns the COM IEnumVARIANT from DispId -4 into a .NET IEnumerator
         /// so foreach works; the strong-named assembly reference must resolve at run time.
         /// </summary>
-        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")][DispId(-4), MethodImpl(MethodImplOptions.InternalCall), TypeLibFunc((short)0x40)]
+        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")][DispId(-4), MethodImpl(MethodImplOptions.InternalCall), TypeLibFunc(TypeLibFuncFlags.FHidden)]
         IEnumerator GetEnumerator();
     }
 
-    [InterfaceType((short)1), ComImport, TypeLibType((short)0x10), Guid("1A00B970-EDA0-11D0-AA10-00AA006BC80B")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown), ComImport, TypeLibType(TypeLibTypeFlags.FHidden), Guid("1A00B970-EDA0-11D0-AA10-00AA006BC80B")]
     public interface IEventRouter
     {
         [return: MarshalAs(UnmanagedType.Interface)]
@@ -192,14 +192,14 @@ namespace SEOLib
         object GetDispatcherByClassFactory([In] ref Guid clsidDispatcher, [In, MarshalAs(UnmanagedType.Interface)] IClassFactory piClassFactory, [In] ref Guid iidEvent, [In] ref Guid iidDesired);
     }
 
-    [InterfaceType((short)1), Guid("DA816090-F343-11D0-AA14-00AA006BC80B"), ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("DA816090-F343-11D0-AA14-00AA006BC80B"), ComImport]
     public interface IEventRuleEngine
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
         void Evaluate([In, MarshalAs(UnmanagedType.IUnknown)] object pEvent);
     }
 
-    [InterfaceType((short)1), Guid("BDF065B0-F346-11D0-AA14-00AA006BC80B"), ComImport, DefaultMember("OnEvent")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("BDF065B0-F346-11D0-AA14-00AA006BC80B"), ComImport, DefaultMember("OnEvent")]
     public interface IEventSinkNotify
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -207,17 +207,17 @@ namespace SEOLib
     }
 
     /// <summary>
-    /// Dispatch-only (TypeLibType 0x1000, InterfaceType IDispatch), so calls go through IDispatch
+    /// Dispatch-only (FDispatchable, InterfaceIsIDispatch), so calls go through IDispatch
     /// by DispId rather than the vtable.
     /// </summary>
-    [InterfaceType((short)2), DefaultMember("OnEvent"), TypeLibType((short)0x1000), Guid("33A79660-F347-11D0-AA14-00AA006BC80B"), ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch), DefaultMember("OnEvent"), TypeLibType(TypeLibTypeFlags.FDispatchable), Guid("33A79660-F347-11D0-AA14-00AA006BC80B"), ComImport]
     public interface IEventSinkNotifyDisp
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
         void OnEvent();
     }
 
-    [Guid("B1DCB040-A652-11D0-A9EA-00AA00685C74"), ComImport, TypeLibType((short)0x1040)]
+    [Guid("B1DCB040-A652-11D0-A9EA-00AA00685C74"), ComImport, TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface IEventSource
     {
         /// <summary>
@@ -250,7 +250,7 @@ namespace SEOLib
         void Save();
     }
 
-    [Guid("063A62E0-A652-11D0-A9EA-00AA00685C74"), ComImport, TypeLibType((short)0x1040)]
+    [Guid("063A62E0-A652-11D0-A9EA-00AA00685C74"), ComImport, TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface IEventSourceType
     {
         [DispId(0x60010000)]
@@ -269,7 +269,7 @@ namespace SEOLib
         void Save();
     }
 
-    [DefaultMember("Item"), Guid("CAF30FD0-A651-11D0-A9EA-00AA00685C74"), ComImport, TypeLibType((short)0x1040)]
+    [DefaultMember("Item"), Guid("CAF30FD0-A651-11D0-A9EA-00AA00685C74"), ComImport, TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface IEventSourceTypes : IEnumerable
     {
         [return: MarshalAs(UnmanagedType.Interface)][MethodImpl(MethodImplOptions.InternalCall), DispId(0)]
@@ -283,11 +283,11 @@ namespace SEOLib
         /// </summary>
         [DispId(0x60010003)]
         int Count { [DispId(0x60010003), MethodImpl(MethodImplOptions.InternalCall)] get; }
-        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")][DispId(-4), MethodImpl(MethodImplOptions.InternalCall), TypeLibFunc((short)0x40)]
+        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")][DispId(-4), MethodImpl(MethodImplOptions.InternalCall), TypeLibFunc(TypeLibFuncFlags.FHidden)]
         IEnumerator GetEnumerator();
     }
 
-    [TypeLibType((short)0x1040), Guid("73E8C930-A652-11D0-A9EA-00AA00685C74"), ComImport, DefaultMember("Item")]
+    [TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable), Guid("73E8C930-A652-11D0-A9EA-00AA00685C74"), ComImport, DefaultMember("Item")]
     public interface IEventSources : IEnumerable
     {
         [return: MarshalAs(UnmanagedType.Interface)][MethodImpl(MethodImplOptions.InternalCall), DispId(0)]
@@ -299,11 +299,11 @@ namespace SEOLib
         void Remove([In, MarshalAs(UnmanagedType.Struct)] ref object pvarDesired);
         [DispId(0x60010003)]
         int Count { [DispId(0x60010003), MethodImpl(MethodImplOptions.InternalCall)] get; }
-        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")][TypeLibFunc((short)0x40), DispId(-4), MethodImpl(MethodImplOptions.InternalCall)]
+        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")][TypeLibFunc(TypeLibFuncFlags.FHidden), DispId(-4), MethodImpl(MethodImplOptions.InternalCall)]
         IEnumerator GetEnumerator();
     }
 
-    [Guid("0000010C-0000-0000-C000-000000000046"), ComImport, InterfaceType((short)1)]
+    [Guid("0000010C-0000-0000-C000-000000000046"), ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IPersist
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -313,7 +313,7 @@ namespace SEOLib
     /// <summary>
     /// The COM class factory, public here; its members are not called.
     /// </summary>
-    [Guid("00000001-0000-0000-C000-000000000046"), ComImport, InterfaceType((short)1)]
+    [Guid("00000001-0000-0000-C000-000000000046"), ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IClassFactory
     {
     }
