@@ -32,7 +32,7 @@ namespace ClearLogScope
         new Microsoft.ManagementConsole.Action(
           Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.clearEvents,
           Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.clearEvents_info,
-          32,
+          IconImageListContainer.cCleanLogIndex,
           CLEAR_LOG));
     }
 

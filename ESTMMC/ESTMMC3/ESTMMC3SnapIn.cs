@@ -127,8 +127,8 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
 
                 this.RootNode = new RootScopeNode();
                 this.RootNode.DisplayName = "Exchange Server Toolbox";
-                this.RootNode.ImageIndex = 0;
-                this.RootNode.SelectedImageIndex = 0;
+                this.RootNode.ImageIndex = IconImageListContainer.cExchangeServerToolboxIndex;
+                this.RootNode.SelectedImageIndex = IconImageListContainer.cExchangeServerToolboxIndex;
                 this.RootNode.HelpTopic = EstRootHelpTopic;
 
                 FormViewDescription rootView = new FormViewDescription();
@@ -143,8 +143,8 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                 // Only this node is created with false; all other BaseScopeNode instances pass
                 // true.
                 ScopeNode SpamFilterClass = new BaseScopeNode(false);
-                SpamFilterClass.ImageIndex = 1;
-                SpamFilterClass.SelectedImageIndex = 1;
+                SpamFilterClass.ImageIndex = IconImageListContainer.cSpamOptIndex;
+                SpamFilterClass.SelectedImageIndex = IconImageListContainer.cSpamOptIndex;
                 SpamFilterClass.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.SpamOpt;
                 FormViewDescription spamFilterClassOptView = new FormViewDescription();
                 spamFilterClassOptView.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.SpamOpt;
@@ -155,8 +155,8 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                 SpamFilterClass.HelpTopic = SpamOptTopic;
 
                 ScopeNode blackWitheList = new BaseScopeNode(true);
-                blackWitheList.ImageIndex = 2;
-                blackWitheList.SelectedImageIndex = 2;
+                blackWitheList.ImageIndex = IconImageListContainer.cBlackWhitelistIndex;
+                blackWitheList.SelectedImageIndex = IconImageListContainer.cBlackWhitelistIndex;
                 blackWitheList.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.blackWitheList;
                 FormViewDescription blackWithListView = new FormViewDescription();
                 blackWithListView.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.blackWitheList;
@@ -166,8 +166,8 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                 blackWitheList.HelpTopic = BlackWitheListTopic;
 
                 ScopeNode autoWithitelist = new BaseScopeNode(true);
-                autoWithitelist.ImageIndex = 3;
-                autoWithitelist.SelectedImageIndex = 3;
+                autoWithitelist.ImageIndex = IconImageListContainer.cAutoWLIndex;
+                autoWithitelist.SelectedImageIndex = IconImageListContainer.cAutoWLIndex;
                 autoWithitelist.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.AutoWL;
                 FormViewDescription autoWithitelistView = new FormViewDescription();
                 autoWithitelistView.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.AutoWL;
@@ -177,8 +177,8 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                 autoWithitelist.HelpTopic = AutoWhitelistTopic;
 
                 ScopeNode wordWL = new BaseScopeNode(true);
-                wordWL.ImageIndex = 4;
-                wordWL.SelectedImageIndex = 4;
+                wordWL.ImageIndex = IconImageListContainer.cWhitelistWordsIndex;
+                wordWL.SelectedImageIndex = IconImageListContainer.cWhitelistWordsIndex;
                 wordWL.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.WordWL;
                 FormViewDescription wordWlView = new FormViewDescription();
                 wordWlView.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.WordWL;
@@ -192,8 +192,8 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                 SpamFilterClass.Children.Add(wordWL);
 
                 ScopeNode AntiVirusClass = new BaseScopeNode(true);
-                AntiVirusClass.ImageIndex = 5;
-                AntiVirusClass.SelectedImageIndex = 5;
+                AntiVirusClass.ImageIndex = IconImageListContainer.cAntivirusIndex;
+                AntiVirusClass.SelectedImageIndex = IconImageListContainer.cAntivirusIndex;
                 AntiVirusClass.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.antiVirusOpt;
                 FormViewDescription antiVirusClassOptView = new FormViewDescription();
                 antiVirusClassOptView.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.antiVirusOpt;
@@ -203,8 +203,8 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                 AntiVirusClass.HelpTopic = AntiVirusTopic;
 
                 ScopeNode BackUpClass = new BaseScopeNode(true);
-                BackUpClass.ImageIndex = 6;
-                BackUpClass.SelectedImageIndex = 6;
+                BackUpClass.ImageIndex = IconImageListContainer.cBackupIndex;
+                BackUpClass.SelectedImageIndex = IconImageListContainer.cBackupIndex;
                 BackUpClass.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.backupOpt;
                 FormViewDescription backUpClassOptView = new FormViewDescription();
                 backUpClassOptView.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.backupOpt;
@@ -215,8 +215,8 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
 
                 // Archive search is a child of the backup node, not of the root.
                 ScopeNode BackUpSearch = new BaseScopeNode(true);
-                BackUpSearch.ImageIndex = 45;
-                BackUpSearch.SelectedImageIndex = 45;
+                BackUpSearch.ImageIndex = IconImageListContainer.cBackupDatabaseSearchIndex;
+                BackUpSearch.SelectedImageIndex = IconImageListContainer.cBackupDatabaseSearchIndex;
                 BackUpSearch.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.BackupSearch;                
                 FormViewDescription backUpSearchView = new FormViewDescription();
                 backUpSearchView.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.BackupSearch;
@@ -227,8 +227,8 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                 BackUpClass.Children.Add(BackUpSearch);
 
                 ScopeNode RulesClass = new BaseScopeNode(true);
-                RulesClass.ImageIndex = 7;
-                RulesClass.SelectedImageIndex = 7;
+                RulesClass.ImageIndex = IconImageListContainer.cRulesIndex;
+                RulesClass.SelectedImageIndex = IconImageListContainer.cRulesIndex;
                 RulesClass.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.Rules;
                 FormViewDescription RulesClassOptView = new FormViewDescription();
                 RulesClassOptView.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.Rules;
@@ -239,8 +239,8 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
 
 
                 ScopeNode RulesIncomming = new BaseScopeNode(true);
-                RulesIncomming.ImageIndex = 41;
-                RulesIncomming.SelectedImageIndex = 41;
+                RulesIncomming.ImageIndex = IconImageListContainer.cRulesInIndex;
+                RulesIncomming.SelectedImageIndex = IconImageListContainer.cRulesInIndex;
                 RulesIncomming.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.Incoming;
                 FormViewDescription RulesClassInView = new FormViewDescription();
                 RulesClassInView.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.Incoming;
@@ -251,8 +251,8 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                 RulesIncomming.HelpTopic = RulesTopic;
 
                 ScopeNode RulesOutgoing = new BaseScopeNode(true);
-                RulesOutgoing.ImageIndex = 40;
-                RulesOutgoing.SelectedImageIndex = 40;
+                RulesOutgoing.ImageIndex = IconImageListContainer.cRulesOutIndex;
+                RulesOutgoing.SelectedImageIndex = IconImageListContainer.cRulesOutIndex;
                 RulesOutgoing.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.Outgoing;
                 FormViewDescription RulesClassOutView = new FormViewDescription();
                 RulesClassOutView.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.Outgoing;
@@ -262,8 +262,8 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                 RulesOutgoing.HelpTopic = RulesTopic;
 
                 ScopeNode RulesInternal = new BaseScopeNode(true);
-                RulesInternal.ImageIndex = 42;
-                RulesInternal.SelectedImageIndex = 42;
+                RulesInternal.ImageIndex = IconImageListContainer.cRulesInternIndex;
+                RulesInternal.SelectedImageIndex = IconImageListContainer.cRulesInternIndex;
                 RulesInternal.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.Internal;
                 FormViewDescription RulesClassInternView = new FormViewDescription();
                 RulesClassInternView.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.Internal;
@@ -282,8 +282,8 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
 				}
 
                 ScopeNode commonOptClass = new BaseScopeNode(true);
-                commonOptClass.ImageIndex = 8;
-                commonOptClass.SelectedImageIndex = 8;
+                commonOptClass.ImageIndex = IconImageListContainer.cOptionsIndex;
+                commonOptClass.SelectedImageIndex = IconImageListContainer.cOptionsIndex;
                 commonOptClass.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.commonOpt;
                 FormViewDescription commonOptClassOptView = new FormViewDescription();
                 commonOptClassOptView.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.commonOpt;
@@ -295,8 +295,8 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                 // The event log node uses its own node type and enables the Properties and Refresh
                 // verbs, unlike the other nodes.
                 ScopeNode eventlogClass = new ClearLogScope.ClearLogScopeNode();
-                eventlogClass.ImageIndex = 9;
-                eventlogClass.SelectedImageIndex = 9;
+                eventlogClass.ImageIndex = IconImageListContainer.cEventLogIndex;
+                eventlogClass.SelectedImageIndex = IconImageListContainer.cEventLogIndex;
                 eventlogClass.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.Eventlog;
                 eventlogClass.EnabledStandardVerbs = StandardVerbs.Properties | StandardVerbs.Refresh;
                 FormViewDescription eventlogClassOptView = new FormViewDescription();
@@ -307,8 +307,8 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                 eventlogClass.HelpTopic = EventLogTopic;
 
                 ScopeNode Lic = new BaseScopeNode(true);
-                Lic.ImageIndex = 14;
-                Lic.SelectedImageIndex = 14;
+                Lic.ImageIndex = IconImageListContainer.cInfoIndex;
+                Lic.SelectedImageIndex = IconImageListContainer.cInfoIndex;
                 Lic.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.About;
                 FormViewDescription LicView = new FormViewDescription();
                 LicView.DisplayName = Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.About;
