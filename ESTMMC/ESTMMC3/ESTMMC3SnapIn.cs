@@ -22,7 +22,7 @@ using System.ServiceProcess;
 
 namespace Cysaren.ExchangeServerToolbox.ESTMMC3
 {
-    [SnapInSettings("{6A105D57-8A31-41da-8D74-762B146A8C25}",
+    [SnapInSettings(MMCConstants.cSnapInGUID,
                     DisplayName = "Exchange Server Toolbox",
                     Description = "Exchange Server Toolbox",
                     Vendor = "Example Vendor")]

@@ -16,7 +16,7 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
 				RegistryKey regKey = Registry.LocalMachine;
 				// OpenSubKey returns null when the snap-in key is missing, and Close would then
 				// throw.
-				regKey = regKey.OpenSubKey(@"SOFTWARE\Microsoft\MMC\SnapIns\FX:{6A105D57-8A31-41da-8D74-762B146A8C25}", true);
+				regKey = regKey.OpenSubKey(@"SOFTWARE\Microsoft\MMC\SnapIns\FX:" + MMCConstants.cSnapInGUID, true);
 				regKey.Close();
 			};
 		}
