@@ -390,7 +390,7 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
         {
             try
             {
-                ((ITestChannel)ApplicationControl.InstanceWCF).TestChannel();
+                ApplicationControl.InstanceWCF.TestChannel();
             }
             catch (Exception e)
             {

@@ -1,7 +1,6 @@
 namespace EventLogSettings
 {
     using System;
-    using System.Collections.ObjectModel;
     using System.ComponentModel;
     using System.Globalization;
     using System.Linq;
@@ -31,7 +30,7 @@ namespace EventLogSettings
                 // Assigning a value outside 1024 to 200000 throws here and lands in the catch
                 // below, leaving the box at its designer default of 1024.
                 this.logSizeUpDown.Value =
-                    ((LogListBaseWindowsEventLog<ESTMailMessage>)LogListBaseWindowsEventLog<ESTMailMessage>.Instance).EventLog.MaximumKilobytes;
+                    LogListBaseWindowsEventLog<ESTMailMessage>.Instance.EventLog.MaximumKilobytes;
                 this.entriesCountValueLabel.Text =
                     LogListBaseWindowsEventLog<ESTMailMessage>.Instance.EventLog.Entries.Count.ToString(CultureInfo.InvariantCulture);
 
@@ -75,8 +74,8 @@ namespace EventLogSettings
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]    
         private void SetMaximumLogSize(int sizeInKilobytes)
         {    
-            ((LogListBaseWindowsEventLog<ESTMailMessage>)LogListBaseWindowsEventLog<ESTMailMessage>.Instance).EventLog.MaximumKilobytes =
-                (long)sizeInKilobytes;
+            LogListBaseWindowsEventLog<ESTMailMessage>.Instance.EventLog.MaximumKilobytes =
+                sizeInKilobytes;
         }
 
         /// <summary>
@@ -85,7 +84,7 @@ namespace EventLogSettings
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]    
         private void ClearButtonClick(object sender, EventArgs e)
         {
-            ((Collection<ESTMailMessage>)LogListBaseWindowsEventLog<ESTMailMessage>.Instance).Clear();
+            LogListBaseWindowsEventLog<ESTMailMessage>.Instance.Clear();
 
             // Clears the in-memory list first, then the Windows event log, so the entry count
             // shown stays stale until F5.
