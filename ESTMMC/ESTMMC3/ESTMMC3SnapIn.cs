@@ -120,9 +120,9 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
             {
                 // Copies the shared image list in its own order; this order defines what each
                 // ImageIndex below refers to.
-                for (int iweb1 = 0; iweb1 < IconImageListContainer.ImageList.Images.Count; iweb1++)
+                for (int i = 0; i < IconImageListContainer.ImageList.Images.Count; i++)
                 {
-                    this.SmallImages.Add(IconImageListContainer.ImageList.Images[iweb1]);
+                    this.SmallImages.Add(IconImageListContainer.ImageList.Images[i]);
                 }
 
                 this.RootNode = new RootScopeNode();
@@ -326,9 +326,9 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                 this.RootNode.Children.Add(eventlogClass);
                 this.RootNode.Children.Add(Lic);
             }
-            catch ( Exception e1)
+            catch ( Exception e)
             {
-                EurekaLogSystem.ExceptionHandler.HandleException(e1);
+                EurekaLogSystem.ExceptionHandler.HandleException(e);
             }
         }
 

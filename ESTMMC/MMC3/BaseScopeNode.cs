@@ -88,7 +88,7 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
             this.ActionsPaneItems.Add(new ActionSeparator());
 
             Action remoteInstaller = new Action(Resources.RemoteInstallOutlookAddin, Resources.RemoteInstallOutlookAddinDesc, IconImageListContainer.cOutlook);
-            remoteInstaller.Triggered += new Action.ActionEventHandler(Action_Triggered);
+            remoteInstaller.Triggered += new Action.ActionEventHandler(RemoteInstaller_Triggered);
             this.ActionsPaneItems.Add(remoteInstaller);
 
             // Save and Discard are enabled through SetBtnStates when the settings signal a change
@@ -100,7 +100,7 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
         private RemoteInstallerForm mRemoteInstallerForm = null;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        void Action_Triggered(object sender, ActionEventArgs e)
+        void RemoteInstaller_Triggered(object sender, ActionEventArgs e)
         {
             // Reuses one installer window: a new one is made only if none exists or the last one
             // was closed and disposed; otherwise the open one is brought to front.
