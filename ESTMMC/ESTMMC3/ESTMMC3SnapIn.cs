@@ -38,12 +38,6 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                  ApplicationBaseRelative = true)]
     public class ESTMMC3SnapIn : SnapIn
     {
-        /// <summary>
-        /// Cached delegate for TestService. Assigned only in the static constructor, so the null
-        /// check there is always true on first use.
-        /// </summary>
-        static ThreadStart ts = null;
-
         [MethodImpl(MethodImplOptions.NoInlining)]
         [SecurityPermission(SecurityAction.Demand, Flags = SecurityPermissionFlag.ControlAppDomain)]
         static ESTMMC3SnapIn()
@@ -77,14 +71,10 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                 if (Cysaren.IO.Processes.Is64BitProcess)
                 {
                     ESTUtils.StartEST32BitHost();
-                    if (ts == null)
-                    {
-                        ts = new ThreadStart(TestService);
-                    }
 
                     // The channel test runs on its own thread so the static constructor does not
                     // wait for it. TestService shows its own failure, as the surrounding try would.
-                    new Thread(ts).Start();
+                    new Thread(TestService).Start();
                 }
             }
             catch (Exception e)
