@@ -53,7 +53,7 @@ namespace Cysaren.ExchangeServerToolbox.ESTMMC3
                 // The primary and the alternative event log names are both set before anything
                 // that could write a log entry.
                 LogObjectBaseWindowsEventLog<ESTMailMessage>.WindowsEventLogName = "ExchangeServerToolbox";
-                LogObjectBaseWindowsEventLog<ESTMailMessage>.AlternativeWindowEventLogName = "ExchSvrToolbox";
+                LogObjectBaseWindowsEventLog<ESTMailMessage>.AlternativeWindowEventLogName = ESTCommonUtils.LogAlternativeName;
 
                 ESTCommonUtils.HostInstance.ProductName = "ExchangeServerToolbox";
                 // The host instance is handed to ApplicationControl only after its product name is set; the

@@ -147,7 +147,7 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
                 {
                     // Buttons are refreshed only after success; on failure the states stay as they
                     // were and a message box shows the cause.
-                    Service.StartService("ExchangeServerToolboxService");
+                    Service.StartService(ESTClientCannel.cServiceName);
                     SetBtnStates();
                 }
                 catch (ServiceStartException)
@@ -172,7 +172,7 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
             {
                 try
                 {
-                    Service.StopService("ExchangeServerToolboxService");
+                    Service.StopService(ESTClientCannel.cServiceName);
                     SetBtnStates();
                 }
                 catch (Exception ex)
@@ -190,7 +190,7 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
             {
                 try
                 {
-                    Service.RestartServices("ExchangeServerToolboxService");
+                    Service.RestartServices(ESTClientCannel.cServiceName);
                     SetBtnStates();
                 }
                 catch (Exception ex)
@@ -238,7 +238,7 @@ namespace Cysaren.ExchangeServerToolbox.MMC3
         {
             // Start is enabled only when the service is not Running, so a service in a pending
             // state enables Start and disables Stop and Restart.
-            bool lServiceRunning = (Service.GetServiceStatus("ExchangeServerToolboxService") ==
+            bool lServiceRunning = (Service.GetServiceStatus(ESTClientCannel.cServiceName) ==
                                     ServiceControllerStatus.Running);
 
             startService.Enabled = !lServiceRunning;
