@@ -74,7 +74,7 @@ namespace Cysaren.Shell
 		/// <summary>The name of the current object in its folder; set a path (or a name in <see cref="Folder"/>) to make it current.</summary>
 		public string ObjectName
 		{
-			get { return GetName(StyleOptions.TextStyle.SIGDN_PARENTRELATIVEPARSING); }
+			get { return GetName(SIGDN.SIGDN_PARENTRELATIVEPARSING); }
 			set
 			{
 				var idList = new ItemIdList(Path.Combine(Folder, value));
@@ -134,7 +134,7 @@ namespace Cysaren.Shell
 		/// <summary>The display name of the current object.</summary>
 		public string GetShellObjectName()
 		{
-			return GetName(StyleOptions.TextStyle.SIGDN_NORMALDISPLAY);
+			return GetName(SIGDN.SIGDN_NORMALDISPLAY);
 		}
 
 		/// <summary>A detail column (GetDetailsOf: the shell's folders' IShellFolder2, the stand-in's IShellDetails) of the current object: 1 Size, 2 Type, 3 Date modified.</summary>
@@ -185,7 +185,7 @@ namespace Cysaren.Shell
 		{
 			var desktop = new ItemIdList(ShellFolder.Desktop);
 			ShellNameResult name;
-			if (!NativeMethods.Succeeded(NativeMethods.GetDesktopFolder().GetDisplayNameOf(desktop.GetHandle(), StyleOptions.TextStyle.SIGDN_NORMALDISPLAY, out name)))
+			if (!NativeMethods.Succeeded(NativeMethods.GetDesktopFolder().GetDisplayNameOf(desktop.GetHandle(), SIGDN.SIGDN_NORMALDISPLAY, out name)))
 				return string.Empty;
 			return NativeMethods.StrRetToString(desktop, name);
 		}
@@ -204,7 +204,7 @@ namespace Cysaren.Shell
 			m_CurrentChild = p_Child;
 		}
 
-		private string GetName(StyleOptions.TextStyle p_Style)
+		private string GetName(SIGDN p_Style)
 		{
 			if (m_Current == null)
 				return null;

@@ -82,13 +82,13 @@ namespace Cysaren.Shell
 		/// is used as a string.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.PreserveSig)]
-		int GetDisplayNameOf(IntPtr pidl, StyleOptions.TextStyle uFlags, out ShellNameResult pName);
+		int GetDisplayNameOf(IntPtr pidl, SIGDN uFlags, out ShellNameResult pName);
 		/// <summary>
 		/// On a successful rename the shell returns a new item id in ppidlOut, and the caller must
 		/// free it.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.PreserveSig)]
-		int SetNameOf(IntPtr hwnd, IntPtr pidl, [In, MarshalAs(UnmanagedType.LPWStr)] string pszName, StyleOptions.TextStyle uFlags, out IntPtr ppidlOut);
+		int SetNameOf(IntPtr hwnd, IntPtr pidl, [In, MarshalAs(UnmanagedType.LPWStr)] string pszName, SIGDN uFlags, out IntPtr ppidlOut);
 	} // IShellFolder
 
 	/// <summary>
@@ -125,9 +125,9 @@ namespace Cysaren.Shell
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		int GetUIObjectOf(UInt32 hwndOwner, Int32 cidl, [In, MarshalAs(UnmanagedType.LPArray, SizeConst = 0)] IntPtr[] apidl, [In] ref Guid riid, UInt32 rgfReserved, [MarshalAs(UnmanagedType.Interface)] out Object ppv);
 		[MethodImpl(MethodImplOptions.PreserveSig)]
-		int GetDisplayNameOf(IntPtr pidl, StyleOptions.TextStyle uFlags, out ShellNameResult pName);
+		int GetDisplayNameOf(IntPtr pidl, SIGDN uFlags, out ShellNameResult pName);
 		[MethodImpl(MethodImplOptions.PreserveSig)]
-		UInt32 SetNameOf(IntPtr hwnd, IntPtr pidl, [In, MarshalAs(UnmanagedType.LPWStr)] string pszName, StyleOptions.TextStyle uFlags, out IntPtr ppidlOut);
+		UInt32 SetNameOf(IntPtr hwnd, IntPtr pidl, [In, MarshalAs(UnmanagedType.LPWStr)] string pszName, SIGDN uFlags, out IntPtr ppidlOut);
 		/// <summary>
 		/// The methods from here on exist only in IShellFolder2, so they cannot be reached through
 		/// an IShellFolder reference.

@@ -278,7 +278,7 @@ namespace Cysaren.Shell
 				{
 					var path = new StringBuilder(260);
 					if (ShellBrowser.IsVistaOrLater &&
-							FileSystemNative.NativeMethods.SHGetPathFromIDListEx(GetHandle(), path, 260, Scheduling.PriorityLevel.None))
+							FileSystemNative.NativeMethods.SHGetPathFromIDListEx(GetHandle(), path, 260, GPFIDL_FLAGS.GPFIDL_DEFAULT))
 					{
 						var longPath = new StringBuilder(260);
 						var fullPathLength =0U;
@@ -324,7 +324,7 @@ namespace Cysaren.Shell
 				{
 					ShellNameResult strret;
 					if (FileSystemNative.NativeMethods.Succeeded(FileSystemNative.NativeMethods.GetDesktopFolder().GetDisplayNameOf(
-						GetHandle(), StyleOptions.TextStyle.SIGDN_DESKTOPABSOLUTEEDITING, out strret)))
+						GetHandle(), SIGDN.SIGDN_DESKTOPABSOLUTEEDITING, out strret)))
 					{
 						toRet = FileSystemNative.NativeMethods.StrRetToString(this, strret);
 					}

@@ -4,46 +4,26 @@ using System.Runtime.InteropServices;
 
 namespace Cysaren.Shell
 {
-	/// <summary>Types of the shell's change notices.</summary>
-	internal static class Capabilities
+	/// <summary>SHCNF: what the items of a change notice (SHChangeNotify) are.</summary>
+	internal enum SHCNF
 	{
-		/// <summary>SHCNE event mask passed to the shell; its values are those of <see cref="NotificationEvents"/>.</summary>
-		[Flags]
-		internal enum StreamCapability { }
+		/// <summary>The items are Unicode paths.</summary>
+		SHCNF_PATHW = 0x5
 	}
 
-	/// <summary>Types of SHChangeNotify.</summary>
-	internal static class AccessModes
+	/// <summary>GPFIDL_FLAGS: the kind of path SHGetPathFromIDListEx gives.</summary>
+	internal enum GPFIDL_FLAGS
 	{
-		/// <summary>SHCNF: what the items of a change notice are.</summary>
-		internal enum AccessMode
-		{
-			/// <summary>SHCNF_PATHW: the items are Unicode paths.</summary>
-			ReadExecute = 0x5
-		}
+		/// <summary>A normal Win32 path.</summary>
+		GPFIDL_DEFAULT = 0
 	}
 
-	/// <summary>Types of SHGetPathFromIDListEx.</summary>
-	internal static class Scheduling
+	/// <summary>The kind of display name IShellFolder.GetDisplayNameOf gives; the low word is the SHGDN flags the folder reads.</summary>
+	internal enum SIGDN
 	{
-		/// <summary>GPFIDL flags.</summary>
-		internal enum PriorityLevel
-		{
-			/// <summary>GPFIDL_DEFAULT: a normal Win32 path.</summary>
-			None = 0
-		}
-	}
-
-	/// <summary>Types of IShellFolder.GetDisplayNameOf.</summary>
-	internal static class StyleOptions
-	{
-		/// <summary>The kind of display name; the low word is the SHGDN flags the folder reads.</summary>
-		internal enum TextStyle
-		{
-			SIGDN_NORMALDISPLAY = 0,
-			SIGDN_PARENTRELATIVEPARSING = unchecked((int)0x80018001),
-			SIGDN_DESKTOPABSOLUTEEDITING = unchecked((int)0x8004c000)
-		}
+		SIGDN_NORMALDISPLAY = 0,
+		SIGDN_PARENTRELATIVEPARSING = unchecked((int)0x80018001),
+		SIGDN_DESKTOPABSOLUTEEDITING = unchecked((int)0x8004c000)
 	}
 
 	/// <summary>STRRET: a display name returned by the shell (uType 0: pOleStr, a COM task memory string).</summary>

@@ -161,13 +161,12 @@ namespace Cysaren.Shell
 			ShChangeNotifyEntry.Pidl = IdList.GetHandle();
 			ShChangeNotifyEntry.Recursively = WatchSubTree;
 
-			Capabilities.StreamCapability Flags = (Capabilities.StreamCapability)EventFilter;
 			NotifyRegisterFlags Sources = NotifyRegisterFlags.IdList | NotifyRegisterFlags.Path;
 
 			if (WatchSubTree == true)
 				Sources |= NotifyRegisterFlags.Ntf2Watch;
 
-			UInt32 RegistrationHandle = FileSystemNative.NativeMethods.SHChangeNotifyRegister(Window.Handle, Sources, Flags, ShellNotifyMessageId, 1, ref ShChangeNotifyEntry);
+			UInt32 RegistrationHandle = FileSystemNative.NativeMethods.SHChangeNotifyRegister(Window.Handle, Sources, EventFilter, ShellNotifyMessageId, 1, ref ShChangeNotifyEntry);
 
 			return RegistrationHandle;
 		}
@@ -365,7 +364,7 @@ namespace Cysaren.Shell
 			if (string.IsNullOrEmpty(p_Path))
 				throw new ArgumentNullException("p_Path");
 
-			FileSystemNative.NativeMethods.SHChangeNotify((Capabilities.StreamCapability)p_Event, AccessModes.AccessMode.ReadExecute, p_Path, IntPtr.Zero);
+			FileSystemNative.NativeMethods.SHChangeNotify(p_Event, SHCNF.SHCNF_PATHW, p_Path, IntPtr.Zero);
 		}
 
 		/// <summary>Watches the given ItemIdList instead of the whole file system.</summary>

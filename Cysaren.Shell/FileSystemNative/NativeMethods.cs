@@ -42,7 +42,7 @@ namespace Cysaren.Shell.FileSystemNative
 			return ShellNamespace.SHGetSpecialFolderLocation((int)p_Folder, out p_IdList);
 		}
 
-		internal static bool SHGetPathFromIDListEx(IntPtr p_IdList, StringBuilder p_Path, int p_Length, Scheduling.PriorityLevel p_Options)
+		internal static bool SHGetPathFromIDListEx(IntPtr p_IdList, StringBuilder p_Path, int p_Length, GPFIDL_FLAGS p_Options)
 		{
 			if (HasShell32)
 				return Native.SHGetPathFromIDListEx(p_IdList, p_Path, p_Length, p_Options);
@@ -65,7 +65,7 @@ namespace Cysaren.Shell.FileSystemNative
 			return (uint)p_ShortPath.Length;
 		}
 
-		internal static uint SHChangeNotifyRegister(IntPtr p_Window, NotifyRegisterFlags p_Sources, Capabilities.StreamCapability p_Events, int p_Message, int p_Count, ref ShellNotifyRegistration p_Entry)
+		internal static uint SHChangeNotifyRegister(IntPtr p_Window, NotifyRegisterFlags p_Sources, NotificationEvents p_Events, int p_Message, int p_Count, ref ShellNotifyRegistration p_Entry)
 		{
 			if (HasShell32)
 				return Native.SHChangeNotifyRegister(p_Window, p_Sources, p_Events, p_Message, p_Count, ref p_Entry);
@@ -79,7 +79,7 @@ namespace Cysaren.Shell.FileSystemNative
 			return ChangeNotify.SHChangeNotifyDeregister(p_Registration);
 		}
 
-		internal static void SHChangeNotify(Capabilities.StreamCapability p_Event, AccessModes.AccessMode p_Flags, string p_Path, IntPtr p_Item2)
+		internal static void SHChangeNotify(NotificationEvents p_Event, SHCNF p_Flags, string p_Path, IntPtr p_Item2)
 		{
 			if (HasShell32)
 				Native.SHChangeNotify(p_Event, p_Flags, p_Path, p_Item2);
@@ -140,17 +140,17 @@ namespace Cysaren.Shell.FileSystemNative
 			[DllImport("shell32.dll")]
 			internal static extern int SHGetSpecialFolderLocation(IntPtr hwndOwner, ShellFolder nFolder, out IntPtr ppidl);
 			[DllImport("shell32.dll", CharSet = CharSet.Unicode)]
-			internal static extern bool SHGetPathFromIDListEx(IntPtr pidl, StringBuilder pszPath, int cchPath, Scheduling.PriorityLevel uOpts);
+			internal static extern bool SHGetPathFromIDListEx(IntPtr pidl, StringBuilder pszPath, int cchPath, GPFIDL_FLAGS uOpts);
 			[DllImport("shell32.dll", CharSet = CharSet.Unicode)]
 			internal static extern bool SHGetPathFromIDList(IntPtr pidl, StringBuilder pszPath);
 			[DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
 			internal static extern uint GetLongPathName(string lpszShortPath, StringBuilder lpszLongPath, uint cchBuffer);
 			[DllImport("shell32.dll")]
-			internal static extern uint SHChangeNotifyRegister(IntPtr hwnd, NotifyRegisterFlags fSources, Capabilities.StreamCapability fEvents, int wMsg, int cEntries, ref ShellNotifyRegistration pshcne);
+			internal static extern uint SHChangeNotifyRegister(IntPtr hwnd, NotifyRegisterFlags fSources, NotificationEvents fEvents, int wMsg, int cEntries, ref ShellNotifyRegistration pshcne);
 			[DllImport("shell32.dll")]
 			internal static extern bool SHChangeNotifyDeregister(uint ulID);
 			[DllImport("shell32.dll", CharSet = CharSet.Unicode)]
-			internal static extern void SHChangeNotify(Capabilities.StreamCapability wEventId, AccessModes.AccessMode uFlags, string dwItem1, IntPtr dwItem2);
+			internal static extern void SHChangeNotify(NotificationEvents wEventId, SHCNF uFlags, string dwItem1, IntPtr dwItem2);
 			[DllImport("shlwapi.dll", CharSet = CharSet.Unicode)]
 			internal static extern int StrRetToBuf(ref ShellNameResult pstr, IntPtr pidl, StringBuilder pszBuf, int cchBuf);
 			[DllImport("shlwapi.dll")]
@@ -219,13 +219,13 @@ namespace Cysaren.Shell.FileSystemNative
 				return E_NOTIMPL;
 			}
 
-			public int GetDisplayNameOf(IntPtr pidl, StyleOptions.TextStyle uFlags, out ShellNameResult pName)
+			public int GetDisplayNameOf(IntPtr pidl, SIGDN uFlags, out ShellNameResult pName)
 			{
 				pName = new ShellNameResult { pOleStr = Marshal.StringToCoTaskMemUni(ShellNamespace.GetDisplayNameOf(m_IdList.GetHandle(), pidl, (int)uFlags)) };
 				return 0;
 			}
 
-			public int SetNameOf(IntPtr hwnd, IntPtr pidl, string pszName, StyleOptions.TextStyle uFlags, out IntPtr ppidlOut)
+			public int SetNameOf(IntPtr hwnd, IntPtr pidl, string pszName, SIGDN uFlags, out IntPtr ppidlOut)
 			{
 				ppidlOut = IntPtr.Zero;
 				return E_NOTIMPL;
