@@ -94,11 +94,11 @@ namespace Cysaren.Shell
 	internal enum NotifyRegisterFlags
 	{
 		/// <summary>SHCNRF_InterruptLevel: notices of the file system.</summary>
-		IdList = 0x1,
+		InterruptLevel = 0x1,
 		/// <summary>SHCNRF_ShellLevel: notices of the shell.</summary>
-		Path = 0x2,
+		ShellLevel = 0x2,
 		/// <summary>SHCNRF_RecursiveInterrupt: file-system notices of the whole sub tree.</summary>
-		Ntf2Watch = 0x1000
+		RecursiveInterrupt = 0x1000
 	}
 
 	/// <summary>SHChangeNotifyEntry: the item id list to watch, and whether its sub tree is watched.</summary>

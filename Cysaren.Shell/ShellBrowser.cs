@@ -161,10 +161,10 @@ namespace Cysaren.Shell
 			ShChangeNotifyEntry.Pidl = IdList.GetHandle();
 			ShChangeNotifyEntry.Recursively = WatchSubTree;
 
-			NotifyRegisterFlags Sources = NotifyRegisterFlags.IdList | NotifyRegisterFlags.Path;
+			NotifyRegisterFlags Sources = NotifyRegisterFlags.InterruptLevel | NotifyRegisterFlags.ShellLevel;
 
 			if (WatchSubTree == true)
-				Sources |= NotifyRegisterFlags.Ntf2Watch;
+				Sources |= NotifyRegisterFlags.RecursiveInterrupt;
 
 			UInt32 RegistrationHandle = FileSystemNative.NativeMethods.SHChangeNotifyRegister(Window.Handle, Sources, EventFilter, ShellNotifyMessageId, 1, ref ShChangeNotifyEntry);
 
