@@ -15,7 +15,7 @@ namespace Cysaren.Shell
 	/// The ItemIdList class encapsulates the unmanaged IDLIST structure and provides
 	/// easy access to the list's functionalities.
 	/// </summary>
-	public class ItemIdList : ItemIdListBase2, IComparable<ItemIdList>
+	public class ItemIdList : ItemIdListBase, IComparable<ItemIdList>
 	{
 		#region Construction
 
@@ -111,7 +111,7 @@ namespace Cysaren.Shell
 
 		#endregion
 
-		#region Methods inherited from PIDLBase
+		#region Methods inherited from ItemIdListBase
 
 		protected sealed override bool ReleaseHandle()
 		{
@@ -562,19 +562,19 @@ namespace Cysaren.Shell
 		#endregion
 	}
 
-	public abstract class ItemIdListBase2 : IDisposable
+	public abstract class ItemIdListBase : IDisposable
 	{
 		internal IntPtr handle;
 
 		protected abstract bool ReleaseHandle();
 		public abstract bool IsInvalid { get; }
 
-		protected ItemIdListBase2(IntPtr p_Handle)
+		protected ItemIdListBase(IntPtr p_Handle)
 		{
 			handle = p_Handle;
 		}
 
-		~ItemIdListBase2()
+		~ItemIdListBase()
 		{
 			Dispose(false);
 		}
