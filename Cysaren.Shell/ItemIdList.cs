@@ -153,9 +153,9 @@ namespace Cysaren.Shell
 			mPath = null;
 		}
 
-		private static IntPtr MemAlloc(int b)
+		private static IntPtr MemAlloc(int byteCount)
 		{
-			return Marshal.AllocCoTaskMem(b);
+			return Marshal.AllocCoTaskMem(byteCount);
 		}
 
 		/// <summary>
@@ -172,13 +172,13 @@ namespace Cysaren.Shell
 
 			var count = 0;
 
-			var _byte = Marshal.ReadInt16(idList); // first 2 bytes of shell id = size of item
+			var itemSize = Marshal.ReadInt16(idList); // first 2 bytes of shell id = size of item
 			count += 2;
-			while (_byte != 0)
+			while (itemSize != 0)
 			{
-				count += _byte; // add item size to byte count
+				count += itemSize; // add item size to byte count
 				idList = GetNextPidl(idList);
-				_byte = Marshal.ReadInt16(idList);
+				itemSize = Marshal.ReadInt16(idList);
 			}
 			return count;
 		}
@@ -197,12 +197,12 @@ namespace Cysaren.Shell
 
 			var count = 0;
 
-			var _byte = Marshal.ReadInt16(idList); // first 2 bytes of shell id = size of item
-			while (_byte != 0)
+			var itemSize = Marshal.ReadInt16(idList); // first 2 bytes of shell id = size of item
+			while (itemSize != 0)
 			{
 				count++;
 				idList = GetNextPidl(idList);
-				_byte = Marshal.ReadInt16(idList);
+				itemSize = Marshal.ReadInt16(idList);
 			}
 			return count;
 		}
@@ -337,10 +337,10 @@ namespace Cysaren.Shell
 			}
 		}
 
-		private static ItemIdList TryGetSpecialFolder(ShellFolder b)
+		private static ItemIdList TryGetSpecialFolder(ShellFolder aShellFolder)
 		{
 			InitCustomFolders();
-			var index = (int)b;
+			var index = (int)aShellFolder;
 			return index < AllLoadedFolders.Length ? AllLoadedFolders[index] : null;
 		}
 
@@ -352,16 +352,16 @@ namespace Cysaren.Shell
 			}
 			var values = Enum.GetValues(typeof(ShellFolder));
 			allItemIdLists = new List<ItemIdList>();
-			foreach (ShellFolder valueLocal in values)
+			foreach (ShellFolder folder in values)
 			{
 				ItemIdList currentlyLoaded;
 				try
 				{
-					currentlyLoaded = new ItemIdList(valueLocal);
+					currentlyLoaded = new ItemIdList(folder);
 					allItemIdLists.Add(currentlyLoaded);
-					if ((int)valueLocal < AllLoadedFolders.Length)
+					if ((int)folder < AllLoadedFolders.Length)
 					{
-						AllLoadedFolders[(int)valueLocal] = currentlyLoaded;
+						AllLoadedFolders[(int)folder] = currentlyLoaded;
 					}
 				}
 				catch { }
@@ -382,11 +382,11 @@ namespace Cysaren.Shell
 					return mSpecialFolder.Value;
 				}
 				InitCustomFolders();
-				foreach (ItemIdList g in allItemIdLists)
+				foreach (ItemIdList loaded in allItemIdLists)
 				{
-					if (Equals(g) || (g.SpecialFolder == ShellFolder.Personal && PathCollection.SamePath(g.Path, Path)))
+					if (Equals(loaded) || (loaded.SpecialFolder == ShellFolder.Personal && PathCollection.SamePath(loaded.Path, Path)))
 					{
-						mSpecialFolder = g.SpecialFolder;
+						mSpecialFolder = loaded.SpecialFolder;
 						break;
 					}
 				}
@@ -431,12 +431,12 @@ namespace Cysaren.Shell
 
 		public override bool Equals(object obj)
 		{
-			var _obj = obj as ItemIdList;
-			if (_obj == null)
+			var other = obj as ItemIdList;
+			if (other == null)
 			{
 				return false;
 			}
-			return CompareTo(_obj) == 0;
+			return CompareTo(other) == 0;
 		}
 
 		public bool Equals(ItemIdList other)
