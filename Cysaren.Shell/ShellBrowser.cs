@@ -274,11 +274,11 @@ namespace Cysaren.Shell
 		/// <summary>Fires the PidlChanged event</summary>
 		/// <param name="Event">Change event causing the notification</param>
 		/// <param name="Pidl1">First part of the PIDL</param>
-		/// <param name="Pild2">Second part of the PIDL</param>
-		protected void OnChangePIDL(NotificationEvents Event, ItemIdList Pidl1, ItemIdList Pild2)
+		/// <param name="Pidl2">Second part of the PIDL</param>
+		protected void OnChangePIDL(NotificationEvents Event, ItemIdList Pidl1, ItemIdList Pidl2)
 		{
 			if (PidlChanged != null)
-				PidlChanged.Invoke(this, new ChangeNotificationPidlEventArgs(Event, Pidl1, Pild2));
+				PidlChanged.Invoke(this, new ChangeNotificationPidlEventArgs(Event, Pidl1, Pidl2));
 		}
 
 		/// <summary>Internal handling of notification events.</summary>
