@@ -209,14 +209,14 @@ namespace Cysaren.Shell
 					{
 						SelectedItems[0].EnsureVisible();
 					}
-					ShellListBaseItem t;
+					ShellListBaseItem listItem;
 					foreach (ListViewItem item in Items)
 					{
-						t = item as ShellListBaseItem;
-						if (t != null)
+						listItem = item as ShellListBaseItem;
+						if (listItem != null)
 						{
-							t.RefreshGhostedState();
-							t.RefreshOverlayImageIndex();
+							listItem.RefreshGhostedState();
+							listItem.RefreshOverlayImageIndex();
 						}
 					}
 				}
