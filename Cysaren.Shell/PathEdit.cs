@@ -112,7 +112,7 @@ namespace Cysaren.Shell
 			this.pathEditorTextBox = new System.Windows.Forms.TextBox();
 			this.pathEditorTextBox.Height = this.Height;
 			this.pathEditorTextBox.Parent = this;
-			this.pathEditorTextBox.Anchor =  ((AnchorStyles)( AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right));
+			this.pathEditorTextBox.Anchor =  AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 			this.pathEditorTextBox.TextChanged += new EventHandler(OnTextChanged);
 			// Autocompletion is applied each time the text box gets a window handle, so a
 			// recreated handle gets the stored mode again instead of losing it.
@@ -128,7 +128,7 @@ namespace Cysaren.Shell
             this.pathEditorTextBox.Width = browseButton.Width;
 			this.browseButton.Left = this.Width - browseButton.Width ;
 			this.browseButton.Parent = this;
-			this.browseButton.Anchor = ((AnchorStyles)( AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Right));
+			this.browseButton.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Right;
 			this.browseButton.Click += new EventHandler( browseButtonClick );
 
             //create tooltip

@@ -772,8 +772,7 @@ namespace Cysaren.Shell
 				try
 				{
 					_ShellBrowser.Folder = path;
-					ItemIdList folderIdList = _ShellBrowser.FolderIdList;
-					FolderChanged(folderIdList);
+					FolderChanged(_ShellBrowser.FolderIdList);
 				}
 				catch (DirectoryNotFoundException)
 				{
