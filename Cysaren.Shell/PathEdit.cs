@@ -83,7 +83,7 @@ namespace Cysaren.Shell
 		/// The button that's located at the right side of the path editor.
 		/// </summary>
 		private System.Windows.Forms.Button browseButton;
-		private System.Windows.Forms.ToolTip toolTip1;
+		private System.Windows.Forms.ToolTip textBoxToolTip;
 		#endregion
 
         #region Private dialogs
@@ -132,7 +132,7 @@ namespace Cysaren.Shell
 			this.browseButton.Click += new EventHandler( browseButtonClick );
 
             //create tooltip
-            this.toolTip1 = new ToolTip();
+            this.textBoxToolTip = new ToolTip();
 
 			// Runs the layout once by hand so the text box fills the space left of the button
 			// before the first real resize.
@@ -589,11 +589,11 @@ namespace Cysaren.Shell
             {
                 // The tooltip is attached to the text box only; hovering over the button shows
                 // nothing.
-                return this.toolTip1.GetToolTip(this.TextBox);
+                return this.textBoxToolTip.GetToolTip(this.TextBox);
             }
             set
             {
-                this.toolTip1.SetToolTip(this.TextBox, value);
+                this.textBoxToolTip.SetToolTip(this.TextBox, value);
             }
         }
         #endregion ToolTip
