@@ -73,7 +73,7 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 			}
 		}
 
-		private bool ShouldShowConnectionErrorBalloonMessage = false;
+		private bool connectionErrorBalloonShown = false;
 
 		const string cHelpFileName = "add-in.chm";
 		private MailArchiveForm m_MailArchiveForm;
@@ -83,10 +83,10 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 		private System.Windows.Forms.NotifyIcon notifyIcon;
 		
 		private TraceLogLevel m_TraceLogLevel = TraceLogLevel.None;
-		static private int m_BayesProgressLabel = 0;
+		static private int m_BayesTrainedCount = 0;
 
 		private CustomizableThreadPool m_BayesTrainThreadPool;
-		private SynchronizationContext m_MyContext;
+		private SynchronizationContext m_UIContext;
 
 		private RDOSession m_RdoSession;
 		public RDOSession RdoSession
@@ -174,7 +174,7 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 
 			// This is the context of the add-in's startup thread. Pool threads use it later to run
 			// junk-folder moves.
-			m_MyContext = SynchronizationContext.Current;
+			m_UIContext = SynchronizationContext.Current;
 
 			try
 			{
@@ -287,7 +287,7 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 				this.ShowBalloonTip(AddinName, Resources.NotConnectedToExchangeServer, SystemIcons.Warning, ToolTipIcon.Warning);
 			}
 
-			new Thread(TestSpamSpamAssassinCommunications).Start();
+			new Thread(TestSpamAssassinCommunications).Start();
 
 			new Thread(TestMailSafeCommunications).Start();
 		}
@@ -298,7 +298,7 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 			TestCommunication(typeof(StorageHelper));
 		}
 
-		private void TestSpamSpamAssassinCommunications()
+		private void TestSpamAssassinCommunications()
 		{
 			TestCommunication(typeof(CysarenSpamdHelper));
 		}
@@ -350,9 +350,9 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 				Log.LogError(ex.ToString());
 				// The flag limits the connection balloon to the first endpoint failure, even
 				// though both test threads can fail.
-				if (!ShouldShowConnectionErrorBalloonMessage)
+				if (!connectionErrorBalloonShown)
 				{
-					ShouldShowConnectionErrorBalloonMessage = true;
+					connectionErrorBalloonShown = true;
 					this.ShowBalloonTip(AddinName, string.Format(Resources.ConnectException, "Nexus") + Environment.NewLine + Environment.NewLine + Resources.ClickHereForMoreInformation, ex, Resources.WCFConnectException, SystemIcons.Warning, ToolTipIcon.Warning);
 				}
 			}
@@ -449,16 +449,16 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		public void TrainBayes(bool pIsSpam)
 		{
-			object oInspector = OutlookApp.ActiveWindow();
-			if (oInspector != null)
+			object activeWindow = OutlookApp.ActiveWindow();
+			if (activeWindow != null)
 			{
-				if (oInspector is Microsoft.Office.Interop.Outlook.Inspector)
+				if (activeWindow is Microsoft.Office.Interop.Outlook.Inspector)
 				{
 					Log.LogDetailed(string.Format("Train bayes ham/spam for single item."));
-					Microsoft.Office.Interop.Outlook.Inspector inspect =
-								(Microsoft.Office.Interop.Outlook.Inspector)oInspector;
+					Microsoft.Office.Interop.Outlook.Inspector inspector =
+								(Microsoft.Office.Interop.Outlook.Inspector)activeWindow;
 
-					object item = inspect.CurrentItem;
+					object item = inspector.CurrentItem;
 					if (item != null && item is Microsoft.Office.Interop.Outlook.MailItem)
 					{
 						Microsoft.Office.Interop.Outlook.MailItem mail =
@@ -466,7 +466,7 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 
 						// The counter is reset before queueing so the completion balloon compares
 						// against this batch's total.
-						m_BayesProgressLabel = 0;
+						m_BayesTrainedCount = 0;
 						string storeID = Explorer.CurrentFolder.Store.StoreID;
 						string entryID = mail.EntryID;
 						// Each task opens its own message by entry ID and store ID, so only
@@ -475,7 +475,7 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 						this.m_BayesTrainThreadPool.QueueTask(r => AddMessageAsRDOMail(entryID, storeID, pIsSpam, 1));
 					}
 				}
-				else if (oInspector is Microsoft.Office.Interop.Outlook.Explorer)
+				else if (activeWindow is Microsoft.Office.Interop.Outlook.Explorer)
 				{
 					using (CursorSwitch cursorSwitch = new CursorSwitch(true))
 					{
@@ -505,7 +505,7 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 
 						Log.LogDetailed(String.Format("Iterating thru {0} selected emails to mail safe as '{1}' ham/spam...", entryIDs.Count, pIsSpam ? Resources.Spam : Resources.Ham));
 
-						m_BayesProgressLabel = 0;
+						m_BayesTrainedCount = 0;
 						string storeID = Explorer.CurrentFolder.Store.StoreID;
 						foreach (string entryID in entryIDs)
 						{
@@ -535,7 +535,7 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 					RDOMail rdoMail = null;
 					try
 					{
-						rdoMail = (RDOMail)rdoSession.GetMessageFromID(pEntryID, pStoreID, Missing.Value);
+						rdoMail = rdoSession.GetMessageFromID(pEntryID, pStoreID, Missing.Value);
 					}
 					catch (COMException ex)
 					{
@@ -553,12 +553,12 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 					// spam is moved to the junk folder.
 					if (CysarenSpamdHelper.Instance.TrainBayes(fileBytes, pIsSpam, true))
 					{
-						Interlocked.Increment(ref m_BayesProgressLabel);
+						Interlocked.Increment(ref m_BayesTrainedCount);
 						if (pIsSpam)
 						{
 							// The move is marshalled back to the context captured at startup
 							// rather than run on the pool thread.
-							m_MyContext.Send(delegate
+							m_UIContext.Send(delegate
 							{
 								MoveToJunkFolder(pEntryID, pStoreID);
 							}, null);
@@ -569,13 +569,13 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 					#region GUI-update 
 					// The balloon appears only when every message in the batch was trained. With 3
 					// selected and 1 rejected, the counter stops at 2 and no balloon is shown.
-					if (m_BayesProgressLabel == pTotalCount)
+					if (m_BayesTrainedCount == pTotalCount)
 					{
 
 						string type = pIsSpam ? Resources.Spam : Resources.Ham;
-						Log.LogInfoFormat("..m_BayesProgressLabel: {0}  totalcount {1} type {2}", m_BayesProgressLabel, pTotalCount, type);
-						this.ShowBalloonTip(AddinName, string.Format(Resources.BayesNotification, m_BayesProgressLabel, pTotalCount, type));
-						m_BayesProgressLabel = 0;
+						Log.LogInfoFormat("..m_BayesTrainedCount: {0}  totalcount {1} type {2}", m_BayesTrainedCount, pTotalCount, type);
+						this.ShowBalloonTip(AddinName, string.Format(Resources.BayesNotification, m_BayesTrainedCount, pTotalCount, type));
+						m_BayesTrainedCount = 0;
 					}
 					#endregion
 				}
@@ -603,7 +603,7 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 			{
 				RDOSession rdoSession = Redemption.RedemptionLoader.new_RDOSession();
 				rdoSession.MAPIOBJECT = m_Mapisession;
-				RDOMail rdoMail = (RDOMail)rdoSession.GetMessageFromID(pEntryID, pStoreID, Missing.Value);
+				RDOMail rdoMail = rdoSession.GetMessageFromID(pEntryID, pStoreID, Missing.Value);
 
 				RDOFolder junkFolder = rdoMail.Store.GetDefaultFolder(Redemption.rdoDefaultFolders.olFolderJunk);
 				RDOFolder mailParentFolder = rdoMail.Parent as Redemption.RDOFolder;
@@ -736,7 +736,7 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin
 			// A balloon shows only from the add-in's UI thread; the test and training threads post it there.
 			if (SynchronizationContext.Current == null)
 			{
-				m_MyContext.Post(delegate { ShowBalloonTip(pTitle, pMessage, pEx, pCustomExceptionMessage, pIcon, pToolTipIcon); }, null);
+				m_UIContext.Post(delegate { ShowBalloonTip(pTitle, pMessage, pEx, pCustomExceptionMessage, pIcon, pToolTipIcon); }, null);
 				return;
 			}
 			Log.LogDetailedFormat("ShowBalloonTip: {0}", pMessage);
