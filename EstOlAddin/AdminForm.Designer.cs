@@ -57,7 +57,7 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin {
             this.btnOk.TabIndex = 0;
             this.btnOk.Text = "OK";
             this.btnOk.UseVisualStyleBackColor = true;
-            this.btnOk.Click += new System.EventHandler(this.OnFormClosing);
+            this.btnOk.Click += new System.EventHandler(this.OnOk);
             // 
             // btnCancel
             // 

@@ -46,8 +46,8 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin {
             this.Close();
         }
 
-        private void OnFormClosing(object sender, EventArgs e) {
-            // Wired to the OK button, not to FormClosing; this is where changes are persisted.
+        private void OnOk(object sender, EventArgs e) {
+            // This is where changes are persisted.
             Properties.Settings.Default.Save();
 
             this.previousSaWcfHost = Properties.Settings.Default.saWcfHost;

@@ -60,7 +60,7 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin {
             this.Controls.Add(this.findMessagesStatus);
             this.Controls.Add(this.ucrtSearch);
             this.Name = "MailArchiveForm";
-            this.FormClosing += new FormClosingEventHandler(this.HaltallrequestsClosingform);
+            this.FormClosing += new FormClosingEventHandler(this.StopSearchOnFormClosing);
             this.findMessagesStatus.ResumeLayout(false);
             this.findMessagesStatus.PerformLayout();
             this.ResumeLayout(false);

@@ -44,7 +44,7 @@ namespace Cysaren.ExchangeServerToolbox.OlAddin {
 
         #region Methods 
 
-        private void HaltallrequestsClosingform(object sender, FormClosingEventArgs e) {
+        private void StopSearchOnFormClosing(object sender, FormClosingEventArgs e) {
             // Stops the control's running search so it ends when the window closes.
             ucrtSearch.StopSearch();
         }
