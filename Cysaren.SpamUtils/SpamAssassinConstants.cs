@@ -53,7 +53,7 @@ public static class SpamAssassinConstants
     /// <summary>
     /// Name of internal rule that indicates that sender is white listed.
     /// </summary>
-    public const string WhitleListRuleReport = "USER_IN_WHITELIST";
+    public const string WhiteListRuleReport = "USER_IN_WHITELIST";
 
     /// <summary>
     /// Name of bayes toks file. This file is never saved in user profile.
@@ -80,11 +80,11 @@ public static class SpamAssassinConstants
 public class SpamdTimeoutException : TimeoutException
 {
     /// <summary>
-    /// pExecpt is the last socket error, not the first. Every retry overwrites it, so after a
+    /// pInnerException is the last socket error, not the first. Every retry overwrites it, so after a
     /// restart the cause may differ from the one that started the retries.
     /// </summary>
-    public SpamdTimeoutException(string pMessage, Exception pExecpt)
-        : base(pMessage, pExecpt)
+    public SpamdTimeoutException(string pMessage, Exception pInnerException)
+        : base(pMessage, pInnerException)
     {
     }
 }

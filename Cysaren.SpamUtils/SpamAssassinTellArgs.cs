@@ -11,9 +11,9 @@ namespace Cysaren.SpamUtils
 		/// Sets all three fields together; an unlisted action leaves them unchanged. Forgetting
 		/// uses spam as the class, and only RemoveLocation Local matters.
 		/// </summary>
-		public void SetAction(TellAction value)
+		public void SetAction(TellAction pAction)
 		{
-			switch (value)
+			switch (pAction)
 			{
 				case TellAction.LearnMessageAsSpam:
 					MessageClass = MessageClass.spam;

@@ -135,14 +135,14 @@ public partial class SpamDTest : ISpamTest
                                     SpamAssassinProcessArgs clientArgs,
                                     DateTime endTime)
     {
-        System.Exception execp = null;
+        System.Exception lastError = null;
         try
         {
             return protocol.ExecuteProcess(clientArgs);
         }
         catch (SocketException socketExcep)
         {
-            execp = socketExcep;
+            lastError = socketExcep;
         }
 
         // When the first window expires, one second window of clientTimout/2 is added to the old
@@ -159,7 +159,7 @@ public partial class SpamDTest : ISpamTest
                 //watch dog has started so we just quit now. Throw exception.
                 string msg = string.Format(CultureInfo.InvariantCulture, "Contacting spamd timed out ({0}s).",
                                                 (clientTimout / 1000).ToString(CultureInfo.InvariantCulture));
-                throw new SpamdTimeoutException(msg, execp);
+                throw new SpamdTimeoutException(msg, lastError);
             }
         }
 
@@ -168,7 +168,7 @@ public partial class SpamDTest : ISpamTest
         //sql settings. This spamd instance will was executing the message;
         //3) spamd failed to answer fast enough for a variety of reasons. We wait for the watch dog to start a
         //new instance if needed;
-        if (execp != null)
+        if (lastError != null)
         {
             // Errors from the restart attempt are swallowed so that the loop keeps retrying until
             // endTime.

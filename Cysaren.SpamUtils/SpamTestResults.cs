@@ -50,7 +50,7 @@ public class SpamTestResults
             string hits = MailHelpers.DecodeHeaderValue(value);
             // Each "* " starts a new line, and TrimStart then drops the leading newline. For
             // example "* A * B" becomes "A " + newline + "B".
-            hits = hits.Replace("* ", Environment.NewLine).TrimStart(new char[] { });
+            hits = hits.Replace("* ", Environment.NewLine).TrimStart();
             spamTestHits = hits;
         }
     }
