@@ -34,9 +34,9 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                     InitializeComponent();
 
                     // Set IconList to UserControl Updateoptions.
-                    this.cBBackIncoming.Image = IconImageListContainer.ImageList.Images[16];
-                    this.cBBackupOutgoing.Image = IconImageListContainer.ImageList.Images[17];
-                    this.cBBackupInternal.Image = IconImageListContainer.ImageList.Images[18];
+                    this.cBBackIncoming.Image = IconImageListContainer.ImageList.Images[IconImageListContainer.cMailBackupIn];
+                    this.cBBackupOutgoing.Image = IconImageListContainer.ImageList.Images[IconImageListContainer.cMailBackupOut];
+                    this.cBBackupInternal.Image = IconImageListContainer.ImageList.Images[IconImageListContainer.cMailBackupIntern];
 
                     
                     // Format Backup-Path ui component.
@@ -92,7 +92,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             this.pEBackupPath.Button.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
             // The browse button takes the text box height so that both line up.
             this.pEBackupPath.Button.Height = this.pEBackupPath.TextBox.Height;
-            this.pEBackupPath.Button.Image = IconImageListContainer.ImageList.Images[43];
+            this.pEBackupPath.Button.Image = IconImageListContainer.ImageList.Images[IconImageListContainer.cBackupFileSystemIndex];
             this.pEBackupPath.Button.ImageAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.pEBackupPath.Button.BackColor = System.Drawing.Color.LightGray;
         }
@@ -116,12 +116,12 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 				this.backupTypeComboBox.Items.Clear();
 
                 // Folder Backup
-				this.selectFolderItem = new ImageComboBoxItem(Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.FileSystem, IconImageListContainer.ImageList.Images[43]);
+				this.selectFolderItem = new ImageComboBoxItem(Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.FileSystem, IconImageListContainer.ImageList.Images[IconImageListContainer.cBackupFileSystemIndex]);
 				this.backupTypeComboBox.Items.Add(this.selectFolderItem);
 
 
                 // Database backup
-				this.selectDatabaseItem = new ImageComboBoxItem(Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.Database, IconImageListContainer.ImageList.Images[6]);
+				this.selectDatabaseItem = new ImageComboBoxItem(Cysaren.ExchangeServerToolbox.MMC3.Properties.Resources.Database, IconImageListContainer.ImageList.Images[IconImageListContainer.cBackupIndex]);
 				this.backupTypeComboBox.Items.Add(this.selectDatabaseItem);
 
 

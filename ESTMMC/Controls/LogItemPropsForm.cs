@@ -183,12 +183,12 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                 if (_LogItemProperties.HasVirus)
                 {
                     tBVirusname.Text = _LogItemProperties.VirusName;
-                    VirusIcon.Image = IconImageListContainer.ImageList.Images[28];
+                    VirusIcon.Image = IconImageListContainer.ImageList.Images[IconImageListContainer.cMailVirus];
                 }
                 else
                 {
                     tBVirusname.Text = Resources.NoVirusDetected;
-                    VirusIcon.Image = IconImageListContainer.ImageList.Images[30];
+                    VirusIcon.Image = IconImageListContainer.ImageList.Images[IconImageListContainer.cMailVirus_Grey];
                 }
 
                 // Warning, Error and FailureAudit entries have the mail-specific fields cleared.
