@@ -100,7 +100,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                     return;
                 }
                 // loop through the ad proxies and add to the list.
-                foreach (String proxy in (StringCollection)proxyAddresses)
+                foreach (String proxy in proxyAddresses)
                 {
                     if (!names.Contains(proxy))
                         names.Add(proxy);

@@ -208,7 +208,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                     StringBuilder mySB = new StringBuilder(MMC3.Properties.Resources.ErrorOnExportSettings + Environment.NewLine);
                     foreach (KeyValuePair<string, Exception> kvp in myExceptions)
                     {
-                        mySB.AppendLine(kvp.Key.ToString() + "\t" + kvp.Value.Message);
+                        mySB.AppendLine(kvp.Key + "\t" + kvp.Value.Message);
                     }
 
                     MessageBox.Show(mySB.ToString(), MMC3.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);

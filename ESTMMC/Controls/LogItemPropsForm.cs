@@ -150,11 +150,11 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                     logMessage = String.Format(
                         CultureInfo.CurrentCulture,
                         "{1}" + Environment.NewLine + Environment.NewLine + Resources.SpamReport + Environment.NewLine + "{0}",
-                        _LogItemProperties.SpamReport, ((LogObjectAdapterWindowsEventLog)_LogItemProperties).LogMessage);
+                        _LogItemProperties.SpamReport, _LogItemProperties.LogMessage);
                 }
                 else
                 {
-                    logMessage = ((LogObjectAdapterWindowsEventLog)_LogItemProperties).LogMessage;
+                    logMessage = _LogItemProperties.LogMessage;
                 }
 
                 rTBLogItemProp.Text = logMessage;
