@@ -175,8 +175,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 				// keeps its own file.
 				new Thread(delegate ()
 				{
-					MessageFromFile mff = new MessageFromFile(fileName);
-					ESTClientCannel.ProcessMessage(mff, ProcessMode.ClientLog);
+					ESTClientCannel.ProcessMessage(new MessageFromFile(fileName), ProcessMode.ClientLog);
 				}).Start();
 			}
 		}

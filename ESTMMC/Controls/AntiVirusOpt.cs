@@ -111,8 +111,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             {
                 try
                 {
-                    string clamAvVersion = CYSARENClamAVHelper.Instance.GetClamAVVersion();
-                    this.lClamAVVersionValue.SetTextToControl(clamAvVersion);
+                    this.lClamAVVersionValue.SetTextToControl(CYSARENClamAVHelper.Instance.GetClamAVVersion());
                     this.lLastClamAVUpdateValue.SetTextToControl(CYSARENClamAVHelper.Instance.GetLastDailyUpdate());
                 }
                 catch (System.Runtime.InteropServices.COMException comExc)

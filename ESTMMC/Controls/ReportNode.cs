@@ -238,8 +238,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             // Picks the last entry in the filter column combo box. This assumes the message id
             // column is listed last; if the combo box is empty, the index is -1 and the lookup
             // throws.
-            object oLast = logESTControl1.FilterColumnComboBox.Items[logESTControl1.FilterColumnComboBox.Items.Count - 1];
-            logESTControl1.FilterColumnComboBox.SelectedItem = oLast;
+            logESTControl1.FilterColumnComboBox.SelectedItem = logESTControl1.FilterColumnComboBox.Items[logESTControl1.FilterColumnComboBox.Items.Count - 1];
 
             // apply the new filter
             logESTControl1.ApplyFilter();

@@ -241,10 +241,8 @@ namespace Cysaren.ExchangeServerToolbox.Controls
         /// failing file still counts toward the total; only files the engine reports as learned
         /// increase the success count.
         /// </summary>
-        void TrainBayesWith(IProgressCallback callback, bool spam)
+        void TrainBayesWith(IProgressCallback progressCallback, bool spam)
         {
-            IProgressCallback progressCallback = callback;
-
             int sucessfullyTrained = 0;
             try
             {
