@@ -38,7 +38,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             if (disposing)
             {
                 // The settings outlive the page, which stops following them.
-                Settings.Default.IncomingRules.ListChanged -= this.Settings_Default_SettingChanging;
+                Settings.Default.IncomingRules.ListChanged -= this.IncomingRules_ListChanged;
                 Settings.Default.SettingsLoaded -= this.Settings_Default_SettingsLoaded;
             }
             base.Dispose(disposing);

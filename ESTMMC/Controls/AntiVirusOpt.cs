@@ -27,15 +27,15 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             {
                 this.AddBindings();
 
-                // Settings_Default_SettingChanging changes the scanner check box, and its
+                // IncomingRules_ListChanged changes the scanner check box, and its
                 // CheckStateChanged handler then sets SaveUndoEnable to true. Keep the saved value
                 // and restore it so that loading the page does not count as an unsaved edit.
                 bool savetUndoEnablesetting = Settings.Default.SaveUndoEnable;
-                this.Settings_Default_SettingChanging(this, null);
+                this.IncomingRules_ListChanged(this, null);
                 Settings.Default.SaveUndoEnable = savetUndoEnablesetting;
 
 
-                Settings.Default.IncomingRules.ListChanged += this.Settings_Default_SettingChanging;
+                Settings.Default.IncomingRules.ListChanged += this.IncomingRules_ListChanged;
                 Settings.Default.SettingsLoaded += this.Settings_Default_SettingsLoaded;
 
                 if (Settings.Default.CYSARENUseClamAV)
@@ -53,11 +53,11 @@ namespace Cysaren.ExchangeServerToolbox.Controls
         {
             // As in the constructor, showing the loaded settings is no unsaved edit.
             bool savetUndoEnablesetting = Settings.Default.SaveUndoEnable;
-            this.Settings_Default_SettingChanging(sender, null);
+            this.IncomingRules_ListChanged(sender, null);
             Settings.Default.SaveUndoEnable = savetUndoEnablesetting;
         }
 
-        private void Settings_Default_SettingChanging(object sender, ListChangedEventArgs e)
+        private void IncomingRules_ListChanged(object sender, ListChangedEventArgs e)
         {
             if (Settings.Default.IncomingRules.FirstAntivirusCondition != null)
             {

@@ -165,7 +165,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
         }
 
 
-        private void UpdateOpt_Load(object sender, EventArgs e)
+        private void BackUpOpt_Load(object sender, EventArgs e)
         {
             
             // Calc full path to backup folder.

@@ -160,7 +160,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             this.tabControl1.Name = "tabControl1";
             this.tabControl1.SelectedIndex = 0;
             this.tabControl1.TabStop = false;
-            this.tabControl1.KeyUp += new System.Windows.Forms.KeyEventHandler(this.LogItemPropsForm_KeyUp);
+            this.tabControl1.KeyUp += new System.Windows.Forms.KeyEventHandler(this.tabControl1_KeyUp);
             // 
             // tabPageLogEvent
             // 
@@ -319,7 +319,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
             this.TopMost = true;
-            this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.LogItemPropsForm_KeyPress);
+            this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.LogItemPropsForm_KeyUp);
             this.tabControl1.ResumeLayout(false);
             this.tabPageLogEvent.ResumeLayout(false);
             this.tabPageLogEvent.PerformLayout();

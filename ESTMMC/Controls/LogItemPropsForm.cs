@@ -312,13 +312,13 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 
         #endregion
 
-        #region void LogItemPropsForm_KeyUp(object sender, KeyEventArgs e)
+        #region void tabControl1_KeyUp(object sender, KeyEventArgs e)
 
         /// <summary>
         /// Wired to the tab control's KeyUp. The entry is reloaded after every key, including keys
         /// other than Up and Down.
         /// </summary>
-        void LogItemPropsForm_KeyUp(object sender, KeyEventArgs e)
+        void tabControl1_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Escape)
             {
@@ -362,13 +362,13 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 
         #endregion
 
-        #region private void LogItemPropsForm_KeyPress(object sender, KeyEventArgs e)
+        #region private void LogItemPropsForm_KeyUp(object sender, KeyEventArgs e)
 
         /// <summary>
         /// Wired to the form's KeyUp, so Escape closes the window even when the tab control does
         /// not have focus.
         /// </summary>
-        private void LogItemPropsForm_KeyPress(object sender, KeyEventArgs e)
+        private void LogItemPropsForm_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Escape)
             {

@@ -54,15 +54,15 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                 // marking settings as modified.
                 bool save = Settings.Default.SaveUndoEnable;
                 
-                    SettingsbindNoTailChanged(this, null);
+                    IncomingRules_ListChanged(this, null);
                 
                 Settings.Default.SaveUndoEnable = save;
                 // Rule list edits and settings reloads both re-sync the checkbox and the action
                 // list, so they stay in step with the stored rules.
                 Settings.Default.IncomingRules.ListChanged +=
-                    SettingsbindNoTailChanged;
+                    IncomingRules_ListChanged;
                 Settings.Default.SettingsLoaded +=
-                    SettingsNewDefaultSettingsLoaded;
+                    Settings_Default_SettingsLoaded;
             }
             catch (Exception ex)
             {
@@ -70,11 +70,11 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             }
         }
 
-        private void SettingsNewDefaultSettingsLoaded(object sender, SettingsLoadedEventArgs e)
+        private void Settings_Default_SettingsLoaded(object sender, SettingsLoadedEventArgs e)
         {
             // As in the constructor, showing the loaded settings is no unsaved edit.
             bool save = Settings.Default.SaveUndoEnable;
-            SettingsbindNoTailChanged(sender, null);
+            IncomingRules_ListChanged(sender, null);
             Settings.Default.SaveUndoEnable = save;
         }
 
@@ -83,7 +83,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
         /// off and the action list is cleared; otherwise the checkbox can be Indeterminate when
         /// only some spam rules are enabled.
         /// </summary>
-        private void SettingsbindNoTailChanged(object sender, ListChangedEventArgs e)
+        private void IncomingRules_ListChanged(object sender, ListChangedEventArgs e)
         {
             IsSpamCondition condition = Settings.Default.IncomingRules.FirstSpamCondition;
                  
@@ -373,8 +373,8 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             if (disposing)
             {
                 // The settings outlive the page, which stops following them.
-                Settings.Default.IncomingRules.ListChanged -= SettingsbindNoTailChanged;
-                Settings.Default.SettingsLoaded -= SettingsNewDefaultSettingsLoaded;
+                Settings.Default.IncomingRules.ListChanged -= IncomingRules_ListChanged;
+                Settings.Default.SettingsLoaded -= Settings_Default_SettingsLoaded;
             }
             base.Dispose(disposing);
         }
