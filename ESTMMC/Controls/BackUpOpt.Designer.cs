@@ -316,7 +316,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 
         #endregion
 
-        private System.ComponentModel.ComponentResourceManager updateResources;
+        private System.ComponentModel.ComponentResourceManager resourceManager;
         private Forms.CysarenComboBox backupTypeComboBox;
         private Forms.ImageComboBoxItem selectFolderItem;
         private Forms.ImageComboBoxItem selectDatabaseItem;

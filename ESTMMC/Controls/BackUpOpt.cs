@@ -24,7 +24,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
         {
             // This resource manager is kept as a field because InitPEBackupPath reads the tooltip
             // text after InitializeComponent has finished.
-            this.updateResources = new System.ComponentModel.ComponentResourceManager(typeof(BackUpOpt));
+            this.resourceManager = new System.ComponentModel.ComponentResourceManager(typeof(BackUpOpt));
             try
             {
                 // Prevent auto-settings save untill all settings are loaded.
@@ -86,7 +86,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
             this.pEBackupPath.TextBox.ContextMenuStrip = this.pEBackupPath.ContextMenuStrip;
             this.templateContextMenu.TemplateVariableContext = FolderStorage.PathVariables(DateTime.Now, MailDirection.Incoming);
             this.pEBackupPath.TextBox.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.toolTip1.SetToolTip(this.pEBackupPath.TextBox, updateResources.GetString("pEBackupPath.ToolTip"));
+            this.toolTip1.SetToolTip(this.pEBackupPath.TextBox, resourceManager.GetString("pEBackupPath.ToolTip"));
 
 
             this.pEBackupPath.Button.FlatStyle = System.Windows.Forms.FlatStyle.Flat;

@@ -59,14 +59,14 @@ namespace Cysaren.ExchangeServerToolbox.Controls
 
         #endregion
 
-        #region LogItemPropsForm(int pLogListEntryID)
+        #region LogItemPropsForm(int pRowIndex)
 
         /// <summary>
         /// Loads the given row immediately, so the form opens already filled.
         /// </summary>
-        public LogItemPropsForm(int pLogListEntryID) : this()
+        public LogItemPropsForm(int pRowIndex) : this()
         {
-            _SelectedRow = pLogListEntryID;
+            _SelectedRow = pRowIndex;
             LogList_RowSelect();
         }
 

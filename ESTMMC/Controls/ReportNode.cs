@@ -61,8 +61,8 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                 LogList.Instance.GetIcon += LogList.GetIconForESTMessage;
 
                 // register the Sort Events
-                LogList.Instance.Sorting += (e, o) => Cursor.Current = Cursors.WaitCursor;
-                LogList.Instance.Sorted += (e, o) => Cursor.Current = Cursors.Default;
+                LogList.Instance.Sorting += (sender, args) => Cursor.Current = Cursors.WaitCursor;
+                LogList.Instance.Sorted += (sender, args) => Cursor.Current = Cursors.Default;
 
                 // attach the datasource to the list
                 logListBindingSource.DataSource = LogList.Instance;
@@ -169,8 +169,8 @@ namespace Cysaren.ExchangeServerToolbox.Controls
         /// <summary>
         /// Appends the senderadresses of the selected rows
         /// </summary>
-        /// <param name="e">The string to extract into</param>
-        private string ExtractSelectedSender(string e)
+        /// <param name="addresses">The string to extract into</param>
+        private string ExtractSelectedSender(string addresses)
         {
             foreach (DataGridViewRow row in dataGridViewLog.SelectedRows)
             {
@@ -186,14 +186,14 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                     // A separator is added only when the list is not empty and does not already
                     // end in a newline, so existing entries are never merged onto one line. For
                     // example "a@x" followed by sender "b@y" gives "a@x" + NewLine + "b@y".
-                    if (e.EndsWith(Environment.NewLine, StringComparison.OrdinalIgnoreCase) || String.IsNullOrEmpty(e)) {
-                        e += LogList.Instance[row.Index].Sender;
+                    if (addresses.EndsWith(Environment.NewLine, StringComparison.OrdinalIgnoreCase) || String.IsNullOrEmpty(addresses)) {
+                        addresses += LogList.Instance[row.Index].Sender;
                     } else {
-                        e = e + Environment.NewLine + LogList.Instance[row.Index].Sender;
+                        addresses = addresses + Environment.NewLine + LogList.Instance[row.Index].Sender;
                     }
                 }
             }
-            return e;
+            return addresses;
         }
 
         /// <summary>

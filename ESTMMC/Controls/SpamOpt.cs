@@ -298,8 +298,8 @@ namespace Cysaren.ExchangeServerToolbox.Controls
                         if (progressCallback.IsAborting)
                             return;
 
-                        var r = SpamDTest.Learn(data, spam);
-                        if (r.Value)
+                        var learned = SpamDTest.Learn(data, spam);
+                        if (learned.Value)
                             ++sucessfullyTrained;
                         progressCallback.SetCustomObject(sucessfullyTrained);
                     }
