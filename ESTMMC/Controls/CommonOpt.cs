@@ -39,7 +39,7 @@ namespace Cysaren.ExchangeServerToolbox.Controls
         {
             // The time stamp is taken when the type is first used, not when a mail is sent.
             _TestMailSubject = String.Format(Resources.TestMailSubject, "Exchange Server Toolbox", DateTime.Now.ToString());
-            _TestMailBody = String.Format(Resources.TestMailBody, "Exchange Server Toolbox", "4.0.3.497");
+            _TestMailBody = String.Format(Resources.TestMailBody, "Exchange Server Toolbox", ESTAssembly.Version);
         }
 
         public CommonOpt()
