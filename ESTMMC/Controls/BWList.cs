@@ -3,7 +3,6 @@ namespace Cysaren.ExchangeServerToolbox.Controls
     using Cysaren.Utils;
     using Cysaren.ActiveDirectory;
     using System;
-    using System.Collections.Specialized;
     using System.ComponentModel;
     using System.Data;
     using System.Drawing;
